@@ -1,0 +1,46 @@
+using System.ComponentModel;
+using System.Drawing.Imaging;
+using System.Net;
+using System.Security.Cryptography;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Threading;
+
+using ObdaRa.Shared.License.Authorization.Frontend.Data;
+using ObdaRa.Shared.License.Authorization.Data;
+using ObdaRa.Shared.License.Service;
+using ObdaRa.Shared.License.Authorization.Frontend.Contract;
+using ObdaRa.Shared.License.Authorization.Frontend.Resources;
+using ObdaRa.Shared.License.Authorization.Event;
+using ObdaRa.Shared.License.Authorization.Signing;
+
+namespace ObdaRa.Shared.License.Authorization.Frontend.Controls
+{
+	/// <summary>
+	/// Interaction logic for ObscureProductKeyControl.xaml
+	/// </summary>
+	public partial class ObscureProductKeyControl : UserControl
+	{
+		public ObscureProductKeyControl()
+		{
+			InitializeComponent();
+		}
+
+		#region EnterProductKeyCommand (Dependency Property)
+
+		public static readonly DependencyProperty EnterProductKeyCommandProperty = DependencyProperty.Register(
+			"EnterProductKeyCommand",
+			typeof(ICommand),
+			typeof(ObscureProductKeyControl)
+			);
+
+		public ICommand EnterProductKeyCommand
+		{
+			get { return (ICommand)GetValue(EnterProductKeyCommandProperty); }
+			set { SetValue(EnterProductKeyCommandProperty, value); }
+		}
+
+		#endregion
+	}
+}
