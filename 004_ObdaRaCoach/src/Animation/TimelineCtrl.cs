@@ -16,7 +16,6 @@ using System.Drawing.Drawing2D;
 using System.Collections;
 using System.Windows.Forms;
 
-using Authorization;
 
 namespace ObdaRa.Coach.Animation
 {

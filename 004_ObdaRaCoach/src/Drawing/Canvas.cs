@@ -19,7 +19,6 @@ namespace ObdaRa.Coach.Drawing
 	using ObdaRa.Coach.Frame;
 	using ObdaRa.Coach.Graph;
 	using ObdaRa.Coach.Options;
-	using ObdaRa.Coach.UndoRedo;
 	using ObdaRa.Coach.Utils;
 
 	/// <summary>

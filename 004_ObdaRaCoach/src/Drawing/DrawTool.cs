@@ -15,11 +15,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Graph;
-using ObdaRa.Coach.Undo;
 using ObdaRa.Coach.Utils;
-using ObdaRa.Coach.UtilUI;
 using ObdaRa.Coach.Options;
-using ObdaRa.Shared.Sound;
 using ObdaRa.Shared.Tools.ErrorHandling;
 
 namespace ObdaRa.Coach.Drawing {

@@ -9,20 +9,11 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using ObdaRa.Coach.DialogEditor;
-using ObdaRa.Coach.Document;
 using ObdaRa.Coach.Line;
-using ObdaRa.Coach.Trajectory;
-using ObdaRa.Coach.Undo;
 using ObdaRa.Coach.Utils;
 using ObdaRa.Shared.Controls;
-using ObdaRa.Shared.Dialog;
-using ObdaRa.Shared.Geometry;
-using ObdaRa.Shared.Interface;
 using ObdaRa.Shared.Tools;
-using ObdaRa.Coach.Clipboard;
 using ObdaRa.Coach.Symbols;
-using ObdaRa.Coach.Trace;
 using ObdaRa.Coach.Graph;
 using ObdaRa.Coach.Frame;
 

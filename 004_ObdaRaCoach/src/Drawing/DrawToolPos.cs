@@ -11,7 +11,6 @@ using System.Drawing;
 using System.IO;
 
 using ObdaRa.Shared.Tools;
-using ObdaRa.Shared.Drawing;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Graph;
 using ObdaRa.Coach.Symbols;

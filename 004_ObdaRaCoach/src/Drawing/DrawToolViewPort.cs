@@ -8,7 +8,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-using ObdaRa.Shared.Data;
 using ObdaRa.Coach.Animation;
 using ObdaRa.Coach.Line;
 using ObdaRa.Coach.Utils;

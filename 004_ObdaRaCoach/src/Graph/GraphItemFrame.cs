@@ -16,7 +16,6 @@ using System.Windows.Forms;
 using ObdaRa.Coach.Drawing;
 using ObdaRa.Coach.Graph.Pages;
 using ObdaRa.Coach.Utils;
-using ObdaRa.Coach.ScriptLanguage;
 using ObdaRa.Shared;
 
 namespace ObdaRa.Coach.Graph {

@@ -20,7 +20,6 @@ using System.Windows.Forms;
 
 using ObdaRa.Coach.Drawing;
 using ObdaRa.Coach.Frame;
-using ObdaRa.Coach.Main;
 using ObdaRa.Coach.Graph.Pages;
 
 using ObdaRa.Shared.Utils;

@@ -15,7 +15,6 @@ using System.Windows.Forms;
 using ObdaRa.Shared.Tools;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Rendering;
-using ObdaRa.Coach.Dialogs;
 using ObdaRa.Coach.Drawing;
 using ObdaRa.Coach.RichText;
 

@@ -9,10 +9,8 @@ using System;
 using System.Collections.Generic;
 using ObdaRa.Coach.Rendering;
 using System.Drawing;
-using ObdaRa.Coach.Export;
 using MyDoc = ObdaRa.Coach.Doc;
 using System.Runtime.Serialization;
-using ObdaRa.Shared.Math;
 using ObdaRa.Shared.Tools;
 
 namespace ObdaRa.Coach.Graph

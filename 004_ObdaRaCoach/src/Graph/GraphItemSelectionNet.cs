@@ -17,7 +17,6 @@ using System.Resources;
 using ObdaRa.Coach.Drawing;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Graph.Pages;
-using ObdaRa.Coach.Panels;
 using ObdaRa.Coach.Utils;
 
 

@@ -10,13 +10,10 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 
-using ObdaRa.Utils.PseudoContainer;
 
 using ObdaRa.Coach.Options;
-using ObdaRa.Coach.Animator.Animations;
 using ObdaRa.Coach.Graph.KontextMenu;
 using ObdaRa.Coach.Graph.KontextMenu.PageControls;
-using ObdaRa.Coach.Commands;
 
 namespace ObdaRa.Coach.Graph
 {

@@ -15,24 +15,10 @@ using System.Xml;
 using Microsoft.Win32;
 
 using ObdaRa.Coach.Animation;
-using ObdaRa.Coach.Media;
-using ObdaRa.Coach.Document;
 using ObdaRa.Coach.Drawing;
-using ObdaRa.Coach.Timeline;
-using ObdaRa.Coach.Document.DataStore;
-using ObdaRa.Coach.Document.DataStore.Local;
-using ObdaRa.AuthManager.API;
-using ObdaRa.AuthManager.PublicEnums;
-using ObdaRa.Shared.UI;
-using ObdaRa.Shared.UI.WaitDialog;
-using ObdaRa.Shared.Events;
 using ObdaRa.Shared.Tools;
-using ObdaRa.Shared.Tools.ExStream;
 using ObdaRa.Coach.Properties;
-using ObdaRa.Shared.Data;
-using ObdaRa.Shared.Media;
 using ObdaRa.Coach.Utils;
-using ObdaRa.Shared.Math;
 using C1.C1Zip;
 
 namespace ObdaRa.Coach.Rendering

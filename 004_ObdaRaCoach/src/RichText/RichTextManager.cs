@@ -20,7 +20,6 @@ using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Graph;
 using ObdaRa.Coach.Utils;
 using ObdaRa.Coach.Options;
-using ObdaRa.Shared.Drawing;
 using ObdaRa.Shared.Tools;
 
 namespace ObdaRa.Coach.RichText

@@ -13,7 +13,6 @@ using System.Windows.Forms;
 
 using ObdaRa.Coach.Drawing;
 using ObdaRa.Coach.Frame;
-using ObdaRa.Coach.Panels;
 using ObdaRa.Coach.Utils;
 
 

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ObdaRa.Coach.Doc;
 using ObdaRa.Coach.Frame;
-using ObdaRa.Coach.Live;
-using ObdaRa.Coach.DataCollection;
 using ObdaRa.Coach.Graph.KontextMenu.PageControls;
 using ObdaRa.Shared;
 using ObdaRa.Coach.Controls;

@@ -15,8 +15,6 @@ using System.Drawing;
 using System.Drawing.Text;
 using ObdaRa.Coach.Graph.KontextMenu.PageControls;
 using ObdaRa.Coach.Utils;
-using ObdaRa.Coach.Utils.UI;
-using ObdaRa.Coach.Global;
 #endregion
 
 namespace ObdaRa.Coach.Graph.Pages

@@ -8,17 +8,10 @@ using ObdaRa.Shared.Tools;
 
 using ObdaRa.Coach.Graph.KontextMenu.PageControls;
 
-using ObdaRa.Coach.Animator.Options;
-using ObdaRa.Coach.Animator.Options.RenderOptions;
 using ObdaRa.Coach.Options;
-using ObdaRa.Coach.Update;
-using ObdaRa.Utils.PseudoContainer;
 using ObdaRa.Coach.Graph.KontextMenu;
-using ObdaRa.Coach.Animator.Options.RenderOptions.Animation;
-using ObdaRa.Coach.Animator.Animations;
 using ObdaRa.Coach.Controls;
 
-using ObdaRa.Coach.Commands;
 
 namespace ObdaRa.Coach.Graph.Pages
 {

@@ -9,9 +9,7 @@ using ObdaRa.Shared.Tools;
 
 using ObdaRa.Coach.Graph.KontextMenu.PageControls;
 
-using ObdaRa.Coach.Animator.Options.RenderOptions;
 using ObdaRa.Coach.Options;
-using ObdaRa.Coach.Commands;
 
 namespace ObdaRa.Coach.Graph.Pages
 {

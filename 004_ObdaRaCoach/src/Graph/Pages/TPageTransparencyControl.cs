@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using ObdaRa.Coach.Controls;
 using ObdaRa.Coach.Drawing;
 using ObdaRa.Coach.Graph.KontextMenu.PageControls;
-using ObdaRa.Coach.Panels;
 using ObdaRa.Coach.Utils;
 
 namespace ObdaRa.Coach.Graph.Pages

@@ -7,10 +7,8 @@ using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 
-using ObdaRa.Coach.Document;
 using ObdaRa.Coach.Options;
 using ObdaRa.Coach.Utils;
-using ObdaRa.Shared.Events;
 
 namespace ObdaRa.Coach.Graph.Pages
 {
