@@ -56,6 +56,7 @@ namespace ObdaRa.Coach.Animation
          {
             // Reuses the zoom handler to resize the client area to the new animation's viewport.
             instance.ani = doc.Animation;
+            instance.Player.Animation = doc.Animation;
             instance.comboBoxZoom_SelectedIndexChanged( null, EventArgs.Empty );
          }
 

@@ -8,7 +8,6 @@ using System;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using System.Drawing;
-using Microsoft.WindowsAPICodePack.Shell;
 
 namespace ObdaRa.Coach.Animation
 {

@@ -8,9 +8,6 @@ using ObdaRa.Coach.Graph;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ObdaRa.Coach.Markers;
-using ObdaRa.Shared.Geometry;
-using ObdaRa.Coach.Trace;
 using ObdaRa.Coach.Symbols;
 
 namespace ObdaRa.Coach.Doc

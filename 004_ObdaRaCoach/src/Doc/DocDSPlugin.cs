@@ -17,7 +17,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Imaging;
 using ObdaRa.Coach;
-using ObdaRa.Coach.UI;
 using ObdaRa.Coach.Plugins;
 using ObdaRa.Coach.Drawing;
 using ObdaRa.Coach.Frame;

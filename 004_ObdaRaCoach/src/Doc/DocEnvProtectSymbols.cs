@@ -18,7 +18,11 @@ namespace ObdaRa.Coach.Doc
         public enum Scope
         {
             Paste,
-            Duplicate
+            Duplicate,
+            // The names the paste command passes for a duplicate and for a paste; the symbol check
+            // treats them as Duplicate and Paste.
+            KeepConstructionLines = Duplicate,
+            KeepConstructionAndAnimations = Paste
         }
 
         #region IDocEnv Members

@@ -6,8 +6,6 @@ using System.Data;
 using System.Diagnostics;
 
 using ObdaRa.Shared.Tools;
-using ObdaRa.Shared.ApplicationSetup;
-using APA = ObdaRa.Shared.ApplicationSetup.ApplicationPreferences;
 
 namespace ObdaRa.Coach.Doc
 {

@@ -1296,6 +1296,25 @@ namespace ObdaRa.Coach.Doc
                 m_docFilenameMap.Remove(doc);
                 m_docSymbolMap.Remove(doc);
             }
+
+            /// <summary>
+            /// Returns, in list order, the documents of the list that still hang in a tree. A
+            /// document is transferred together with its parent folders (SaveTo writes the folder
+            /// path with it), so a node that was taken out of its tree is left out.
+            /// </summary>
+            public static ArrayList FindSelectedDocsWithParents(IList docs)
+            {
+                ArrayList result = new ArrayList(docs.Count);
+                foreach (object obj in docs)
+                {
+                    DocNode doc = obj as DocNode;
+                    if (doc != null && doc.IsDoc && doc.Parent != null)
+                    {
+                        result.Add(doc);
+                    }
+                }
+                return result;
+            }
             #endregion Central DocTransferable mediator plugin
 
 

@@ -10,7 +10,6 @@ using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Diagnostics;
 
-using ObdaRa.Coach.Utils.TextUtils;
 
 #endregion
 
@@ -156,14 +155,14 @@ namespace ObdaRa.Coach.Doc
         }
 
 		/// <summary>
-		/// Calls to this are removed unless DEBUG is defined. The dump starts at depth 0.
+		/// Calls to this are removed unless DEBUG is defined. The dump covers the whole tree.
 		/// </summary>
 		[Conditional("DEBUG")]
 		public void Dump()
 		{
 			if(m_root != null)
 			{
-				m_root.Dump(0);
+				m_root.Dump(true);
             }
 		}
         //*******************

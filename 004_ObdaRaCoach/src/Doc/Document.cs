@@ -18,7 +18,6 @@ namespace ObdaRa.Coach.Doc
 	using ObdaRa.Shared.Tools;
 	using ObdaRa.Coach.Frame;
 	using ObdaRa.Coach.Options;
-	using ObdaRa.Coach.Print;
 	using ObdaRa.Coach.Graph;
 	using ObdaRa.Coach.Animation;
 	using ObdaRa.Coach.Drawing;

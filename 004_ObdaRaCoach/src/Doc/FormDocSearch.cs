@@ -16,7 +16,6 @@ using ObdaRa.Coach.Options;
 using ObdaRa.Coach.Symbols;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Controls;
-using ObdaRa.Coach.DragAndDrop;
 
 namespace ObdaRa.Coach.Doc
 {

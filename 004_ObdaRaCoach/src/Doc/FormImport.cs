@@ -22,9 +22,7 @@ using ObdaRa.Shared.Tools.ErrorHandling;
 using ObdaRa.Shared.Controls;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Utils;
-using ObdaRa.Coach.SK;
 using ObdaRa.Coach.Options;
-using ObdaRa.Coach.Correlation;
 
 namespace ObdaRa.Coach.Doc
 {
@@ -1045,7 +1043,7 @@ namespace ObdaRa.Coach.Doc
 		
 		private ArrayList RemoveNonSelectedDocs(IList importedDocs)
 		{
-			return DocTransferData.FindSelectedDocsWithParents(importedDocs);
+			return DocTransferData.FindSelectedDocsWithParents(base.RemoveNonSelectedDocs(new ArrayList(importedDocs)));
 		}
 		
 		#endregion Import

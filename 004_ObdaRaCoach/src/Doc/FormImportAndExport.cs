@@ -55,7 +55,7 @@ namespace ObdaRa.Coach.Doc {
         private ColumnHeader ctrl_columnHeaderFiles;
         private ColumnHeader ctrl_columnHeaderSymbols;
         private ColumnHeader ctrl_columnHeaderFolder;
-        protected ObdaRa.Coach.Doc.ObteZo.FileBrowserExtenderProviderBase ctrl_fileBrowserExtender;
+        protected global::ObteZo.FileBrowserExtenderProviderBase ctrl_fileBrowserExtender;
 
 //		=============================================
 //		CONTROL DEFINITIONS END

@@ -20,8 +20,6 @@ using ObdaRa.Shared.Controls;
 using ObdaRa.Shared.Tools;
 using ObdaRa.Shared.Tools.ErrorHandling;
 
-using DocSchema = ObdaRa.Coach.Doc.Data.DocSchema;
-using IDocDS = ObdaRa.Coach.Doc.Data.IDocDS;
 using BusyClass = ObdaRa.Coach.Utils.BusyClass;
 
 namespace ObdaRa.Coach.Doc

@@ -12,7 +12,6 @@ using System.Collections;
 using System.Drawing.Design;
 using System.ComponentModel.Design;
 using ObdaRa.Coach.Frame;
-using ObdaRa.Coach.UtilUI;
 using ObdaRa.Shared;
 
 namespace ObdaRa.Coach.Doc {

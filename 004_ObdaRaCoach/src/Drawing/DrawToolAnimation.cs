@@ -215,7 +215,7 @@ namespace ObdaRa.Coach.Drawing
                     view.GetSelection.Parent.AddObject(graphItemLine);
 
                     //update id & parent
-                    view.Doc.RootItem.GenerateChildIDs();
+                    ((GraphItemRoot)view.Doc.RootItem).GenerateChildIDs();
 
 			        // The sequence starts at the current frame, or right after the last path's
 			        // stop frame if the current frame is not past it, and is then moved to an even

@@ -117,7 +117,7 @@ namespace ObdaRa.Coach.Drawing
                 // The rotation adds the GetWinkel value for the two clicked points to the line's
                 // own GetWinkel value and turns the line around its first coordinate, which stays
                 // on firstPoint.
-                float winkel = Line.GetWinkel(firstPoint, lastPoint);
+                float winkel = ObdaRa.Coach.Line.Line.GetWinkel(firstPoint, lastPoint);
                 winkel = winkel + Line.GetWinkel();
                 this.Line.RotateLineAround(winkel, this.Line.Coord.FirstPoint);
                

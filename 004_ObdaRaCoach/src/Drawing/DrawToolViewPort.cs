@@ -202,8 +202,8 @@ namespace ObdaRa.Coach.Drawing
             // never creates one.
             if (AnimationPreview.HasInstance)
             {
-                AnimationPreview.GetInstance ().UpdateSize();
-                AnimationPreview.GetInstance ().Redraw();
+                AnimationPreview.GetInstance (null).UpdateSize();
+                AnimationPreview.GetInstance (null).Redraw();
             }
 		}
 
@@ -229,8 +229,8 @@ namespace ObdaRa.Coach.Drawing
             view.Refresh();
             if (AnimationPreview.HasInstance)
             {
-                AnimationPreview.GetInstance ().UpdateSize();
-                AnimationPreview.GetInstance ().Redraw();
+                AnimationPreview.GetInstance (null).UpdateSize();
+                AnimationPreview.GetInstance (null).Redraw();
             }
 		}
         #endregion

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using ObdaRa.Coach.Animation;
-using ObdaRa.Coach.CLMgr;
 using ObdaRa.Coach.Database;
 using ObdaRa.Coach.Doc;
 using ObdaRa.Coach.Graph;
@@ -15,7 +14,6 @@ using ObdaRa.Coach.Utils;
 using ObdaRa.Shared.Tools;
 using ObdaRa.Coach.Frame;
 using System.Linq;
-using ObdaRa.Coach.Database.Controller;
 
 namespace ObdaRa.Coach.Frame
 {
@@ -518,7 +516,7 @@ namespace ObdaRa.Coach.Frame
 								{
 									view.Doc.RootItem.AddObject(child);
 									child.UpdateGroup( false );
-									view.Select(child, hasPriority: true);
+									view.Select(child, extendSel: true);
 								}
 							}
 							else

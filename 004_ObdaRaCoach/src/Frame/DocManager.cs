@@ -467,7 +467,7 @@ namespace ObdaRa.Coach.Frame
             Hashtable symbolsUsed = new Hashtable();
             foreach (ObdaRa.Coach.Doc.Document doc in m_documents)
             {
-                List<Graph.GraphItem> items = doc.RootItem.ChildrenRecursive;
+                IList<Graph.GraphItem> items = doc.RootItem.ChildrenRecursive;
                 foreach (Graph.GraphItem item in items)
                 {
                     if (item is Graph.GraphItemSymbol)

@@ -6,10 +6,7 @@
 using System;
 using System.Collections.Generic;
 
-using ObdaRa.Coach.Events;
 using ObdaRa.Coach.Graph;
-using ObdaRa.Coach.Controller;
-using ObdaRa.Coach.Data;
 
 namespace ObdaRa.Coach.Frame
 {

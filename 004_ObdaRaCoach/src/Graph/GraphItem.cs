@@ -958,7 +958,7 @@ namespace ObdaRa.Coach.Graph
             }
         }
 
-        int IDocItem.DocItemID
+        public int DocItemID
         {
             get { return m_idItem; }
             set

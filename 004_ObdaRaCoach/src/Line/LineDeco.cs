@@ -11,7 +11,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using ObdaRa.Shared.Library;
 using ObdaRa.Shared.Utils;
 
 namespace ObdaRa.Coach.Line

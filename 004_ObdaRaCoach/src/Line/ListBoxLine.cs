@@ -9,6 +9,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using ObdaRa.Coach.Utils;
+using BoxTyp = ObdaRa.Coach.Line.ComboBoxLine.BoxTyp;
 
 namespace ObdaRa.Coach.Line
 {
@@ -84,7 +85,7 @@ namespace ObdaRa.Coach.Line
                         // type to be int; the same holds for the other branches.
                         foreach (int objIdx in Enum.GetValues(objLineStyle))
                         {
-                            if (objIdx > 1) // without solid style 
+                            if (objIdx > 1) // without None and Compound 
                             {
                                 Line line = new Line();
                                 // Every style sample uses width 1, so only the dash pattern

@@ -14,7 +14,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using ObdaRa.Shared.Tools;
-using ObdaRa.Shared.Icons;
 using ObdaRa.Shared.Controls;
 
 namespace ObdaRa.Coach.Options

@@ -26,7 +26,6 @@ using ObdaRa.Coach.Utils;
 using ObdaRa.Coach.Sports;
 using ObdaRa.Coach.Doc;
 using ObdaRa.Coach.Frame;
-using ObdaRa.Coach.Shapes;
 
 namespace ObdaRa.Coach.Options
 {

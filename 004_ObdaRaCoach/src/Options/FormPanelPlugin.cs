@@ -16,7 +16,6 @@ using ObdaRa.Coach.Plugins;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Animation;
 using ObdaRa.Coach.Doc;
-using ObdaRa.Shared.UI.WaitDialog;
 
 namespace ObdaRa.Coach.Options
 {

@@ -15,9 +15,7 @@ using System.Drawing.Imaging;
 using ObdaRa.Coach.Doc;
 using ObdaRa.Coach.Utils;
 using ObdaRa.Shared;
-using ObdaRa.Shared.FENSALIXXmlHelper;
 using ObdaRa.Shared.Utils;
-using ObdaRa.Coach.Canvas;
 
 namespace ObdaRa.Coach.Symbols
 {

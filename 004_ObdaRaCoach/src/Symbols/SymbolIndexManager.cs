@@ -11,7 +11,6 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 
-using ObdaRa.Shared.FENSALIXXmlHelper;
 
 namespace ObdaRa.Coach.Symbols
 {
@@ -123,9 +122,9 @@ namespace ObdaRa.Coach.Symbols
 		/// When indexUser has a library with the same name, the listed library attributes come from
 		/// the user's copy, and those missing there are removed. Symbols are merged even when there
 		/// is no such library. A symbol matches anywhere in indexUser by equal id, name and image
-		/// file, and symbols without an image file are skipped.
+		/// file, and symbols without an image file are skipped. Returns indexSymColl.
 		/// </summary>
-		public void MergeIndex(XmlDocument indexSymColl, XmlDocument indexUser)
+		public XmlDocument MergeIndex(XmlDocument indexSymColl, XmlDocument indexUser)
 		{
 			// iterate symbol libraries
 			foreach (XmlElement xmlEltSymLibNew in indexSymColl.SelectNodes("/coachsym/symlib"))
@@ -189,6 +188,7 @@ namespace ObdaRa.Coach.Symbols
 					}
 				}
 			}
+			return indexSymColl;
 		}
 
 		/// <summary>

@@ -12,10 +12,8 @@ using System.Collections;
 using System.Text;
 
 using ObdaRa.Shared.DBToolKits;
-using ObdaRa.Shared.DBToolKits.Utilities;
 using ObdaRa.Shared.DBToolKits.OleDb;
 
-using ObdaRa.Coach.Common;
 
 #endregion
 

@@ -16,7 +16,6 @@ using System.Xml.XPath;
 
 using ObdaRa.Coach.Doc;
 using ObdaRa.Coach.Utils;
-using ObdaRa.Shared.FENSALIXXmlHelper;
 
 namespace ObdaRa.Coach.Symbols
 {

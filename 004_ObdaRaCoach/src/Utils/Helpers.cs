@@ -21,7 +21,6 @@ namespace ObdaRa.Coach.Utils
     using System.Windows.Forms;
     using System.Xml;
     using ObdaRa.Coach.Frame;
-    using ObdaRa.Coach.Interface;
     using ObdaRa.Coach.Line;
 
     public class Helpers

@@ -7,19 +7,19 @@ using ObdaRa.Coach.Controls;
 
 namespace ObdaRa.Coach.Utils
 {
-	public class UIHelpers
+	public static class UIHelpers
 	{
-		public static bool HasShiftKeyModifier(Keys modifiers)
+		public static bool HasShiftKeyModifier(this Keys modifiers)
 		{
 			return (modifiers & Keys.Shift) > 0;
 		}
 
-		public static bool HasControlKeyModifier(Keys modifiers)
+		public static bool HasControlKeyModifier(this Keys modifiers)
 		{
 			return (modifiers & Keys.Control) > 0;
 		}
 
-		public static bool HasAltKeyModifier(Keys modifiers)
+		public static bool HasAltKeyModifier(this Keys modifiers)
 		{
 			return (modifiers & Keys.Alt) > 0;
 		}
@@ -268,9 +268,14 @@ namespace ObdaRa.Coach.Utils
             }
         }
 
-		public static void SetModified(TextBox control)
+		public static void SetModified(this TextBox control)
 		{
 			control.Text = "";
+			SetModifiedBackgroundColor(control);
+		}
+
+		public static void SetModified(this Button control)
+		{
 			SetModifiedBackgroundColor(control);
 		}
 

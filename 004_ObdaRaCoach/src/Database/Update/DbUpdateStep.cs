@@ -11,8 +11,6 @@ using System.Reflection;
 using System.Data.Common;
 using System.Collections.Generic;
 
-using ObdaRa.Shared.Tools.Resources;
-using ObdaRa.Shared.Tools.SqlScripts;
 using ObdaRa.Shared.DBToolKits.OleDb;
 
 namespace ObdaRa.Coach.Database.Update

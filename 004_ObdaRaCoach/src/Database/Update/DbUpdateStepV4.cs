@@ -9,11 +9,8 @@
  */
 using System.IO;
 
-using ObdaRa.Shared.Tools.Resources;
 using ObdaRa.Shared.Tools;
-using ObdaRa.Shared.Tools.SqlScripts;
 using ObdaRa.Shared.DBToolKits.OleDb;
-using ObdaRa.Coach.Web;
 using ObdaRa.Coach.Options;
 
 namespace ObdaRa.Coach.Database.Update

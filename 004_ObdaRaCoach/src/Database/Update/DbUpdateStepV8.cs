@@ -10,10 +10,7 @@ using C1.C1Zip;
 
 using Microsoft.WindowsAPICodePack.Shell;
 
-using ObdaRa.Shared.Database;
-using ObdaRa.Shared.Database.Access;
 
-using ObdaRa.Coach.Library;
 using ObdaRa.Coach.Properties;
 using ObdaRa.Shared.Tools;
 

@@ -12,7 +12,6 @@ using ObdaRa.Shared.Tools;
 using ObdaRa.Shared.Tools.ErrorHandling;
 using ObdaRa.Coach.Database;
 using ObdaRa.Coach.Database.Update;
-using ObdaRa.Coach.Demo;
 using ObdaRa.Coach.Utils;
 
 namespace ObdaRa.Coach.Database.Update

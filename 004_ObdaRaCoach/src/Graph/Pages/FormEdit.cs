@@ -19,18 +19,6 @@ using ObdaRa.Coach.Utils;
 namespace ObdaRa.Coach.Graph.Pages
 {
 	/// <summary>
-	/// Chooses which tab OnLoad selects: Normal restores the last tab used, and the other modes
-	/// open a fixed page type.
-	/// </summary>
-	public enum EditPropertiesMode
-	{
-		Normal,
-		Label,
-		Rotation,
-		Flip,
-	};
-
-	/// <summary>
 	/// Summary description for FormEdit.
 	/// </summary>
 	public class FormEdit : Form

@@ -186,7 +186,7 @@ namespace ObdaRa.Coach.Graph.Pages
             }
             catch (Exception ex)
             {
-                ErrorHandling.ErrorHandler.ReportError(ex);
+                ObdaRa.Shared.Tools.ErrorHandling.ErrorHandler.ReportError(ex);
             }
             busy.Dispose();
         }

@@ -14,7 +14,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Drawing.Drawing2D;
 
-using ObdaRa.Shared.Utils.ExceptionHandlers;
 using System.Windows.Forms;
 
 namespace ObdaRa.Shared.Utils

@@ -9,8 +9,8 @@ namespace ObdaRa.Shared.License.Service
 {
 	public static class AuthRegisterClient
 	{
-		static string authRegisterAddress = "http://www.license-vendor.example/lic/demo/register_demo_contact.php";
-		static string authCheckConfirmationAddress = "http://www.license-vendor.example/lic/demo/check_demo_contact.php";
+		static string authRegisterAddress = ObdaRa.Shared.License.Authorization.Properties.Settings.Default.AuthRegisterAddress;
+		static string authCheckConfirmationAddress = ObdaRa.Shared.License.Authorization.Properties.Settings.Default.AuthCheckConfirmationAddress;
 
 		public static string AuthRegisterAddress { get { return authRegisterAddress; } set { authRegisterAddress = value; } }
 		public static string AuthCheckConfirmationAddress { get { return authCheckConfirmationAddress; } set { authCheckConfirmationAddress = value; } }

@@ -14,7 +14,7 @@ namespace ObdaRa.Shared.License.Service
 		const string cryptPassword = "CRYPT_PASSWORD_PLACEHOLDER";
 		const string postParameterForData = "REST-Data";
 
-		static string authServiceAddress = "http://www.license-vendor.example/lic/AuthService.php?v=1";
+		static string authServiceAddress = ObdaRa.Shared.License.Authorization.Properties.Settings.Default.AuthServiceAddress;
 		public static String AuthServiceAddress { get { return authServiceAddress; } set { authServiceAddress = value; } }
 
 		public static AuthServiceResponse CheckLicense(AuthServiceRequest request)

@@ -1,0 +1,9 @@
+namespace ObdaRa.Shared.License.Authorization.Data
+{
+	internal enum AuthErrorContext
+	{
+		None,
+		CheckLicense,
+		ShowLicense
+	}
+}

@@ -1,0 +1,10 @@
+namespace ObdaRa.Shared.License.Service
+{
+	public enum AuthServiceRequestMethod
+	{
+		CheckLicense,
+		ReturnLicense,
+		GetTicket,
+		ReturnTicket
+	}
+}

@@ -1,0 +1,8 @@
+namespace ObdaRa.Shared.License.Service
+{
+	public enum AuthServiceResponseStatus
+	{
+		Success,
+		Refused
+	}
+}
