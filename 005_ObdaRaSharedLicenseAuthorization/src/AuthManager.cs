@@ -26,7 +26,7 @@ namespace ObdaRa.Shared.License.Authorization {
             notifier = new AuthNotifier();
         }
 
-        public AuthManager(ushort idProduct, byte verLic, Guid guidProduct) {
+        public AuthManager(ushort idProduct, byte verLic, Guid guidProduct) : this() {
             CommonCreate(new AuthProduct(idProduct, verLic, guidProduct), isReadOnly: true);
         }
 

@@ -98,7 +98,7 @@ namespace ObdaRa.Coach.Animation.Player.Content
 
     public class AnimationData
     {
-        public static XNamespace NS = "http://www.fensalix-software.de/CoachAnimationContent.xsd";
+        public static XNamespace NS = "http://www.vendor.example/CoachAnimationContent.xsd";
 		/// <summary>
 		/// Everything is read once here. Items are added to host in document order, so later items
 		/// draw above earlier ones.
@@ -171,10 +171,10 @@ namespace ObdaRa.Coach.Animation.Player.Content
 			if (frames != null)
 			{
 				XAttribute attr;
-				attr = frames.Attribute(NS + "fps");
+				attr = frames.Attribute("fps");
 				if (attr != null) this.fps = XmlConvert.ToByte(attr.Value);
 
-				attr = frames.Attribute(NS + "lastframe");
+				attr = frames.Attribute("lastframe");
 				// The loop below raises lastFrame to the highest frame number, so it is never less
 				// than the last frame defined.
 				if (attr != null) this.lastFrame = XmlConvert.ToInt32(attr.Value);
@@ -334,6 +334,8 @@ namespace ObdaRa.Coach.Animation.Player.Content
                 action = new AnimationFrameActionAlpha();
             else if (el.Name == AnimationData.NS + AnimationFrameActionVisible.ElementName)
                 action = new AnimationFrameActionVisible();
+            else if (el.Name == AnimationData.NS + AnimationFrameActionAngle.ElementName)
+                action = new AnimationFrameActionAngle();
             if (action != null && !action.InitFromXml(el)) action = null;
             return action;
         }
@@ -363,14 +365,43 @@ namespace ObdaRa.Coach.Animation.Player.Content
         }
         /// <summary>
         /// Keeps at most one transform of each type by removing earlier ones of the same type
-        /// before appending t, so a new moveto replaces the previous offset instead of adding to
+        /// before inserting t, so a new moveto replaces the previous offset instead of adding to
         /// it. The loop counts down so that RemoveAt does not shift indexes it has yet to visit.
+        /// The group is kept in the order scale, rotate, translate, whatever order the actions
+        /// come in: the element is sized about its top-left corner, turned about its centre, and
+        /// then moved, so a moveto is never scaled.
         /// </summary>
         public static void InsertTranformInGroup(TransformGroup tg, Transform t)
         {
             if (tg == null || t == null) return;
             for (int i = tg.Children.Count - 1; i >= 0; i--)if(tg.Children[i].GetType() == t.GetType())tg.Children.RemoveAt(i);
-            tg.Children.Add(t);
+            int pos = 0;
+            while (pos < tg.Children.Count && TransformOrder(tg.Children[pos]) <= TransformOrder(t)) pos++;
+            tg.Children.Insert(pos, t);
+        }
+        static int TransformOrder(Transform t)
+        {
+            if (t is ScaleTransform) return 0;
+            if (t is RotateTransform) return 1;
+            return 2;
+        }
+        /// <summary>
+        /// Puts the centre of a rotation in the group at the middle of the element as currently
+        /// scaled; called whenever the scale or the angle changes.
+        /// </summary>
+        public static void UpdateRotateCenter(TransformGroup tg, AnimationItem item)
+        {
+            if (tg == null) return;
+            double scaleX = 1, scaleY = 1;
+            RotateTransform rotate = null;
+            foreach (Transform t in tg.Children)
+            {
+                if (t is ScaleTransform) { scaleX = ((ScaleTransform)t).ScaleX; scaleY = ((ScaleTransform)t).ScaleY; }
+                else if (t is RotateTransform) rotate = (RotateTransform)t;
+            }
+            if (rotate == null) return;
+            rotate.CenterX = item.Rect.Width * scaleX / 2;
+            rotate.CenterY = item.Rect.Height * scaleY / 2;
         }
     }
 
@@ -431,6 +462,40 @@ namespace ObdaRa.Coach.Animation.Player.Content
             TransformGroup group = (item.Element.RenderTransform as TransformGroup);
             if (group == null) group = new TransformGroup();
             InsertTranformInGroup(group, trans);
+            UpdateRotateCenter(group, item);
+            item.Element.RenderTransform = group;
+
+            return true;
+        }
+    }
+    public class AnimationFrameActionAngle : AnimationFrameAction
+    {
+        public const string ElementName = "setangle";
+
+        /// <summary>
+        /// Degrees counterclockwise, relative to the turn the item's image was drawn with.
+        /// </summary>
+        double angle = 0;
+
+        public override bool InitFromXml(XElement el)
+        {
+            if (el.Name != AnimationData.NS + AnimationFrameActionAngle.ElementName)
+                return false;
+            angle = XmlConvert.ToDouble(el.Attribute("value").Value);
+            return base.InitFromXml(el);
+        }
+
+        public override bool Execute(AnimationItem item)
+        {
+            if (!base.Execute(item)) return false;
+
+            // RotateTransform turns clockwise on screen, hence the negated angle.
+            RotateTransform trans = new RotateTransform() { Angle = -angle };
+
+            TransformGroup group = (item.Element.RenderTransform as TransformGroup);
+            if (group == null) group = new TransformGroup();
+            InsertTranformInGroup(group, trans);
+            UpdateRotateCenter(group, item);
             item.Element.RenderTransform = group;
 
             return true;

@@ -7,7 +7,6 @@
  * waits for its Complete event either way and shows the progress meanwhile.
  */
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using ObdaRa.Coach.Doc;

@@ -110,6 +110,7 @@ namespace ObdaRa.Coach.Controls
             this.palette = new PaletteControl(this);
             this.host = new ToolStripControlHost(this.palette);
             this.host.AutoSize = false;
+            this.host.ControlAlign = ContentAlignment.TopLeft;
             this.host.Margin = Padding.Empty;
             this.host.Padding = Padding.Empty;
             this.Padding = Padding.Empty;
@@ -154,9 +155,10 @@ namespace ObdaRa.Coach.Controls
             public PaletteControl(ColorPalettePopup owner)
             {
                 this.owner = owner;
-                SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer
+                SetStyle(ControlStyles.AllPaintingInWmPaint
                     | ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
                 this.BackColor = SystemColors.Menu;
+                this.Font = SystemFonts.MenuFont;
             }
 
             public void Init(Color[] colors, int columns, string automaticText, string moreColorsText, Color selected)
@@ -171,9 +173,15 @@ namespace ObdaRa.Coach.Controls
                 int width = 2 * Border + this.columns * CellSize;
                 int height = 2 * Border + rows * CellSize;
                 if (HasAutomatic)
+                {
                     height += TextRowHeight + Border;
+                    width = Math.Max(width, 3 * Border + TextRowHeight + TextRenderer.MeasureText(this.automaticText, this.Font).Width);
+                }
                 if (HasMoreColors)
+                {
                     height += TextRowHeight + Border;
+                    width = Math.Max(width, 3 * Border + TextRenderer.MeasureText(this.moreColorsText, this.Font).Width);
+                }
                 this.Size = new Size(width, height);
                 Invalidate();
             }
@@ -257,7 +265,7 @@ namespace ObdaRa.Coach.Controls
                 {
                     Rectangle rect = AutomaticBounds;
                     bool isSelected = this.selected.A == 0;
-                    DrawTextEntry(g, rect, this.automaticText, IndexAutomatic, isSelected);
+                    DrawTextEntry(g, rect, rect.Height, this.automaticText, IndexAutomatic, isSelected);
                     Rectangle swatch = new Rectangle(rect.X + SwatchInset, rect.Y + SwatchInset, rect.Height - 2 * SwatchInset, rect.Height - 2 * SwatchInset);
                     ColorPalettes.DrawSwatch(g, swatch, Color.Transparent, true);
                 }
@@ -278,10 +286,13 @@ namespace ObdaRa.Coach.Controls
                 }
 
                 if (HasMoreColors)
-                    DrawTextEntry(g, MoreColorsBounds, this.moreColorsText, IndexMoreColors, false);
+                    DrawTextEntry(g, MoreColorsBounds, 0, this.moreColorsText, IndexMoreColors, false);
             }
 
-            private void DrawTextEntry(Graphics g, Rectangle rect, string text, int index, bool isSelected)
+            /// <summary>
+            /// The text is centred in the row right of indent, which leaves room for a swatch.
+            /// </summary>
+            private void DrawTextEntry(Graphics g, Rectangle rect, int indent, string text, int index, bool isSelected)
             {
                 Color textColor = SystemColors.MenuText;
                 if (index == this.hotIndex)
@@ -291,7 +302,8 @@ namespace ObdaRa.Coach.Controls
                 }
                 if (index == this.hotIndex || isSelected)
                     g.DrawRectangle(SystemPens.ControlText, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
-                TextRenderer.DrawText(g, text, this.Font, rect, textColor,
+                Rectangle textRect = new Rectangle(rect.X + indent, rect.Y, rect.Width - indent, rect.Height);
+                TextRenderer.DrawText(g, text, this.Font, textRect, textColor,
                     TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
             }
         }

@@ -111,6 +111,17 @@ namespace ObdaRa.Coach.Controls
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            // The base disposes only a drop-down it made itself.
+            if (disposing && this.popup != null)
+            {
+                this.popup.Dispose();
+                this.popup = null;
+            }
+        }
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);

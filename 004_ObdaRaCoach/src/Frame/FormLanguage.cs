@@ -2,8 +2,8 @@
  * Lets the user pick the language of the user interface from the languages the program is
  * installed with (LanguageSelector: the neutral language of the program and every satellite
  * resource folder beside it). The language stored in the options, or else the current UI
- * language, is preselected. After OK, ChosenLanguage holds the picked culture; it is null when
- * nothing was picked.
+ * language, or else the neutral language is preselected. After OK, ChosenLanguage holds the
+ * picked culture; it is null when nothing was picked.
  */
 using System;
 using System.Globalization;
@@ -159,6 +159,9 @@ namespace ObdaRa.Coach.Frame
 					|| (this.listBoxLanguage.SelectedIndex < 0 && current.StartsWith(culture.Name + "-")))
 					this.listBoxLanguage.SelectedIndex = index;
 			}
+			// Without a match the program shows its neutral language, which is listed first.
+			if (this.listBoxLanguage.SelectedIndex < 0 && this.listBoxLanguage.Items.Count > 0)
+				this.listBoxLanguage.SelectedIndex = 0;
 			UpdateButtons();
 		}
 

@@ -105,9 +105,10 @@ namespace ObdaRa.Coach.Line
 		}
 
 		/// <summary>
-		/// Replaces the path by a wave (sine) or zigzag of the given period and amplitude that
-		/// follows the flattened path. Each decorated end keeps one period straight. A path
-		/// shorter than that stays as it is.
+		/// Replaces the path by a wave or zigzag that follows the flattened path: each half wave,
+		/// or each zigzag stroke, spans diameter units along the path and reaches height units to
+		/// the side. Each decorated end keeps diameter units straight. A path too short for one
+		/// half wave stays as it is.
 		/// </summary>
 		private static void MakeWavePath(GraphicsPath path, int diameter, int height, bool zigzag, LineDeco decoStart, LineDeco decoEnd)
 		{
@@ -147,8 +148,8 @@ namespace ObdaRa.Coach.Line
 			{
 				wavePoints.Add(pts[0]);
 			}
-			// A zigzag has a corner every half period; a wave is sampled eight times per period.
-			float step = zigzag ? diameter / 2f : Math.Max(1f, diameter / 8f);
+			// A zigzag has a corner every diameter; a wave is sampled eight times per half wave.
+			float step = zigzag ? diameter : Math.Max(1f, diameter / 8f);
 			int n = 0;
 			for (float s = begin; s < end; s += step, n++)
 			{
@@ -159,7 +160,7 @@ namespace ObdaRa.Coach.Line
 				}
 				else
 				{
-					offset = (float) (height * Math.Sin(2 * Math.PI * (s - begin) / diameter));
+					offset = (float) (height * Math.Sin(Math.PI * (s - begin) / diameter));
 				}
 				wavePoints.Add(PointBeside(pts, dist, s, offset));
 			}

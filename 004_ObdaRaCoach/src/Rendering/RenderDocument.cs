@@ -471,7 +471,7 @@ namespace ObdaRa.Coach.Rendering
 
 				refPath = fullFileName.Replace( '\\', '/' );
 
-				return new TempZipFileStream( exportZipFile, fullFileName, Path.GetTempFileName() );
+				return new TempZipFileStream( exportZipFile, refPath, Path.GetTempFileName() );
 			}
 			else
 			{

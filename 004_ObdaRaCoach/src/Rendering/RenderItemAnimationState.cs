@@ -57,7 +57,9 @@ namespace ObdaRa.Coach.Rendering
 				pos = gi.Animation.GetPosAt(frameNr);
 				size = new Size(gi.Animation.GetWidthAt(frameNr), gi.Animation.GetHeightAt(frameNr));
 				opacity = gi.Animation.GetTransparencyAt(frameNr);
-				angle = gi.Animation.GetAngleAt(frameNr);
+				// Relative to the angle the item's image is drawn with, which the player shows
+				// unturned.
+				angle = gi.Animation.GetAngleAt(frameNr) - gi.RotationAngle;
 			}
 		}
 
@@ -107,12 +109,13 @@ namespace ObdaRa.Coach.Rendering
 				setVisibleElement.SetAttribute("value", visible.ToString());
 				xml.AppendChild(setVisibleElement);
 			}
-			if ((stateUpdates & StateUpdates.Pos) == StateUpdates.Pos)
+			if ((stateUpdates & (StateUpdates.Pos | StateUpdates.Size)) != StateUpdates.None)
 			{
 				XmlElement movetoElement = doc.CreateElement("moveto");
 				movetoElement.SetAttribute("refid", xmlItemID);
 				// pos is the item's centre, while moveto takes the top-left corner; for example,
-				// pos (100,50) with size 40x20 gives (80,40).
+				// pos (100,50) with size 40x20 gives (80,40). A size change moves that corner too,
+				// so it is written then as well and the item keeps its centre in the player.
 				PointF centeredPos = pos;
 				centeredPos.X -= ((float)size.Width) / 2f;
 				centeredPos.Y -= ((float)size.Height) / 2f;

@@ -31,8 +31,13 @@ namespace ObdaRa.Coach.Rendering
 		/// </summary>
 		public override XmlElement ExportToHTML(XmlDocument writer)
 		{
-			Rtf2XHtml converter = new Rtf2XHtml(this.rtf, false);
-			bool hasText = !converter.IsEmpty;
+			Rtf2XHtml converter = null;
+			bool hasText = false;
+			if (this.rtf.Length > 0)
+			{
+				converter = new Rtf2XHtml(this.rtf, false);
+				hasText = !converter.IsEmpty;
+			}
 			if (!hasText && !HasChildren)
 			{
 				return null;

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using C1.C1Zip;
 
-using Microsoft.WindowsAPICodePack.Shell;
 
 
 using ObdaRa.Coach.Properties;

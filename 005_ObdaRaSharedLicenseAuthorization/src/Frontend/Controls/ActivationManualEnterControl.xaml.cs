@@ -11,7 +11,6 @@ using ObdaRa.Shared.License.Authorization.Data;
 using ObdaRa.Shared.License.Service;
 using ObdaRa.Shared.License.Authorization.Frontend.Contract;
 using ObdaRa.Shared.License.Authorization.Frontend.Resources;
-using ObdaRa.Shared.License.Authorization.Event;
 
 namespace ObdaRa.Shared.License.Authorization.Frontend.Controls
 {

@@ -10,10 +10,8 @@ using System.Drawing.Imaging;
 using System.Security.Cryptography;
 
 using ObdaRa.Shared.License.Service;
-using ObdaRa.Shared.License.Authorization.Signing;
 using ObdaRa.Shared.License.Authorization.Data;
 using ObdaRa.Shared.License.Authorization.Frontend.Controls;
-using ObdaRa.Shared.License.Dongles;
 using ObdaRa.Shared.License.Authorization.Frontend.Data;
 using ObdaRa.Shared.License.Authorization.Frontend.Services;
 using ObdaRa.Shared.License.Authorization.Frontend.Contract;

@@ -12,8 +12,6 @@ using ObdaRa.Shared.License.Authorization.Data;
 using ObdaRa.Shared.License.Service;
 using ObdaRa.Shared.License.Authorization.Frontend.Contract;
 using ObdaRa.Shared.License.Authorization.Frontend.Resources;
-using ObdaRa.Shared.License.Authorization.Event;
-using ObdaRa.Shared.License.Authorization.Signing;
 
 namespace ObdaRa.Shared.License.Authorization.Frontend.Controls
 {

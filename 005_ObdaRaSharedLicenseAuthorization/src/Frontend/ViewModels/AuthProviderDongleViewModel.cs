@@ -8,6 +8,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
+using ObdaRa.Shared.License.Authorization.Contract;
 using ObdaRa.Shared.License.Authorization.Data;
 using ObdaRa.Shared.License.Authorization.Frontend.Common;
 using ObdaRa.Shared.License.Authorization.Frontend.Contract;

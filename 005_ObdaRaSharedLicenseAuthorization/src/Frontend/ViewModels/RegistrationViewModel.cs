@@ -11,6 +11,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
+using ObdaRa.Shared.License.Authorization.Data;
 using ObdaRa.Shared.License.Authorization.Frontend.Common;
 using ObdaRa.Shared.License.Authorization.Frontend.Contract;
 using ObdaRa.Shared.License.Authorization.Frontend.Resources;
@@ -346,7 +347,7 @@ namespace ObdaRa.Shared.License.Authorization.Frontend.ViewModels
         {
             string subject = string.Format("{0} {1}", this.services.AuthEnv.Product.AppInfo.AppName, RegistrationResources.ButtonRegister);
             string message = string.Format(format, supportMailAddress, subject);
-            return Data.AuthMessageHelpers.GetErrorMessage(ex, message);
+            return AuthMessageHelpers.GetErrorMessage(ex, message);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace ObdaRa.Shared.Controls
 
 		public PictureBoxEx()
 		{
-			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer
+			SetStyle(ControlStyles.AllPaintingInWmPaint
 				| ControlStyles.UserPaint | ControlStyles.ResizeRedraw, true);
 		}
 

@@ -885,10 +885,9 @@ namespace ObdaRa.Shared.DBToolKits.OleDb
     {
       foreach (DbParameter param in parameters)
       {
-        // Matches through the parameter's ToString, which for OleDb parameters gives the
-        // ParameterName set in ParseParams. A command parameter whose name was since removed keeps
-        // its old value.
-        int index = FindParam(param.ToString());
+        // Matches through the ParameterName set in ParseParams. A command parameter whose name
+        // was since removed keeps its old value.
+        int index = FindParam(param.ParameterName);
         if (index >= 0)
         {
           Parameter p = (Parameter)(m_parameters[index]);
