@@ -10,8 +10,6 @@
 using System;
 using System.Collections;
 using System.Collections.Specialized;
-using System.ComponentModel;
-using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
@@ -72,7 +70,7 @@ namespace ObdaRa.Coach.Doc
 			| System.Windows.Forms.AnchorStyles.Right)));
 			this.ctrl_Filename.Location = new System.Drawing.Point(96, 12);
 			this.ctrl_Filename.Name = "ctrl_Filename";
-			this.ctrl_Filename.Size = new System.Drawing.Size(436, 20);
+			this.ctrl_Filename.Size = new System.Drawing.Size(416, 20);
 			this.ctrl_Filename.TabIndex = 1;
 			this.ctrl_Filename.Visible = true;
 			// 

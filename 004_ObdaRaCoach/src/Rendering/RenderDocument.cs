@@ -465,7 +465,7 @@ namespace ObdaRa.Coach.Rendering
 					fileNames.Add( fileName );
 				}
 
-				string		fullFileName	= Path.Combine( archiveDirName, newFileName );
+				string		fullFileName	= archiveDirName + newFileName;
 
 				NameMgr.CheckDupName( ref fullFileName, true, fileNames, true );
 
