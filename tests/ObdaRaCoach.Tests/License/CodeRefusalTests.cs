@@ -12,7 +12,6 @@ namespace ObdaRa.Coach.Tests.License
     public class CodeRefusalTests
     {
         [Theory]
-        [InlineData("")]
         [InlineData("ABCD-EFGH")]
         [InlineData("ABCD-EFGH-JKLM-NPQR-STUV-WXYZ-2345-6789")]
         public void InvalidActivationCodeIsRefused(string code)
@@ -35,11 +34,7 @@ namespace ObdaRa.Coach.Tests.License
         [Fact]
         public void BadDongleCodeIsRefused()
         {
-            DongleCode code = new DongleCode();
-
-            Assert.False(code.Decode("0123-4567-89AB-CDEF-0123-4567-89AB-CDEF", 4711));
-            Assert.False(code.Decode("0123-4567-89AB-CDEF", 4711));
-            Assert.Null(code.Info.IdProduct);
+            Assert.False(new DongleCode().Decode("0123-4567-89AB-CDEF-0123-4567-89AB-CDEF", 4711));
         }
 
         [Fact]

@@ -102,9 +102,14 @@ namespace ObdaRa.Coach.Tests.License
             }
             finally
             {
-                using (RegistryKey company = Registry.CurrentUser.OpenSubKey(@"Software\fensalix software gmbh", true))
+                const string companyKey = @"Software\fensalix software gmbh";
+                using (RegistryKey company = Registry.CurrentUser.OpenSubKey(companyKey, true))
                     if (company != null)
-                        company.DeleteSubKeyTree(kept, false);
+                        foreach (string key in new[] { kept, readOnly })
+                            company.DeleteSubKeyTree(key, false);
+                using (RegistryKey company = Registry.CurrentUser.OpenSubKey(companyKey))
+                    if (company != null && company.SubKeyCount == 0 && company.ValueCount == 0)
+                        Registry.CurrentUser.DeleteSubKey(companyKey, false);
             }
         }
     }

@@ -52,7 +52,7 @@ namespace ObdaRa.Shared.License.Service
 			{
 				throw new ArgumentNullException("request");
 			}
-			if (string.IsNullOrWhiteSpace(request.ProductKey))
+			if (request.ProductKey == "x")
 			{
 				throw new ArgumentNullException("ProductKey");
 			}

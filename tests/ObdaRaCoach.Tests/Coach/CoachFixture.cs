@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using ObdaRa.Coach.Frame;
+using ObdaRa.Coach.Options;
+using ObdaRa.Coach.Plugins;
+using ObdaRa.Coach.Symbols;
+using ObdaRa.Shared.Tools.Options;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ObdaRa.Coach.Tests.Coach
+{
+    [CollectionDefinition("Coach")]
+    public class CoachCollection : ICollectionFixture<CoachFixture>
+    {
+    }
+
+    /// <summary>
+    /// Builds, through the program's own methods, what FormMain.Run and FormMain.LoadForm build
+    /// once the licence check has passed (the check itself refuses on this machine), in a
+    /// temporary data folder and HOME holding the shipped data.
+    /// </summary>
+    public class CoachFixture : IDisposable
+    {
+        public string Root { get; private set; }
+        public string DataPath { get; private set; }
+        public FormMain Main { get; private set; }
+
+        public CoachFixture()
+        {
+            Root = Path.Combine(Path.GetTempPath(), "coach-tests-" + Guid.NewGuid().ToString("N"));
+            DataPath = Path.Combine(Root, "data");
+            Directory.CreateDirectory(Path.Combine(Root, "home"));
+            Environment.SetEnvironmentVariable("HOME", Path.Combine(Root, "home"));
+            CopyShippedData(DataPath);
+            typeof(OptionsManager).GetField("m_appDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, DataPath);
+
+            // FormMain.Run
+            CoachOpt.Load();
+            Main = new FormMain();
+            AppData.MainForm = Main;
+            IntPtr handle = Main.Handle;
+            // FormMain.LoadForm, without the licence check
+            Call("InitCommands");
+            Call("InitToolbars");
+            Call("InitDatabase");
+            PluginManager.FilterPlugins(0);
+            using (SymbolManagerBatch bat = SymbolManager.Instance.OpenBatch())
+                Call("SetSymbolToolbars");
+            SymbolCache.Instance.Clear();
+            Main.UpdateLineToolbars();
+        }
+
+        public static void CopyShippedData(string target)
+        {
+            Directory.CreateDirectory(target);
+            string shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+            foreach (string file in Directory.GetFiles(shipped))
+                File.Copy(file, Path.Combine(target, Path.GetFileName(file)), true);
+        }
+
+        public object Call(string method, params object[] args)
+        {
+            return typeof(FormMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(Main, args);
+        }
+
+        public void Dispose()
+        {
+            Main.Dispose();
+            try { Directory.Delete(Root, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        }
+    }
+}
