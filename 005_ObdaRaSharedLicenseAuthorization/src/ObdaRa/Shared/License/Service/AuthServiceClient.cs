@@ -52,7 +52,7 @@ namespace ObdaRa.Shared.License.Service
 			{
 				throw new ArgumentNullException("request");
 			}
-			if (request.ProductKey == "x")
+			if (string.IsNullOrWhiteSpace(request.ProductKey))
 			{
 				throw new ArgumentNullException("ProductKey");
 			}
