@@ -54,6 +54,17 @@ namespace ObdaRa.Coach.Tests.Coach
             Main.UpdateLineToolbars();
         }
 
+        /// <summary>
+        /// Reads the provider registration of this assembly's config before any test runs: under
+        /// Mono a web-service call made first (the SharePoint tests) leaves DbProviderFactories
+        /// with the machine's providers only.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void ReadProviderRegistration()
+        {
+            System.Data.Common.DbProviderFactories.GetFactoryClasses();
+        }
+
         public static void CopyShippedData(string target)
         {
             Directory.CreateDirectory(target);
@@ -72,5 +83,13 @@ namespace ObdaRa.Coach.Tests.Coach
             Main.Dispose();
             try { Directory.Delete(Root, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
         }
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    sealed class ModuleInitializerAttribute : Attribute
+    {
     }
 }

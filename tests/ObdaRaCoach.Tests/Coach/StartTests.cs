@@ -22,7 +22,6 @@ namespace ObdaRa.Coach.Tests.Coach
         {
             Assert.True(AppDatabase.Db.IsOpen());
             Assert.NotNull(AppData.CmdMgr);
-            System.Console.WriteLine("EXE " + Application.ExecutablePath);
         }
     }
 }
