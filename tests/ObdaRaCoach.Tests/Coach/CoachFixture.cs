@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Specialized;
+using System.Configuration;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -40,7 +42,7 @@ namespace ObdaRa.Coach.Tests.Coach
 
             // FormMain.Run
             CoachOpt.Load();
-            Main = new FormMain();
+            Main = new FormMainBehindTheCheck();
             AppData.MainForm = Main;
             IntPtr handle = Main.Handle;
             // FormMain.LoadForm, without the licence check
@@ -52,6 +54,17 @@ namespace ObdaRa.Coach.Tests.Coach
                 Call("SetSymbolToolbars");
             SymbolCache.Instance.Clear();
             Main.UpdateLineToolbars();
+            // Shown, so that its document windows become active as in the program.
+            Main.Show();
+            Application.DoEvents();
+        }
+
+        /// <summary>The main window whose OnLoad (LoadForm with the licence check) is left out.</summary>
+        class FormMainBehindTheCheck : FormMain
+        {
+            protected override void OnLoad(EventArgs e)
+            {
+            }
         }
 
         /// <summary>
@@ -63,6 +76,32 @@ namespace ObdaRa.Coach.Tests.Coach
         internal static void ReadProviderRegistration()
         {
             System.Data.Common.DbProviderFactories.GetFactoryClasses();
+        }
+
+        /// <summary>
+        /// PluginManager searches the folder of the running exe (the testhost's), its plugins
+        /// folder and the PluginPath settings, once, when first used: the example plug-in, copied
+        /// into the plugins folder of this assembly's output, is named as PluginPath1 before that.
+        /// Mono builds the AppSettings collection anew from its kept section on each read, .NET
+        /// keeps the collection: either is made writable by reflection.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void UseExamplePlugin()
+        {
+            string plugins = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "plugins");
+            FieldInfo monoSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            if (monoSystem != null)
+            {
+                object system = monoSystem.GetValue(null);
+                Configuration config = (Configuration)system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system);
+                config.AppSettings.Settings.Add("PluginPath1", plugins);
+                return;
+            }
+            NameValueCollection settings = ConfigurationManager.AppSettings;
+            PropertyInfo readOnly = typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+            readOnly.SetValue(settings, false);
+            settings["PluginPath1"] = plugins;
+            readOnly.SetValue(settings, true);
         }
 
         public static void CopyShippedData(string target)
