@@ -3,7 +3,8 @@
  * are sized from the library, and each is registered with the command manager under the line tool
  * with its line as payload, then unregistered when it is disposed. Preview mode keeps the strip's
  * image size and skips registration. Each picture is made by fitting the line into the button area
- * and recording its drawing into an EMF+ metafile.
+ * and drawing it into a bitmap (a metafile picture can't be greyed out for a disabled strip under
+ * Mono's GDI+, so painting the strip while a modal window disables it would fail).
  */
 using System;
 using System.Drawing;
@@ -84,7 +85,7 @@ namespace ObdaRa.Coach.Line {
 					button.Text = line.Name;
 					button.AutoSize = false;
 					button.Size = buttonSize;
-					Image image = GenerateLineMetafile(line, imageSize);
+					Image image = GenerateLineBitmap(line, imageSize);
 					// If no picture is produced, the button falls back to showing the line's name
 					// as text.
 					if (image != null) {

@@ -587,7 +587,15 @@ namespace ObdaRa.Shared.Tools.Utils
                 if( result )
                 {
                     int d;
-                    result = InternetGetConnectedState( out d, 0 );
+                    try
+                    {
+                        result = InternetGetConnectedState( out d, 0 );
+                    }
+                    catch( DllNotFoundException )
+                    {
+                        // Without wininet (outside Windows) the connection cannot be confirmed.
+                        result = false;
+                    }
                 }
 
                 return result;
