@@ -4,6 +4,8 @@
  * "document" elements below it), and beside it one <id>.uca file per document with its preview
  * (<id>.png) and PDF (<id>.pdf) if the program made them. The program lists the tree, opens a
  * document's .uca, and saves new documents, folders, names, moves and deletions through it.
+ * Like the program's licensed document store, it is listed only with a licence that holds the
+ * SharePoint feature bit (0x1000) (job P1).
  */
 using System;
 using System.Collections.Generic;
@@ -41,7 +43,7 @@ namespace ObdaRa.Coach.ExamplePlugin
     }
 
     [Export(typeof(ICAPlugin))]
-    [PluginMetaDescription(0, true, PluginType.FileSource)]
+    [PluginMetaDescription(0x1000, true, PluginType.FileSource)]
     public class FolderStorePlugin : ExamplePluginBase<FolderStoreSettings>, ICAFileSourcePlugin
     {
         private XmlDocument index;

@@ -3,9 +3,9 @@
    * by a zoom factor, converts twips and graphics units, and decides when to hide decorations at
    * small zoom. FromGraphics, FromView and FromActiveView all hand out one shared DrawMetrics.
    * Each call rebinds that instance to the newest Graphics, so every holder sees that Graphics
-   * from then on. The instance conversions go through m_graphics.TransformPoints. The scaling
-   * helpers only multiply or divide by the zoom they are given. The static ConvertUnit methods
-   * need no Graphics, because they pass every value through inches.
+   * from then on. The instance conversions go through the world transform of m_graphics. The
+   * scaling helpers only multiply or divide by the zoom they are given. The static ConvertUnit
+   * methods need no Graphics, because they pass every value through inches.
    */
   using System;
 using System.Drawing;
@@ -233,6 +233,36 @@ namespace ObdaRa.Coach.Drawing
       }
     }
     /// <summary>
+    /// Maps points between the world and device space of m_graphics. Under Mono the Graphics'
+    /// own TransformPoints leaves the points as they are (libgdiplus does not implement it), so
+    /// there the world transform is applied directly.
+    /// </summary>
+    private void TransformPoints(CoordinateSpace destSpace, CoordinateSpace srcSpace, PointF[] pts)
+    {
+      if (!Utils.Helpers.IsMono)
+        m_graphics.TransformPoints(destSpace, srcSpace, pts);
+      else using (Matrix matrix = GetWorldTransform(destSpace))
+        matrix.TransformPoints(pts);
+    }
+
+    private void TransformPoints(CoordinateSpace destSpace, CoordinateSpace srcSpace, Point[] pts)
+    {
+      if (!Utils.Helpers.IsMono)
+        m_graphics.TransformPoints(destSpace, srcSpace, pts);
+      else using (Matrix matrix = GetWorldTransform(destSpace))
+        matrix.TransformPoints(pts);
+    }
+
+    /// <summary>The world transform of m_graphics, inverted when it maps to the world.</summary>
+    private Matrix GetWorldTransform(CoordinateSpace destSpace)
+    {
+      Matrix matrix = m_graphics.Transform;
+      if (destSpace == CoordinateSpace.World)
+        matrix.Invert();
+      return matrix;
+    }
+
+    /// <summary>
     /// Umrechung Float Werte zu World Koordinaten
     /// </summary>
     /// <param name="fValue"></param>
@@ -306,7 +336,7 @@ namespace ObdaRa.Coach.Drawing
       pt[0]=point;
       // The first argument of TransformPoints is the destination space, so this maps device to
       // world. The World2Device methods swap the two arguments.
-      m_graphics.TransformPoints(CoordinateSpace.World,CoordinateSpace.Device,pt);
+      TransformPoints(CoordinateSpace.World,CoordinateSpace.Device,pt);
       return pt[0];
     }
     /// <summary>
@@ -318,7 +348,7 @@ namespace ObdaRa.Coach.Drawing
     {
       Point[] pt =new Point[1];
       pt[0]=point;
-      m_graphics.TransformPoints(CoordinateSpace.Device,CoordinateSpace.World,pt);
+      TransformPoints(CoordinateSpace.Device,CoordinateSpace.World,pt);
       return pt[0];
     }
     /// <summary>
@@ -330,7 +360,7 @@ namespace ObdaRa.Coach.Drawing
     {
       PointF[] pt =new PointF[1];
       pt[0]=point;
-      m_graphics.TransformPoints(CoordinateSpace.World,CoordinateSpace.Device,pt);
+      TransformPoints(CoordinateSpace.World,CoordinateSpace.Device,pt);
       return pt[0];
     }
     /// <summary>
@@ -342,7 +372,7 @@ namespace ObdaRa.Coach.Drawing
     {
       PointF[] pt =new PointF[1];
       pt[0]=point;
-      m_graphics.TransformPoints(CoordinateSpace.Device,CoordinateSpace.World,pt);
+      TransformPoints(CoordinateSpace.Device,CoordinateSpace.World,pt);
       return pt[0];
     }
     /// <summary>
@@ -355,7 +385,7 @@ namespace ObdaRa.Coach.Drawing
       Point[] pt =new Point[2];
       pt[0]=new Point(rect.Left,rect.Top);
       pt[1]=new Point(rect.Right,rect.Bottom);
-      m_graphics.TransformPoints(CoordinateSpace.World,CoordinateSpace.Device,pt);
+      TransformPoints(CoordinateSpace.World,CoordinateSpace.Device,pt);
       // Only the top-left and bottom-right corners are transformed, and the width and height are
       // rebuilt from their difference. Under a mirroring transform they come out negative, and
       // under a rotation the result is not a bounding box.
@@ -371,7 +401,7 @@ namespace ObdaRa.Coach.Drawing
       PointF [] pt = new PointF[2];
       pt[0] = new PointF(rect.Left,rect.Top);
       pt[1] = new PointF(rect.Right,rect.Bottom);
-      m_graphics.TransformPoints(CoordinateSpace.Device,CoordinateSpace.World,pt);
+      TransformPoints(CoordinateSpace.Device,CoordinateSpace.World,pt);
 
       // Uses the same two-corner method as the integer rectangle version, kept in floats.
       return new RectangleF(pt[0].X,pt[0].Y,pt[1].X-pt[0].X,pt[1].Y-pt[0].Y) ;
@@ -386,7 +416,7 @@ namespace ObdaRa.Coach.Drawing
       PointF [] pt = new PointF[2];
       pt[0] = new PointF(rect.Left,rect.Top);
       pt[1] = new PointF(rect.Right,rect.Bottom);
-      m_graphics.TransformPoints(CoordinateSpace.World,CoordinateSpace.Device,pt);
+      TransformPoints(CoordinateSpace.World,CoordinateSpace.Device,pt);
       return new RectangleF(pt[0].X,pt[0].Y,pt[1].X-pt[0].X,pt[1].Y-pt[0].Y) ;
     }
     /// <summary>
@@ -399,7 +429,7 @@ namespace ObdaRa.Coach.Drawing
       Point[] pt = new Point[2];
       pt[0] = new Point(rect.Left,rect.Top);
       pt[1] = new Point(rect.Right,rect.Bottom);
-     m_graphics.TransformPoints(CoordinateSpace.Device,CoordinateSpace.World,pt);
+     TransformPoints(CoordinateSpace.Device,CoordinateSpace.World,pt);
      return new  Rectangle(pt[0].X,pt[0].Y,pt[1].X-pt[0].X,pt[1].Y-pt[0].Y);
     }
     #endregion
@@ -463,7 +493,7 @@ namespace ObdaRa.Coach.Drawing
       // Y stays 0 from the new array, and only X is read back after the device-to-world mapping,
       // so translation is included as in Device2World.
       pt[0].X = Twips2Pixel(fValue);
-      m_graphics.TransformPoints(CoordinateSpace.World,CoordinateSpace.Device,pt);
+      TransformPoints(CoordinateSpace.World,CoordinateSpace.Device,pt);
       return pt[0].X ;
     }
 

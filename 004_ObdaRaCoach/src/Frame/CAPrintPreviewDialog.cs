@@ -16,14 +16,18 @@ namespace ObdaRa.Coach.Frame
         public CAPrintPreviewDialog(PrintDocument doc)
         {
             // Finds the built-in toolbar and button by their control names; the new button copies
-            // the old one's text, image and name.
+            // the old one's text, image and name. Mono's dialog has no such toolbar (it keeps its
+            // own print button).
             ToolStrip ts = this.Controls["ToolStrip1"] as ToolStrip;
-            ToolStripItem printButton = ts.Items["PrintToolStripButton"];
-            ToolStripButton b = new ToolStripButton(printButton.Text,
-                printButton.Image, new System.EventHandler(this.OnPrintClick), printButton.Name);
+            if (ts != null)
+            {
+                ToolStripItem printButton = ts.Items["PrintToolStripButton"];
+                ToolStripButton b = new ToolStripButton(printButton.Text,
+                    printButton.Image, new System.EventHandler(this.OnPrintClick), printButton.Name);
 
-            ts.Items.Remove(printButton);
-            ts.Items.Insert(0, b);
+                ts.Items.Remove(printButton);
+                ts.Items.Insert(0, b);
+            }
 
             Document = doc;
             this.Text = this.Text + " - " + doc.DocumentName;

@@ -226,8 +226,8 @@ namespace ObdaRa.Coach.Frame
                                new CmdUpdateUIHandler(CmdUpdateUIHasSelectionSingle));
             cmdMgr.RegisterCmd(CmdId.EditLineDeletePoint, new CmdHandler(CmdEditLineDeletePoint),
                                new CmdUpdateUIHandler(CmdUpdateUIHasSelectionSingle));
-            // Merge uses the general selection check, but the handler requires the primary
-            // selection to be a line.
+            // Merge uses the general selection check, but the handler requires a line among the
+            // selected items.
             cmdMgr.RegisterCmd(CmdId.EditLineMergeLine, new CmdHandler(CmdEditLineMergeLine),
                                new CmdUpdateUIHandler(CmdUpdateUIHasSelection));
             cmdMgr.RegisterCmd(CmdId.EditLineToggleCurve, new CmdHandler(CmdEditLineToggleCurve),
@@ -2220,18 +2220,19 @@ namespace ObdaRa.Coach.Frame
         // Merge all selected lines into one
         private void CmdEditLineMergeLine()
         {
-            // Requires the primary selection to be a line. Every selected item's line is then
-            // appended as a child line of a new Line and removed from its parent, and one new item
-            // holding the result is added to the root and its area repainted.
-            Graph.GraphItemLine itemLine = GetSelection() as Graph.GraphItemLine;
-            if (itemLine != null)
+            // Requires a line among the selected items (several selected items stand in a
+            // selection net). Every selected line is then appended as a child line of a new Line
+            // and removed from its parent, and one new item holding the result is added to the
+            // root and its area repainted.
+            GraphView view = AppData.ViewAct;
+            if (view != null)
             {
-                GraphView view = AppData.ViewAct;
-                if (view != null)
+                if (view.GetSelectedItems.Exists(item => item is Graph.GraphItemLine))
                 {
                     Line.Line lineResult = new Line.Line();
-                    foreach (Graph.GraphItemLine lineItem in view.GetSelectedItems)
+                    foreach (Graph.GraphItem item in view.GetSelectedItems)
                     {
+                        Graph.GraphItemLine lineItem = item as Graph.GraphItemLine;
                         if (lineItem != null)
                         {
                             lineResult.AddChildLine(lineItem.GraphLine);

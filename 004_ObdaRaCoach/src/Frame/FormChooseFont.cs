@@ -347,7 +347,7 @@ namespace ObdaRa.Coach.Frame
 			{
 				TreeNode t = new TreeNode();
 				t.Tag = FontStyle.Underline;
-				t.Text = "Unterlinde";
+				t.Text = "Underline";
 				t.Checked = ((m_testStyle & FontStyle.Underline) == FontStyle.Underline);
 				treeViewStyle.Nodes.Add(t);
 			}

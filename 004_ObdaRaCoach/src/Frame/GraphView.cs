@@ -1017,8 +1017,8 @@ namespace ObdaRa.Coach.Frame
         public Image CreatePrintImage( Rectangle pageRect, IEnumerable<GraphItem> printItems, PointF dpi, DrawTarget target )
         {
             // Only exports with a transparent item anywhere in the tree fall back to a bitmap;
-            // printing always uses a metafile.
-            if ( target == DrawTarget.Export && !CanExportItemsAsMetafile( printItems ) )
+            // printing uses a metafile, except on Mono, whose GDI+ records nothing into one.
+            if ( ( target == DrawTarget.Export && !CanExportItemsAsMetafile( printItems ) ) || Utils.Helpers.IsMono )
             {
                 return CreatePrintImageBitmap( pageRect, printItems, dpi, target );
             }

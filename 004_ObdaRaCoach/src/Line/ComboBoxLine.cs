@@ -1,9 +1,9 @@
 /*
  * An owner-drawn combo box that fills itself with sample Line objects that differ in one property
  * (style, width, start marker or end marker) and draws each through ComboBoxLineItem. The list is
- * rebuilt whenever Typ or AllowCommons changes, but only once the window handle exists, so
- * OnHandleCreated performs the first fill. With AllowCommons a plain string sits at index 0 and is
- * drawn as text. SelectItem matches a given line against the items by the property the box shows.
+ * rebuilt whenever Typ or AllowCommons changes; OnHandleCreated fills a list still empty then. With
+ * AllowCommons a plain string sits at index 0 and is drawn as text. SelectItem matches a given line
+ * against the items by the property the box shows.
  */
 using System;
 using System.Windows.Forms;
@@ -104,15 +104,16 @@ namespace ObdaRa.Coach.Line
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
-            InitComboBox();
+            if (Items.Count == 0)
+                InitComboBox();
         }
 
 
 	    void InitComboBox()
 	    {
-            // Before the handle exists, setting Typ or AllowCommons only stores the value; the
-            // fill happens in OnHandleCreated.
-            if (DesignMode || !IsHandleCreated)
+            // The list is filled before the handle exists too, so that a selection made then (a
+            // properties page loads its values before it is shown) finds its item.
+            if (DesignMode)
             {
                 return;
             }

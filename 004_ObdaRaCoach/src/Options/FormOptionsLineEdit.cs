@@ -483,9 +483,6 @@ namespace ObdaRa.Coach.Options
                         tabPage1.Controls.Add(groupBox3);
                         tabPage1.Controls.Add(groupBox2);
                         resources.ApplyResources(tabPage1, "tabPage1");
-                        errorProvider1.SetError(tabPage1, resources.GetString("tabPage1.Error"));
-                        errorProvider1.SetIconAlignment(tabPage1, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("tabPage1.IconAlignment"))));
-                        errorProvider1.SetIconPadding(tabPage1, ((int)(resources.GetObject("tabPage1.IconPadding"))));
                         tabPage1.Name = "tabPage1";
                         tabPage1.UseVisualStyleBackColor = true;
                         // 
@@ -495,9 +492,6 @@ namespace ObdaRa.Coach.Options
                         tabPage2.Controls.Add(label8);
                         tabPage2.Controls.Add(richTextBox1);
                         resources.ApplyResources(tabPage2, "tabPage2");
-                        errorProvider1.SetError(tabPage2, resources.GetString("tabPage2.Error"));
-                        errorProvider1.SetIconAlignment(tabPage2, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("tabPage2.IconAlignment"))));
-                        errorProvider1.SetIconPadding(tabPage2, ((int)(resources.GetObject("tabPage2.IconPadding"))));
                         tabPage2.Name = "tabPage2";
                         tabPage2.UseVisualStyleBackColor = true;
                         // 

@@ -838,10 +838,7 @@ namespace ObdaRa.Coach.Options
 			this.tabPageSize.Controls.Add(this.numericUpDownWidth);
 			this.tabPageSize.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("tabPageSize.Dock")));
 			this.tabPageSize.Enabled = ((bool)(resources.GetObject("tabPageSize.Enabled")));
-			this.errorProvider1.SetError(this.tabPageSize, resources.GetString("tabPageSize.Error"));
 			this.tabPageSize.Font = ((System.Drawing.Font)(resources.GetObject("tabPageSize.Font")));
-			this.errorProvider1.SetIconAlignment(this.tabPageSize, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("tabPageSize.IconAlignment"))));
-			this.errorProvider1.SetIconPadding(this.tabPageSize, ((int)(resources.GetObject("tabPageSize.IconPadding"))));
 			this.tabPageSize.ImageIndex = ((int)(resources.GetObject("tabPageSize.ImageIndex")));
 			this.tabPageSize.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("tabPageSize.ImeMode")));
 			this.tabPageSize.Location = ((System.Drawing.Point)(resources.GetObject("tabPageSize.Location")));
@@ -866,10 +863,7 @@ namespace ObdaRa.Coach.Options
 			this.tabPageRotation.Controls.Add(this.angleChooserControl);
 			this.tabPageRotation.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("tabPageRotation.Dock")));
 			this.tabPageRotation.Enabled = ((bool)(resources.GetObject("tabPageRotation.Enabled")));
-			this.errorProvider1.SetError(this.tabPageRotation, resources.GetString("tabPageRotation.Error"));
 			this.tabPageRotation.Font = ((System.Drawing.Font)(resources.GetObject("tabPageRotation.Font")));
-			this.errorProvider1.SetIconAlignment(this.tabPageRotation, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("tabPageRotation.IconAlignment"))));
-			this.errorProvider1.SetIconPadding(this.tabPageRotation, ((int)(resources.GetObject("tabPageRotation.IconPadding"))));
 			this.tabPageRotation.ImageIndex = ((int)(resources.GetObject("tabPageRotation.ImageIndex")));
 			this.tabPageRotation.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("tabPageRotation.ImeMode")));
 			this.tabPageRotation.Location = ((System.Drawing.Point)(resources.GetObject("tabPageRotation.Location")));
@@ -895,10 +889,7 @@ namespace ObdaRa.Coach.Options
 			this.tabPageFlip.Controls.Add(this.checkBoxFlipVert);
 			this.tabPageFlip.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("tabPageFlip.Dock")));
 			this.tabPageFlip.Enabled = ((bool)(resources.GetObject("tabPageFlip.Enabled")));
-			this.errorProvider1.SetError(this.tabPageFlip, resources.GetString("tabPageFlip.Error"));
 			this.tabPageFlip.Font = ((System.Drawing.Font)(resources.GetObject("tabPageFlip.Font")));
-			this.errorProvider1.SetIconAlignment(this.tabPageFlip, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("tabPageFlip.IconAlignment"))));
-			this.errorProvider1.SetIconPadding(this.tabPageFlip, ((int)(resources.GetObject("tabPageFlip.IconPadding"))));
 			this.tabPageFlip.ImageIndex = ((int)(resources.GetObject("tabPageFlip.ImageIndex")));
 			this.tabPageFlip.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("tabPageFlip.ImeMode")));
 			this.tabPageFlip.Location = ((System.Drawing.Point)(resources.GetObject("tabPageFlip.Location")));
@@ -983,10 +974,7 @@ namespace ObdaRa.Coach.Options
 			this.tabPageReplaceColors.Controls.Add(this.colorSubstitutionControl);
 			this.tabPageReplaceColors.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("tabPageReplaceColors.Dock")));
 			this.tabPageReplaceColors.Enabled = ((bool)(resources.GetObject("tabPageReplaceColors.Enabled")));
-			this.errorProvider1.SetError(this.tabPageReplaceColors, resources.GetString("tabPageReplaceColors.Error"));
 			this.tabPageReplaceColors.Font = ((System.Drawing.Font)(resources.GetObject("tabPageReplaceColors.Font")));
-			this.errorProvider1.SetIconAlignment(this.tabPageReplaceColors, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("tabPageReplaceColors.IconAlignment"))));
-			this.errorProvider1.SetIconPadding(this.tabPageReplaceColors, ((int)(resources.GetObject("tabPageReplaceColors.IconPadding"))));
 			this.tabPageReplaceColors.ImageIndex = ((int)(resources.GetObject("tabPageReplaceColors.ImageIndex")));
 			this.tabPageReplaceColors.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("tabPageReplaceColors.ImeMode")));
 			this.tabPageReplaceColors.Location = ((System.Drawing.Point)(resources.GetObject("tabPageReplaceColors.Location")));

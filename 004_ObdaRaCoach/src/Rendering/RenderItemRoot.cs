@@ -57,10 +57,10 @@ namespace ObdaRa.Coach.Rendering
             XmlElement xel= writer.CreateElement ("html");
             // must look that is the same html like google chrome saves
             xel.SetAttribute ("xmlns", "http://www.w3.org/1999/xhtml");
-            // The extra namespace attribute is added only when the inherited category namespace is
-            // non-empty; an empty string leaves the root with just the XHTML namespace.
-            if (itemCategoryNamespace.Length > 0)
-                xel.SetAttribute ("xmlns:", itemCategoryNamespace);
+            // The category namespace is declared only for a category prefix; without one the
+            // root keeps just the XHTML namespace, as the category elements use none.
+            if (itemCategoryNamespacePrefix.Length > 0)
+                xel.SetAttribute ("xmlns:" + itemCategoryNamespacePrefix, itemCategoryNamespace);
             writer.AppendChild (xel);
 
             XmlElement xelHead= writer.CreateElement ("head");

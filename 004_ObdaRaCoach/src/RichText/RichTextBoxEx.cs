@@ -477,6 +477,10 @@ namespace ObdaRa.Coach.RichText
 			
 			// Drawing changes the control's own Size to the device size of the target.
 			this.Size = rectPosDevice.Size;
+
+			if( Utils.Helpers.IsMono ) {
+				return RenderRangeMono( g, rectPosWorld, rectPosDevice );
+			}
 			
 			// The layout and page rectangles both come from passing a world-sized rectangle at 0,0
 			// through Device2Twips, since EM_FORMATRANGE takes rectangles in twips.
@@ -577,6 +581,27 @@ namespace ObdaRa.Coach.RichText
 		}
 
 		/// <summary>
+		/// Mono's RichTextBox answers none of the rich edit messages, so there the formatting goes
+		/// through SelectionFont and the text is drawn by the control itself.
+		/// The control lays out its text at the world size and draws it into a bitmap, which is
+		/// scaled onto the device rectangle with the background left out. Returns whether the last
+		/// character starts inside the rectangle.
+		/// </summary>
+		private bool RenderRangeMono( Graphics g, Rectangle rectPosWorld, Rectangle rectPosDevice ) {
+			this.Size = new Size( Math.Max( 1, rectPosWorld.Width ), Math.Max( 1, rectPosWorld.Height ) );
+			using( Bitmap bitmap = new Bitmap( this.Width, this.Height ) ) {
+				DrawToBitmap( bitmap, new Rectangle( 0, 0, this.Width, this.Height ) );
+				bitmap.MakeTransparent( this.BackColor );
+
+				System.Drawing.Drawing2D.GraphicsState state = g.Save( );
+				g.ResetTransform( );
+				g.DrawImage( bitmap, rectPosDevice );
+				g.Restore( state );
+			}
+			return ( GetPositionFromCharIndex( Math.Max( 0, this.TextLength - 1 ) ).Y < this.Height );
+		}
+
+		/// <summary>
 		/// Draws the whole text, since 0 to -1 covers every character.
 		/// </summary>
 		public bool RenderRange( Graphics graphics, Rectangle rectPos ) {
@@ -649,6 +674,11 @@ namespace ObdaRa.Coach.RichText
 		/// selection and its effect bit is on.
 		/// </summary>
 		private bool GetSelectionStyle( uint dwMaskMember, uint dwEffectsMember ) {
+			if( Utils.Helpers.IsMono ) {
+				Font font = SelectionFont;
+				return ( font != null && ( font.Style & GetFontStyle( dwMaskMember ) ) != 0 );
+			}
+
 			CHARFORMAT2 format = new CHARFORMAT2();
 			format.cbSize = Marshal.SizeOf( format );
 
@@ -668,6 +698,17 @@ namespace ObdaRa.Coach.RichText
 		/// mask 0x1 with effects 0x1, and bold off sends mask 0x1 with effects 0.
 		/// </summary>
 		private void SetSelectionStyle( uint dwMask, uint dwEffects, bool setValue ) {
+			if( Utils.Helpers.IsMono ) {
+				Font font = SelectionFont;
+				if( font != null ) {
+					FontStyle style = GetFontStyle( dwMask );
+					SelectionFont = new Font( font, setValue ? ( font.Style | style ) : ( font.Style & ~style ) );
+					// As the native control does, a format change counts as a modification.
+					Modified = true;
+				}
+				return;
+			}
+
 			CHARFORMAT2 format = new CHARFORMAT2();
 
 			format.cbSize = Marshal.SizeOf( format );
@@ -680,6 +721,19 @@ namespace ObdaRa.Coach.RichText
 			}
 
 			SendMessage( new HandleRef(this, this.Handle), EM_SETCHARFORMAT, SCF_SELECTION, ref format );
+		}
+
+		/// <summary>
+		/// The font style that stands for a CFM_ mask bit on Mono.
+		/// </summary>
+		private static FontStyle GetFontStyle( uint dwMask ) {
+			switch( dwMask ) {
+				case CFM_BOLD:      return FontStyle.Bold;
+				case CFM_ITALIC:    return FontStyle.Italic;
+				case CFM_UNDERLINE: return FontStyle.Underline;
+				case CFM_STRIKEOUT: return FontStyle.Strikeout;
+			}
+			return FontStyle.Regular;
 		}
 		
 		protected override void OnContentsResized( ContentsResizedEventArgs e ) {

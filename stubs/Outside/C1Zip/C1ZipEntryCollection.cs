@@ -80,7 +80,7 @@ namespace C1.C1Zip
         public void Remove(string[] entryNames)
         {
             foreach( string entryName in entryNames )
-                owner.Zip.RemoveEntry(C1ZipFile.NormalizeName(entryName));
+                owner.RemoveEntry(C1ZipFile.NormalizeName(entryName));
             owner.Changed();
         }
 

@@ -3,10 +3,11 @@
  * here serves: the members the program calls (symbol packages, exchange files, the zipped web
  * page and the animation package), handed on to DotNetZip (Ionic.Zip).
  * Every change is written to the archive file at once, except between OpenBatch and the last
- * CloseBatch, which write it once. Password applies to the entries written and read after it is
- * set.
+ * CloseBatch, which write it once; an entry written in a batch reads back its data before that.
+ * Password applies to the entries written and read after it is set.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -21,6 +22,9 @@ namespace C1.C1Zip
         private C1ZipEntryCollection entries;
         private int batchLevel;
         private bool modified;
+        // Data of the entries written since the archive file was last written: DotNetZip extracts
+        // only what is in the file.
+        private Dictionary<string, byte[]> pending = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 
         public C1ZipFile()
         {
@@ -106,6 +110,7 @@ namespace C1.C1Zip
         internal void WriteEntry(string entryName, byte[] data, bool compress, DateTime date)
         {
             ZipEntry entry = Zip.UpdateEntry(NormalizeName(entryName), data);
+            pending[entry.FileName] = data;
             entry.CompressionLevel = compress ? GetZlibLevel(CompressionLevel) : Ionic.Zlib.CompressionLevel.None;
             if( !String.IsNullOrEmpty(Password) ) {
                 entry.Encryption = EncryptionAlgorithm.PkzipWeak;
@@ -115,9 +120,18 @@ namespace C1.C1Zip
             Changed();
         }
 
+        internal void RemoveEntry(string entryName)
+        {
+            Zip.RemoveEntry(entryName);
+            pending.Remove(entryName);
+        }
+
         /// <summary>Reads the whole entry, decrypting it with Password if it is encrypted.</summary>
         internal byte[] ReadEntry(ZipEntry entry)
         {
+            byte[] data;
+            if( pending.TryGetValue(entry.FileName, out data) )
+                return (byte[])data.Clone();
             using( MemoryStream memStream = new MemoryStream() ) {
                 if( entry.UsesEncryption )
                     entry.ExtractWithPassword(memStream, Password);
@@ -152,6 +166,7 @@ namespace C1.C1Zip
             // file.
             zip.Comment = zip.Comment;
             zip.Save();
+            pending.Clear();
             zip.Dispose();
             zip = ReadZip(fileName);
             modified = false;

@@ -83,7 +83,8 @@ namespace ObdaRa.Coach.Tests.Coach
         /// folder and the PluginPath settings, once, when first used: the example plug-in, copied
         /// into the plugins folder of this assembly's output, is named as PluginPath1 before that.
         /// Mono builds the AppSettings collection anew from its kept section on each read, .NET
-        /// keeps the collection: either is made writable by reflection.
+        /// keeps the collection: either is made writable by reflection. PluginManager is then
+        /// started at once, as a web-service call later in the run makes Mono read the file anew.
         /// </summary>
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void UseExamplePlugin()
@@ -95,6 +96,7 @@ namespace ObdaRa.Coach.Tests.Coach
                 object system = monoSystem.GetValue(null);
                 Configuration config = (Configuration)system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system);
                 config.AppSettings.Settings.Add("PluginPath1", plugins);
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PluginManager).TypeHandle);
                 return;
             }
             NameValueCollection settings = ConfigurationManager.AppSettings;

@@ -250,31 +250,23 @@ namespace ObdaRa.Coach.Tests.Coach
             return null;
         }
     
-        // B9: page setup needs a printer, which this machine lacks: the program says so and leaves
-        // the document alone. The format a page setup sets (landscape, margins) is saved with the
-        // document.
+        // B9: the format chosen in page setup (landscape) is saved with the document.
         [Fact]
         public void PageSetupFormatIsSavedWithTheDocument()
         {
             DocNode node = StoreDoc(DocTree.Tree.FolderContents, "B9 drill", DocNodeType.DocExercise, 1);
             Document doc = AppData.DocMgr.OpenDoc(node).Doc;
-            Assert.Empty(Dialogs.Answer(() => Invoke(CmdId.FilePageSetup), Dialogs.Close(DialogResult.OK)));
-            Assert.False(doc.Modified);
-
-            // What SetDocPageSettingsFromPrintDoc sets from the dialog's result.
-            DocPageSettings format = doc.PageSettings;
-            format.Landscape = true;
-            format.MarginLeft = 40;
-            format.MarginRight = 50;
-            format.MarginTop = 60;
-            format.MarginBottom = 70;
-            Assert.True(doc.Modified);
+            Assert.Empty(Dialogs.Answer(() => Invoke(CmdId.FilePageSetup), form =>
+            {
+                List<Control> controls = BoardHelper.AllControls(form).ToList();
+                controls.OfType<RadioButton>().Single(r => r.Text.Replace("&", "") == "Landscape").Checked = true;
+                controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+            }));
+            Assert.True(doc.PageSettings.Landscape);
             Invoke(CmdId.FileSave);
             Dialogs.Answer(() => Invoke(CmdId.FileClose));
 
-            DocPageSettings stored = new DocPageSettings(StoredNodes().Single(n => n.Name == "B9 drill"));
-            Assert.True(stored.Landscape);
-            Assert.Equal(new[] { 40, 50, 60, 70 }, new[] { stored.MarginLeft, stored.MarginRight, stored.MarginTop, stored.MarginBottom });
+            Assert.True(new DocPageSettings(StoredNodes().Single(n => n.Name == "B9 drill")).Landscape);
         }
     }
 }

@@ -1,0 +1,121 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ObdaRa.Coach.Animation;
+using ObdaRa.Coach.Drawing;
+using ObdaRa.Coach.Frame;
+using ObdaRa.Coach.Graph;
+using Xunit;
+
+namespace ObdaRa.Coach.Tests.Coach
+{
+    /// <summary>Animation: jobs G1 to G4.</summary>
+    [Collection("Coach")]
+    public class AnimationTests : IDisposable
+    {
+        readonly GraphView view;
+        readonly GraphItemSymbol symbol;
+        readonly AnimationSequence sequence;
+
+        /// <summary>G1: the animation tool turns a drag of a symbol into a motion path.</summary>
+        public AnimationTests(CoachFixture fixture)
+        {
+            view = BoardHelper.NewBoard();
+            symbol = BoardHelper.PlaceSymbol(new Point(100, 100));
+            AppData.CmdMgr.InvokeCommand(CmdId.IDTool_Animation);
+            // The first path opens its line's properties.
+            Assert.Empty(Dialogs.Answer(() => BoardHelper.Drag(new Point(100, 100), new Point(300, 200)),
+                form => BoardHelper.Press(form, "buttonOK")));
+            sequence = symbol.Animation == null ? null : symbol.Animation.Sequences.FirstOrDefault();
+        }
+
+        public void Dispose()
+        {
+            if (AnimationPreview.HasInstance)
+                AnimationPreview.GetInstance(null).Close();
+            BoardHelper.CloseBoard();
+        }
+
+        static ToolStripItem TimelineButton(string name)
+        {
+            return BoardHelper.AllControls(FormTimeline.Instance).OfType<ToolStrip>()
+                .SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Name == name);
+        }
+
+        static void Mouse(Control control, string handler, Point point)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0) });
+        }
+
+        // G1: the document has an animation; the symbol moves along a new path line.
+        [Fact]
+        public void AnimationToolMakesAPathAndASequence()
+        {
+            Assert.NotNull(view.Doc.Animation);
+            Assert.NotNull(sequence);
+            GraphItemLine path = sequence.AnimationPath;
+            Assert.Contains(path, view.Doc.RootItem.Children);
+            Assert.Equal(DrawMetrics.FromView(view).Device2World(new Point(300, 200)), path.GraphLine.Coord.LastPoint);
+            Assert.True(FormTimeline.Instance.Visible);
+        }
+
+        // G2: dragging the right end of the sequence's bar on the timeline lengthens it.
+        [Fact]
+        public void DraggingTheTimelineBarLengthensTheSequence()
+        {
+            int stop = sequence.StopFrame;
+            TimelineCtrl timeline = BoardHelper.AllControls(FormTimeline.Instance).OfType<TimelineCtrl>().First();
+            Control tracks = (Control)BoardHelper.Field(timeline, "pnlTracks");
+            TimelineItem bar = ((Timeline)BoardHelper.Field(timeline, "timeline")).GetTrack(0)[0];
+            Rectangle rect = (Rectangle)typeof(TimelineCtrl).GetMethod("GetItemRect", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(TimelineItem) }, null).Invoke(timeline, new object[] { bar });
+            Point end = new Point(rect.Right - 1, rect.Y + rect.Height / 2);
+            Mouse(tracks, "OnMouseDown", end);
+            Mouse(tracks, "OnMouseMove", end + new Size(30, 0));
+            Mouse(tracks, "OnMouseMove", end + new Size(60, 0));
+            Mouse(tracks, "OnMouseUp", end + new Size(60, 0));
+            Assert.True(sequence.StopFrame > stop);
+        }
+
+        // G3: the viewport tool drags a corner of the viewport.
+        [Fact]
+        public void ViewportToolResizesTheViewport()
+        {
+            ((ToolStripButton)TimelineButton("tspViewPort")).PerformClick();
+            Assert.IsType<DrawToolViewPort>(DrawToolManager.Tool);
+            Application.DoEvents();
+            Rectangle viewport = view.Doc.Animation.ViewPort;
+            Point corner = DrawMetrics.FromView(view).World2Device(new Point(viewport.Right, viewport.Bottom));
+            BoardHelper.Drag(corner, corner - new Size(100, 80));
+            Assert.True(view.Doc.Animation.ViewPort.Width < viewport.Width);
+        }
+
+        // G4: the preview window plays the animation; Next steps one frame, and the symbol is
+        // drawn elsewhere at the end of its path.
+        [Fact]
+        public void PreviewStepsThroughTheFrames()
+        {
+            TimelineButton("tsbPreview").PerformClick();
+            Assert.True(AnimationPreview.HasInstance);
+            TimelineButton("toolStripButtonNext").PerformClick();
+            TimelineButton("toolStripButtonNext").PerformClick();
+            Assert.Equal(2, AnimationPreview.GetInstance(null).Player.CurrentFrame);
+            Assert.Equal(2, FormTimeline.Instance.CurrentFrame);
+
+            using (Bitmap first = view.Doc.Animation.GetImageForFrame(0))
+            using (Bitmap last = view.Doc.Animation.GetImageForFrame(sequence.StopFrame))
+                Assert.NotEqual(Pixels(first), Pixels(last));
+        }
+
+        static string Pixels(Bitmap bitmap)
+        {
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            for (int y = 0; y < bitmap.Height; y += 4)
+                for (int x = 0; x < bitmap.Width; x += 4)
+                    sb.Append(bitmap.GetPixel(x, y).ToArgb() == Color.White.ToArgb() ? '.' : '#');
+            return sb.ToString();
+        }
+    }
+}

@@ -1,0 +1,156 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ObdaRa.Coach.Drawing;
+using ObdaRa.Coach.Frame;
+using ObdaRa.Coach.Graph;
+using ObdaRa.Coach.Symbols;
+using Xunit;
+
+namespace ObdaRa.Coach.Tests.Coach
+{
+    /// <summary>
+    /// A new document in the active view, and the user's mouse gestures on it, made through the
+    /// program's own commands and draw tools.
+    /// </summary>
+    public static class BoardHelper
+    {
+        /// <summary>File > New; returns the new active view.</summary>
+        public static GraphView NewBoard()
+        {
+            Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileNew)));
+            Assert.NotNull(AppData.ViewAct);
+            return AppData.ViewAct;
+        }
+
+        /// <summary>Closes the active view's document without saving it.</summary>
+        public static void CloseBoard()
+        {
+            while (AppData.ViewAct != null)
+            {
+                if (AppData.ViewAct.Doc.Modified)
+                    Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileClose), Dialogs.Close(DialogResult.No));
+                else
+                    Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileClose));
+            }
+            DrawToolManager.SetSelectTool();
+        }
+
+        /// <summary>Chooses a tool and drags with it from one point to another (view coordinates).</summary>
+        public static GraphItem Draw(CmdId tool, Point from, Point to)
+        {
+            AppData.CmdMgr.InvokeCommand(tool);
+            Drag(from, to);
+            return AppData.ViewAct.GetSelection;
+        }
+
+        static int lastPress;
+
+        /// <summary>
+        /// Presses at one point, moves and releases at another. Lets the window repaint first (the
+        /// handles of a selected item exist once drawn) and waits the double-click time after the
+        /// last press, as a user's separate clicks do.
+        /// </summary>
+        public static void Drag(Point from, Point to)
+        {
+            Application.DoEvents();
+            int wait = SystemInformation.DoubleClickTime + 20 - (Environment.TickCount - lastPress);
+            if (wait > 0)
+                System.Threading.Thread.Sleep(wait);
+            lastPress = Environment.TickCount;
+            GraphView view = AppData.ViewAct;
+            DrawToolManager.Tool.OnLeftButtonDown(view, from);
+            DrawToolManager.Tool.OnMouseMove(view, new Point((from.X + to.X) / 2, (from.Y + to.Y) / 2));
+            DrawToolManager.Tool.OnMouseMove(view, to);
+            DrawToolManager.Tool.OnLeftButtonUp(view, to);
+        }
+
+        public static void Click(Point point)
+        {
+            Drag(point, point);
+        }
+
+        public static void Key(Keys keys)
+        {
+            AppData.ViewAct.Canvas.HandleKeyDown(new KeyEventArgs(keys));
+        }
+
+        /// <summary>Clicks the first button of the shipped symbol toolbar, then the board.</summary>
+        public static GraphItemSymbol PlaceSymbol(Point point)
+        {
+            SymToolStrip strip = AllControls(AppData.MainForm).OfType<SymToolStrip>().First();
+            strip.Items.OfType<ToolStripButton>().First(b => b.Tag is Symbol).PerformClick();
+            Click(point);
+            return (GraphItemSymbol)AppData.ViewAct.GetSelection;
+        }
+
+        /// <summary>
+        /// Answers a file dialog as a user would: goes to the file's folder in the dialog's file
+        /// view (its start folder, the Desktop, is missing here), types the file name and presses
+        /// Open/Save.
+        /// </summary>
+        public static Action<Form> ChooseFile(string path)
+        {
+            return form =>
+            {
+                object dialog = Field(form, "owner");
+                object fileView = Field(dialog, "mwfFileView");
+                ComboBox name = (ComboBox)Field(dialog, "fileNameComboBox");
+                Button open = (Button)Field(dialog, "openSaveButton");
+                Later(delegate
+                {
+                    fileView.GetType().GetMethod("ChangeDirectory", new[] { typeof(object), typeof(string) })
+                        .Invoke(fileView, new object[] { null, Path.GetDirectoryName(path) });
+                    name.Text = Path.GetFileName(path);
+                    open.PerformClick();
+                });
+            };
+        }
+
+        /// <summary>
+        /// Runs a user's action on a window a moment after the answer that found it has returned,
+        /// once the window is up (Mono closes a dialog opened while its owner is still coming up).
+        /// </summary>
+        public static void Later(Action action)
+        {
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                timer.Dispose();
+                action();
+            };
+            timer.Start();
+        }
+
+        /// <summary>Clicks a named button of a window a moment later.</summary>
+        public static void Press(Form form, string buttonName)
+        {
+            Button button = (Button)AllControls(form).First(c => c.Name == buttonName);
+            Later(button.PerformClick);
+        }
+
+        public static object Field(object target, string name)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+                if (f != null)
+                    return f.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        public static System.Collections.Generic.IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control child in AllControls(c))
+                    yield return child;
+            }
+        }
+    }
+}
