@@ -172,7 +172,7 @@ namespace ObdaRa.Coach.Tests.Coach
             Point centre = DrawMetrics.FromView(view).World2Device(new Point(symbol.BoundingRect.X + symbol.BoundingRect.Width / 2, symbol.BoundingRect.Y + symbol.BoundingRect.Height / 2));
             DrawToolManager.Tool.OnMouseMove(view, centre);
             BoardHelper.Click(centre);
-            Assert.NotNull(symbol.SymColorSubstitution);
+            Assert.Equal(Color.Blue.ToArgb(), symbol.SymColorSubstitution.GetColorMap(0).NewColor.ToArgb());
         }
     }
 }

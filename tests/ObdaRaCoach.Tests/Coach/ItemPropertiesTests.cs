@@ -60,7 +60,8 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal(before, view.Doc.RootItem.Children[0].BoundingRect);
         }
 
-        // C9: every kind of item opens the dialog with all its pages, and OK closes it.
+        // C9: every kind of item opens the dialog with all its pages, its own page among them,
+        // and OK closes it.
         [Fact]
         public void EveryItemKindShowsAllItsPages()
         {
@@ -78,6 +79,7 @@ namespace ObdaRa.Coach.Tests.Coach
                 items.Add(view.GetSelection);
             }
             items.Add(BoardHelper.Draw(CmdId.IDTool_Group, new Point(5, 5), new Point(120, 100)));
+            string[] own = { "TPageColor", "TPageColor", "TPageSymbol", "TPageLine", "TPageFilename", "TPageLinkExt", "TPageVideo", "TPageSize" };
 
             foreach (GraphItem item in items)
             {
@@ -94,6 +96,7 @@ namespace ObdaRa.Coach.Tests.Coach
                     BoardHelper.Press(form, "buttonOK");
                 }));
                 Assert.Equal(item.ItemPanels.Select(t => t.Name), pages);
+                Assert.Contains(own[items.IndexOf(item)], pages);
             }
         }
 

@@ -83,7 +83,7 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Contains(Enumerable.Range(0, page.Width).SelectMany(x => Enumerable.Range(0, page.Height).Select(y => page.GetPixel(x, y))), c => c.A > 0 && c.GetBrightness() < 0.5);
         }
 
-        // J2: File > Export > PDF writes one page.
+        // J2: File > Export > PDF writes one page, holding the board's picture.
         [Fact]
         public void PdfExportWritesAPdfFile()
         {
@@ -93,9 +93,11 @@ namespace ObdaRa.Coach.Tests.Coach
                 Dialogs.Close(DialogResult.No)));
             string info = Run("pdfinfo", file);
             Assert.Equal("1", System.Text.RegularExpressions.Regex.Match(info, @"Pages:\s+(\d+)").Groups[1].Value);
+            Assert.Matches(@"\n\s*1\s+0\s+image\s", Run("pdfimages", "-list", file));
         }
 
-        // J3: File > Export > Web page writes the page and its pictures, or one zip of both.
+        // J3: File > Export > Web page writes the page and its readable pictures, or one zip of
+        // both.
         [Fact]
         public void WebPageExportWritesPageAndPictures()
         {
@@ -106,7 +108,8 @@ namespace ObdaRa.Coach.Tests.Coach
             string html = File.ReadAllText(file);
             Assert.Contains("<img", html);
             string[] files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
-            Assert.Contains(files, f => f.EndsWith(".png") || f.EndsWith(".gif") || f.EndsWith(".jpg"));
+            using (Image picture = Image.FromFile(files.First(f => f.EndsWith(".png") || f.EndsWith(".gif") || f.EndsWith(".jpg"))))
+                Assert.True(picture.Width > 0);
 
             string zip = Path.Combine(folder, "board.zip");
             Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileExportHTML),
@@ -154,12 +157,12 @@ namespace ObdaRa.Coach.Tests.Coach
 
         // J4: File > Export > Images writes each format as a readable image of the board.
         [Theory]
-        [InlineData("tif")]
-        [InlineData("png")]
-        [InlineData("jpg")]
-        [InlineData("gif")]
-        [InlineData("bmp")]
-        public void ImageExportWritesTheChosenFormat(string extension)
+        [InlineData("tif", "Tiff")]
+        [InlineData("png", "Png")]
+        [InlineData("jpg", "Jpeg")]
+        [InlineData("gif", "Gif")]
+        [InlineData("bmp", "Bmp")]
+        public void ImageExportWritesTheChosenFormat(string extension, string format)
         {
             string file = Path.Combine(folder, "board." + extension);
             Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileExportImages),
@@ -168,7 +171,10 @@ namespace ObdaRa.Coach.Tests.Coach
             string[] written = Directory.GetFiles(folder);
             Assert.NotEmpty(written);
             using (Image image = Image.FromFile(written[0]))
+            {
                 Assert.True(image.Width > 100);
+                Assert.Equal(((ImageFormat)typeof(ImageFormat).GetProperty(format).GetValue(null)).Guid, image.RawFormat.Guid);
+            }
         }
     }
 }

@@ -63,6 +63,7 @@ namespace ObdaRa.Coach.Tests.Coach
         {
             AppData.CmdMgr.InvokeCommand(CmdId.ViewSymPal);
             Assert.True(FormSymPal.Instance.IsPaletteShown);
+            Assert.True(CoachOpt.Layout.SymPalVisible);
             Assert.Equal(new[] { "Basic symbols" }, BoardHelper.AllControls(FormSymPal.Instance).OfType<TabPage>().Select(t => t.Text));
             AppData.CmdMgr.InvokeCommand(CmdId.ViewSymPal);
             Assert.False(FormSymPal.Instance.IsPaletteShown);
