@@ -240,16 +240,22 @@ namespace ObdaRa.Coach.Drawing
     private void TransformPoints(CoordinateSpace destSpace, CoordinateSpace srcSpace, PointF[] pts)
     {
       if (!Utils.Helpers.IsMono)
+      {
         m_graphics.TransformPoints(destSpace, srcSpace, pts);
-      else using (Matrix matrix = GetWorldTransform(destSpace))
+        return;
+      }
+      using (Matrix matrix = GetWorldTransform(destSpace))
         matrix.TransformPoints(pts);
     }
 
     private void TransformPoints(CoordinateSpace destSpace, CoordinateSpace srcSpace, Point[] pts)
     {
       if (!Utils.Helpers.IsMono)
+      {
         m_graphics.TransformPoints(destSpace, srcSpace, pts);
-      else using (Matrix matrix = GetWorldTransform(destSpace))
+        return;
+      }
+      using (Matrix matrix = GetWorldTransform(destSpace))
         matrix.TransformPoints(pts);
     }
 

@@ -143,6 +143,29 @@ namespace ObdaRa.Coach.Tests.Coach
             throw new MissingFieldException(target.GetType().Name, name);
         }
 
+        public static T Field<T>(object target, string name)
+        {
+            return (T)Field(target, name);
+        }
+
+        /// <summary>Calls a method of the object's class or of a base class, as the control itself would.</summary>
+        public static object Call(object owner, string name, params object[] args)
+        {
+            for (Type t = owner.GetType(); t != null; t = t.BaseType)
+            {
+                MethodInfo method = t.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, args.Select(a => a.GetType()).ToArray(), null);
+                if (method != null)
+                    return method.Invoke(owner, args);
+            }
+            throw new MissingMethodException(owner.GetType().Name, name);
+        }
+
+        /// <summary>Runs a command as its menu entry or toolbar button does.</summary>
+        public static bool Invoke(CmdId id)
+        {
+            return AppData.CmdMgr.InvokeCommand(id);
+        }
+
         public static System.Collections.Generic.IEnumerable<Control> AllControls(Control parent)
         {
             foreach (Control c in parent.Controls)

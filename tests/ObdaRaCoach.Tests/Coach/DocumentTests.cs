@@ -8,6 +8,7 @@ using ObdaRa.Coach.Doc;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Graph;
 using Xunit;
+using static ObdaRa.Coach.Tests.Coach.BoardHelper;
 
 namespace ObdaRa.Coach.Tests.Coach
 {
@@ -20,34 +21,6 @@ namespace ObdaRa.Coach.Tests.Coach
         {
             this.fixture = fixture;
             DocTree.Tree.Load();
-        }
-
-        static T Field<T>(object owner, string name)
-        {
-            for (Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-                if (field != null)
-                    return (T)field.GetValue(owner);
-            }
-            throw new MissingFieldException(owner.GetType().Name, name);
-        }
-
-        /// <summary>Calls a method of the object's class or of a base class, as the control itself would.</summary>
-        static object Call(object owner, string name, params object[] args)
-        {
-            for (Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                MethodInfo method = t.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, args.Select(a => a.GetType()).ToArray(), null);
-                if (method != null)
-                    return method.Invoke(owner, args);
-            }
-            throw new MissingMethodException(owner.GetType().Name, name);
-        }
-
-        static bool Invoke(CmdId id)
-        {
-            return AppData.CmdMgr.InvokeCommand(id);
         }
 
         /// <summary>A document of the store with the given number of frames.</summary>

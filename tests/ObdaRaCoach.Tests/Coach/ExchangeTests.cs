@@ -11,6 +11,7 @@ using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Graph;
 using ObdaRa.Coach.Options;
 using Xunit;
+using static ObdaRa.Coach.Tests.Coach.BoardHelper;
 
 namespace ObdaRa.Coach.Tests.Coach
 {
@@ -25,22 +26,6 @@ namespace ObdaRa.Coach.Tests.Coach
             DocTree.Tree.Load();
             // The file dialogs start in the last export folder.
             CoachOpt.Paths.ExportPath = fixture.Root;
-        }
-
-        static T Field<T>(object owner, string name)
-        {
-            for (Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-                if (field != null)
-                    return (T)field.GetValue(owner);
-            }
-            throw new MissingFieldException(owner.GetType().Name, name);
-        }
-
-        static bool Invoke(CmdId id)
-        {
-            return AppData.CmdMgr.InvokeCommand(id);
         }
 
         static DocNode StoreDoc(DocNode folder, string name, int frames)

@@ -6,6 +6,7 @@ using ObdaRa.Coach.Frame;
 using ObdaRa.Shared.License.Authorization;
 using ObdaRa.Shared.Tools.ErrorHandling;
 using Xunit;
+using static ObdaRa.Coach.Tests.Coach.BoardHelper;
 
 namespace ObdaRa.Coach.Tests.Coach
 {
@@ -17,22 +18,6 @@ namespace ObdaRa.Coach.Tests.Coach
         public HelpTests(CoachFixture fixture)
         {
             this.fixture = fixture;
-        }
-
-        static T Field<T>(object owner, string name)
-        {
-            for (Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-                if (field != null)
-                    return (T)field.GetValue(owner);
-            }
-            throw new MissingFieldException(owner.GetType().Name, name);
-        }
-
-        static bool Invoke(CmdId id)
-        {
-            return AppData.CmdMgr.InvokeCommand(id);
         }
 
         /// <summary>Closes a message box and hands its text to the test.</summary>

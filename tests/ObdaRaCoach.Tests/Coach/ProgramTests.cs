@@ -12,6 +12,7 @@ using ObdaRa.Coach.Options;
 using ObdaRa.Coach.Utils;
 using ObdaRa.Shared.Tools.Options;
 using Xunit;
+using static ObdaRa.Coach.Tests.Coach.BoardHelper;
 
 namespace ObdaRa.Coach.Tests.Coach
 {
@@ -24,33 +25,6 @@ namespace ObdaRa.Coach.Tests.Coach
         {
             this.fixture = fixture;
             DocTree.Tree.Load();
-        }
-
-        static T Field<T>(object owner, string name)
-        {
-            for (Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-                if (field != null)
-                    return (T)field.GetValue(owner);
-            }
-            throw new MissingFieldException(owner.GetType().Name, name);
-        }
-
-        static object Call(object owner, string name, params object[] args)
-        {
-            for (Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                MethodInfo method = t.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly, null, args.Select(a => a.GetType()).ToArray(), null);
-                if (method != null)
-                    return method.Invoke(owner, args);
-            }
-            throw new MissingMethodException(owner.GetType().Name, name);
-        }
-
-        static bool Invoke(CmdId id)
-        {
-            return AppData.CmdMgr.InvokeCommand(id);
         }
 
         /// <summary>An exchange file holding one stored document with the given number of frames.</summary>
