@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using ObdaRa.Coach.Doc;
 using ObdaRa.Coach.Drawing;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Graph;
@@ -164,6 +165,36 @@ namespace ObdaRa.Coach.Tests.Coach
         public static bool Invoke(CmdId id)
         {
             return AppData.CmdMgr.InvokeCommand(id);
+        }
+
+        /// <summary>A document of the store with the given number of frames.</summary>
+        public static DocNode StoreDoc(DocNode folder, string name, DocNodeType type, int frames)
+        {
+            DocNode node = folder.CreateDoc(type, name);
+            GraphItemRoot root = new GraphItemRoot();
+            for (int i = 0; i < frames; i++)
+                root.AddObject(new GraphItemFrame { BoundingRect = new Rectangle(20 + 60 * i, 20, 50, 40) });
+            root.GenerateChildIDs();
+            node.SetInfo(DocNodeInfo.DocContents, root);
+            node.Save();
+            node.SetInfo(DocNodeInfo.DocContents, null);
+            return node;
+        }
+
+        /// <summary>A new folder of the store under parent.</summary>
+        public static DocNode StoreFolder(DocNode parent, string name)
+        {
+            DocNode folder = parent.CreateFolder();
+            folder.UpdateName(ref name);
+            return folder;
+        }
+
+        /// <summary>The folders and documents of the store, read back from the database.</summary>
+        public static System.Collections.Generic.List<DocNode> StoredNodes()
+        {
+            DocTree.Tree.Free();
+            DocTree.Tree.Load();
+            return DocTree.Tree.FolderContents.GetDescendants(DocFilter.FilterAll).Cast<DocNode>().ToList();
         }
 
         public static System.Collections.Generic.IEnumerable<Control> AllControls(Control parent)

@@ -23,28 +23,6 @@ namespace ObdaRa.Coach.Tests.Coach
             DocTree.Tree.Load();
         }
 
-        /// <summary>A document of the store with the given number of frames.</summary>
-        static DocNode StoreDoc(DocNode folder, string name, DocNodeType type, int frames)
-        {
-            DocNode node = folder.CreateDoc(type, name);
-            GraphItemRoot root = new GraphItemRoot();
-            for (int i = 0; i < frames; i++)
-                root.AddObject(new GraphItemFrame { BoundingRect = new Rectangle(20 + 60 * i, 20, 50, 40) });
-            root.GenerateChildIDs();
-            node.SetInfo(DocNodeInfo.DocContents, root);
-            node.Save();
-            node.SetInfo(DocNodeInfo.DocContents, null);
-            return node;
-        }
-
-        /// <summary>The folders and documents of the store, read back from the database.</summary>
-        static IEnumerable<DocNode> StoredNodes()
-        {
-            DocTree.Tree.Free();
-            DocTree.Tree.Load();
-            return DocTree.Tree.FolderContents.GetDescendants(DocFilter.FilterAll).Cast<DocNode>();
-        }
-
         /// <summary>The number of items the store holds for a document, read back from the database.</summary>
         static int StoredItems(string name, DocNodeType type)
         {

@@ -28,33 +28,6 @@ namespace ObdaRa.Coach.Tests.Coach
             CoachOpt.Paths.ExportPath = fixture.Root;
         }
 
-        static DocNode StoreDoc(DocNode folder, string name, int frames)
-        {
-            DocNode node = folder.CreateDoc(DocNodeType.DocExercise, name);
-            GraphItemRoot root = new GraphItemRoot();
-            for (int i = 0; i < frames; i++)
-                root.AddObject(new GraphItemFrame { BoundingRect = new Rectangle(20 + 60 * i, 20, 50, 40) });
-            root.GenerateChildIDs();
-            node.SetInfo(DocNodeInfo.DocContents, root);
-            node.Save();
-            node.SetInfo(DocNodeInfo.DocContents, null);
-            return node;
-        }
-
-        static DocNode StoreFolder(DocNode parent, string name)
-        {
-            DocNode folder = parent.CreateFolder();
-            folder.UpdateName(ref name);
-            return folder;
-        }
-
-        static List<DocNode> StoredNodes()
-        {
-            DocTree.Tree.Free();
-            DocTree.Tree.Load();
-            return DocTree.Tree.FolderContents.GetDescendants(DocFilter.FilterAll).Cast<DocNode>().ToList();
-        }
-
         /// <summary>The documents an exchange file holds, read as the import reads them.</summary>
         static string[] DocumentsIn(string file)
         {
@@ -97,8 +70,8 @@ namespace ObdaRa.Coach.Tests.Coach
         [Fact]
         public void ExportWritesTheChosenDocumentsToAnExchangeFile()
         {
-            DocNode open = StoreDoc(DocTree.Tree.FolderContents, "I2 open", 2);
-            StoreDoc(DocTree.Tree.FolderContents, "I2 added", 1);
+            DocNode open = StoreDoc(DocTree.Tree.FolderContents, "I2 open", DocNodeType.DocExercise, 2);
+            StoreDoc(DocTree.Tree.FolderContents, "I2 added", DocNodeType.DocExercise, 1);
             AppData.DocMgr.OpenDoc(open);
             string file = Path.Combine(fixture.Root, "I2.uca");
 
@@ -126,7 +99,7 @@ namespace ObdaRa.Coach.Tests.Coach
         [Fact]
         public void ImportStoresTheDocumentsInTheChosenFolderAndOpensThem()
         {
-            DocNode source = StoreDoc(DocTree.Tree.FolderContents, "I1 drill", 3);
+            DocNode source = StoreDoc(DocTree.Tree.FolderContents, "I1 drill", DocNodeType.DocExercise, 3);
             string file = Path.Combine(fixture.Root, "I1.uca");
             Assert.True(new DocTransfer(source).Export(file));
             DocNode target = StoreFolder(DocTree.Tree.FolderContents, "I1 target");
@@ -150,7 +123,7 @@ namespace ObdaRa.Coach.Tests.Coach
         public void ImportOverExistingDocumentAsksAndNoKeepsIt()
         {
             DocNode target = StoreFolder(DocTree.Tree.FolderContents, "I1 existing");
-            DocNode source = StoreDoc(target, "I1 kept", 2);
+            DocNode source = StoreDoc(target, "I1 kept", DocNodeType.DocExercise, 2);
             string file = Path.Combine(fixture.Root, "I1 kept.uca");
             Assert.True(new DocTransfer(source).Export(file));
 

@@ -28,33 +28,6 @@ namespace ObdaRa.Coach.Tests.Coach
             DocTree.Tree.Load();
         }
 
-        static DocNode StoreDoc(DocNode folder, string name, DocNodeType type)
-        {
-            DocNode node = folder.CreateDoc(type, name);
-            GraphItemRoot root = new GraphItemRoot();
-            root.AddObject(new GraphItemFrame { BoundingRect = new Rectangle(20, 20, 50, 40) });
-            root.GenerateChildIDs();
-            node.SetInfo(DocNodeInfo.DocContents, root);
-            node.Save();
-            node.SetInfo(DocNodeInfo.DocContents, null);
-            return node;
-        }
-
-        static DocNode StoreFolder(string name)
-        {
-            DocNode folder = DocTree.Tree.FolderContents.CreateFolder();
-            folder.UpdateName(ref name);
-            return folder;
-        }
-
-        /// <summary>The folders and documents of the store, read back from the database.</summary>
-        static List<DocNode> StoredNodes()
-        {
-            DocTree.Tree.Free();
-            DocTree.Tree.Load();
-            return DocTree.Tree.FolderContents.GetDescendants(DocFilter.FilterAll).Cast<DocNode>().ToList();
-        }
-
         /// <summary>The folders and documents the program's store tree shows now.</summary>
         static List<DocNode> ShownNodes()
         {
@@ -150,9 +123,9 @@ namespace ObdaRa.Coach.Tests.Coach
         [Fact]
         public void BrowsingListsPlacesTypesAndPreview()
         {
-            DocNode folder = StoreFolder("H1 folder");
-            DocNode drill = StoreDoc(folder, "H1 drill", DocNodeType.DocExercise);
-            StoreDoc(folder, "H1 template", DocNodeType.DocExerciseTemplate);
+            DocNode folder = StoreFolder(DocTree.Tree.FolderContents, "H1 folder");
+            DocNode drill = StoreDoc(folder, "H1 drill", DocNodeType.DocExercise, 1);
+            StoreDoc(folder, "H1 template", DocNodeType.DocExerciseTemplate, 1);
             drill.SetLastAccess();
             string[] contents = null, recent = null, all = null, templates = null, inFolder = null, afterUp = null;
             DocNode previewed = null;
@@ -203,10 +176,10 @@ namespace ObdaRa.Coach.Tests.Coach
         [Fact]
         public void FoldersAndDocumentsAreCreatedRenamedAndDeleted()
         {
-            DocNode folder = StoreFolder("H2 folder");
-            StoreDoc(folder, "H2 drill", DocNodeType.DocExercise);
-            StoreDoc(folder, "H2 old", DocNodeType.DocExercise);
-            DocNode open = StoreDoc(folder, "H2 open", DocNodeType.DocExercise);
+            DocNode folder = StoreFolder(DocTree.Tree.FolderContents, "H2 folder");
+            StoreDoc(folder, "H2 drill", DocNodeType.DocExercise, 1);
+            StoreDoc(folder, "H2 old", DocNodeType.DocExercise, 1);
+            DocNode open = StoreDoc(folder, "H2 open", DocNodeType.DocExercise, 1);
             AppData.DocMgr.OpenDoc(open);
 
             Assert.Empty(InExplorer(form =>
@@ -233,10 +206,10 @@ namespace ObdaRa.Coach.Tests.Coach
         [Fact]
         public void DocumentsAreCopiedAndMovedBetweenFolders()
         {
-            DocNode source = StoreFolder("H3 source");
-            StoreFolder("H3 target");
-            StoreDoc(source, "H3 copied", DocNodeType.DocExercise);
-            StoreDoc(source, "H3 moved", DocNodeType.DocExercise);
+            DocNode source = StoreFolder(DocTree.Tree.FolderContents, "H3 source");
+            StoreFolder(DocTree.Tree.FolderContents, "H3 target");
+            StoreDoc(source, "H3 copied", DocNodeType.DocExercise, 1);
+            StoreDoc(source, "H3 moved", DocNodeType.DocExercise, 1);
 
             Assert.Empty(InExplorer(form =>
             {
@@ -265,9 +238,9 @@ namespace ObdaRa.Coach.Tests.Coach
         [Fact]
         public void FolderTreeEditsAreSavedTogether()
         {
-            DocNode parent = StoreFolder("H4 parent");
-            DocNode renamed = StoreFolder("H4 old name");
-            DocNode deleted = StoreFolder("H4 deleted");
+            DocNode parent = StoreFolder(DocTree.Tree.FolderContents, "H4 parent");
+            DocNode renamed = StoreFolder(DocTree.Tree.FolderContents, "H4 old name");
+            DocNode deleted = StoreFolder(DocTree.Tree.FolderContents, "H4 deleted");
 
             Assert.Empty(InExplorer(form => Command(form, "m_tbbCmdOpenFolder"), tree =>
             {
@@ -302,10 +275,10 @@ namespace ObdaRa.Coach.Tests.Coach
         [Fact]
         public void SearchListsMatchingDocuments()
         {
-            DocNode folder = StoreFolder("H5 folder");
-            StoreDoc(folder, "H5 match one", DocNodeType.DocExercise);
-            StoreDoc(folder, "H5 match two", DocNodeType.DocExerciseTemplate);
-            StoreDoc(folder, "H5 other", DocNodeType.DocExercise);
+            DocNode folder = StoreFolder(DocTree.Tree.FolderContents, "H5 folder");
+            StoreDoc(folder, "H5 match one", DocNodeType.DocExercise, 1);
+            StoreDoc(folder, "H5 match two", DocNodeType.DocExerciseTemplate, 1);
+            StoreDoc(folder, "H5 other", DocNodeType.DocExercise, 1);
             string[] found = null, cleared = null;
 
             Assert.Empty(InExplorer(form =>
@@ -398,7 +371,7 @@ namespace ObdaRa.Coach.Tests.Coach
             Category category = CategoryTree.DbTree.Root.Children.Cast<Category>().Single(c => c.Name == "H6 Passing");
             Assert.Equal("H6P", category.Code);
 
-            DocNode node = StoreDoc(DocTree.Tree.FolderContents, "H6 drill", DocNodeType.DocExercise);
+            DocNode node = StoreDoc(DocTree.Tree.FolderContents, "H6 drill", DocNodeType.DocExercise, 1);
             AppData.DocMgr.OpenDoc(node);
             Assert.Empty(Dialogs.Answer(() => Invoke(CmdId.EditDocProp), form =>
             {
