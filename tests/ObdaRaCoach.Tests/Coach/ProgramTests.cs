@@ -30,14 +30,7 @@ namespace ObdaRa.Coach.Tests.Coach
         /// <summary>An exchange file holding one stored document with the given number of frames.</summary>
         string ExchangeFile(string name, int frames)
         {
-            DocNode node = DocTree.Tree.FolderContents.CreateDoc(DocNodeType.DocExercise, name);
-            GraphItemRoot root = new GraphItemRoot();
-            for (int i = 0; i < frames; i++)
-                root.AddObject(new GraphItemFrame { BoundingRect = new Rectangle(20 + 60 * i, 20, 50, 40) });
-            root.GenerateChildIDs();
-            node.SetInfo(DocNodeInfo.DocContents, root);
-            node.Save();
-            node.SetInfo(DocNodeInfo.DocContents, null);
+            DocNode node = StoreDoc(DocTree.Tree.FolderContents, name, DocNodeType.DocExercise, frames);
             string file = Path.Combine(fixture.Root, name + ".uca");
             Assert.True(new DocTransfer(node).Export(file));
             return file;
