@@ -415,7 +415,7 @@ namespace ObdaRa.Coach.Doc
 					bool saveNode = false;
 
 					// Updates the name.
-					if (count == 1 && (name.Length > 0 || name != orgName))
+					if (count == 1 && (name.Length > 0 && name != orgName))
 					{
 						if (name != docNode.Name)
 						{

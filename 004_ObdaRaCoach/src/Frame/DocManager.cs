@@ -2223,12 +2223,14 @@ namespace ObdaRa.Coach.Frame
             // Requires a line among the selected items (several selected items stand in a
             // selection net). Every selected line is then appended as a child line of a new Line
             // and removed from its parent, and one new item holding the result is added to the
-            // root and its area repainted.
+            // root, selected in place of the merged lines, and its area repainted. An undo state is
+            // stored first, as for the other edits.
             GraphView view = AppData.ViewAct;
             if (view != null)
             {
                 if (view.GetSelectedItems.Exists(item => item is Graph.GraphItemLine))
                 {
+                    AppData.UndoManagerAct.AddState();
                     Line.Line lineResult = new Line.Line();
                     foreach (Graph.GraphItem item in view.GetSelectedItems)
                     {
@@ -2243,6 +2245,7 @@ namespace ObdaRa.Coach.Frame
                     Graph.GraphItemLine newLineItem = new Graph.GraphItemLine();
                     newLineItem.GraphLine = lineResult;
                     view.Doc.RootItem.AddObject(newLineItem);
+                    view.Select(newLineItem, false);
                     Rectangle rectRepaint = Drawing.DrawMetrics.FromView(view).World2Device(newLineItem.BoundingRect);
                     view.Repaint(rectRepaint);
                 }

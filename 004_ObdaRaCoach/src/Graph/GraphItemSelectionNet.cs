@@ -271,6 +271,21 @@ namespace ObdaRa.Coach.Graph
             this.SetClipBoardDataRenderedImage(dataObject);
         }
 
+        /// <summary>
+        /// Selected lines can be merged into one: the merge comes first, then the items of every
+        /// selection.
+        /// </summary>
+        protected override IEnumerable<ToolStripItem> CreatePostContextMenuItems(bool useForContext)
+        {
+            if (this.m_children.Exists(gi => gi is GraphItemLine))
+            {
+                yield return AppData.CmdMgr.CreateMenuItem(CmdId.EditLineMergeLine);
+                yield return new ToolStripSeparator();
+            }
+            foreach (ToolStripItem item in base.CreatePostContextMenuItems(useForContext))
+                yield return item;
+        }
+
         public override bool SupportsAnimation
         {
             get

@@ -188,6 +188,23 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal("Warm-up", stored.GetInfoString(DocNodeInfo.Note));
         }
 
+        // B8: a name cleared in the properties dialog leaves the document's name as it was.
+        [Fact]
+        public void DocumentPropertiesKeepTheNameWhenItIsCleared()
+        {
+            DocNode node = StoreDoc(DocTree.Tree.FolderContents, "B8 kept", DocNodeType.DocExercise, 1);
+            AppData.DocMgr.OpenDoc(node);
+
+            Assert.Empty(Dialogs.Answer(() => Invoke(CmdId.EditDocProp), form =>
+            {
+                Field<TextBox>(form, "textBoxName").Text = "";
+                Field<Button>(form, "buttonOK").PerformClick();
+            }));
+            Assert.Equal("B8 kept", AppData.DocMgr.ActiveDocument.Title);
+            Dialogs.Answer(() => Invoke(CmdId.FileClose));
+            Assert.Contains(StoredNodes(), n => n.Name == "B8 kept");
+        }
+
         static TreeNode FindTreeNode(TreeNodeCollection nodes, Func<TreeNode, bool> match)
         {
             foreach (TreeNode node in nodes)

@@ -52,7 +52,8 @@ namespace ObdaRa.Coach.Tests.Coach
         }
 
         // E2: a point is added where the context menu opened and deleted again, the line becomes a
-        // curve, and two selected lines merge into one.
+        // curve, and two selected lines merge into one, offered in their menu; one undo takes back
+        // the merge only.
         [Fact]
         public void LinePointsCurveAndMergeAreEdited()
         {
@@ -73,10 +74,16 @@ namespace ObdaRa.Coach.Tests.Coach
 
                 GraphItemLine other = DrawLine(tool, new Point(100, 200), new Point(300, 200));
                 view.Select(line, true);
+                Assert.Contains(view.GetSelection.CreateEditMenuItems(), item => "EditLineMergeLine".Equals(item.Tag));
                 AppData.CmdMgr.InvokeCommand(CmdId.EditLineMergeLine);
 
                 GraphItemLine merged = view.Doc.RootItem.Children.OfType<GraphItemLine>().Single();
                 Assert.Equal(2, merged.GraphLine.CountChildLines());
+                Assert.Same(merged, view.GetSelection);
+                AppData.CmdMgr.InvokeCommand(CmdId.EditUndo);
+                GraphItemLine[] lines = view.Doc.RootItem.Children.OfType<GraphItemLine>().ToArray();
+                Assert.Equal(2, lines.Length);
+                Assert.All(lines, l => Assert.Equal(2, l.GraphLine.Coord.Count));
             }
             finally
             {

@@ -117,22 +117,20 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Contains(ZipEntries(zip), e => e.EndsWith(".htm"));
         }
 
-        // J5: File > Export > Animation copies the player template and adds Content.xml, as the
-        // web player (003 AnimationContent) reads it, and the pictures it names.
+        // J5: File > Export > Animation copies the player package that the build places beside the
+        // program (the testhost runs from elsewhere, so it is named here) and adds Content.xml, as
+        // the web player (003 AnimationContent) reads it, and the pictures it names.
         [Fact]
         public void AnimationExportWritesContentThePlayerReads()
         {
             AppData.CmdMgr.InvokeCommand(CmdId.IDTool_Animation);
             Assert.Empty(Dialogs.Answer(() => BoardHelper.Drag(new Point(300, 200), new Point(400, 300)),
                 form => BoardHelper.Press(form, "buttonOK")));
-            // An empty zip stands for the player package.
-            string template = Path.Combine(folder, "player.xap");
-            File.WriteAllBytes(template, new byte[] { 0x50, 0x4b, 5, 6, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
             string target = Path.Combine(folder, "board.xap");
 
             Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileExportAnimation), form =>
             {
-                BoardHelper.AllControls(form).First(c => c.Name == "textBoxTemplate").Text = template;
+                BoardHelper.AllControls(form).First(c => c.Name == "textBoxTemplate").Text = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ObdaRaCoachAnimationPlayer.xap");
                 BoardHelper.AllControls(form).First(c => c.Name == "textBoxTarget").Text = target;
                 ((CheckBox)BoardHelper.AllControls(form).First(c => c.Name == "checkBoxOpenTestPage")).Checked = false;
                 BoardHelper.Press(form, "buttonExport");
