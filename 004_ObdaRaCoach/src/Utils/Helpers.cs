@@ -775,6 +775,27 @@ namespace ObdaRa.Coach.Utils
         {
             Control focusedControl = null;
 
+            if (Helpers.IsMono)
+            {
+                // Mono has no user32: go down from the active form through the child that contains
+                // the focus until the control that has it.
+                focusedControl = Form.ActiveForm;
+                while (focusedControl != null && !focusedControl.Focused)
+                {
+                    Control next = null;
+                    foreach (Control child in focusedControl.Controls)
+                    {
+                        if (child.ContainsFocus)
+                        {
+                            next = child;
+                            break;
+                        }
+                    }
+                    focusedControl = next;
+                }
+                return focusedControl;
+            }
+
             // To get hold of the focused control:
             IntPtr focusedHandle = GetFocus();
             if (focusedHandle != IntPtr.Zero)

@@ -79,6 +79,38 @@ namespace ObdaRa.Coach.Tests.Coach
             AppData.ViewAct.Canvas.HandleKeyDown(new KeyEventArgs(keys));
         }
 
+        /// <summary>
+        /// Hands the WM_KEYDOWN of a key to the program's message filter, as the message loop does
+        /// while the user holds its modifiers in the main window: the window gets the X input focus
+        /// (as a window manager gives it) and Mono's keyboard state holds the modifiers meanwhile.
+        /// </summary>
+        public static bool FilterKey(Keys keys)
+        {
+            Assembly forms = typeof(Form).Assembly;
+            object driver = forms.GetType("System.Windows.Forms.XplatUI").GetField("driver", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            object hwnd = forms.GetType("System.Windows.Forms.Hwnd").GetMethod("ObjectFromHandle").Invoke(null, new object[] { AppData.MainForm.Handle });
+            driver.GetType().GetMethod("XSetInputFocus", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] {
+                Field(driver, "DisplayHandle"), Field(hwnd, "whole_window"), Enum.ToObject(forms.GetType("System.Windows.Forms.RevertTo"), 2), IntPtr.Zero });
+            for (int i = 0; i < 50 && Form.ActiveForm != AppData.MainForm; i++)
+            {
+                System.Threading.Thread.Sleep(20);
+                Application.DoEvents();
+            }
+            byte[] state = Field<byte[]>(Field(driver, "Keyboard"), "key_state_table");
+            state[(int)Keys.ShiftKey] = (byte)((keys & Keys.Shift) != 0 ? 0x80 : 0);
+            state[(int)Keys.ControlKey] = (byte)((keys & Keys.Control) != 0 ? 0x80 : 0);
+            try
+            {
+                Message message = Message.Create(AppData.ViewAct.Canvas.Handle, 0x0100, (IntPtr)(int)(keys & Keys.KeyCode), IntPtr.Zero);
+                return new ObdaRa.Coach.Utils.OwnMessageFilter().PreFilterMessage(ref message);
+            }
+            finally
+            {
+                state[(int)Keys.ShiftKey] = 0;
+                state[(int)Keys.ControlKey] = 0;
+            }
+        }
+
         /// <summary>Clicks the first button of the shipped symbol toolbar, then the board.</summary>
         public static GraphItemSymbol PlaceSymbol(Point point)
         {

@@ -81,6 +81,17 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal(moved, view.Doc.RootItem.Children[0].BoundingRect);
         }
 
+        // C2: Shift+Left, as the message loop hands it to the program's message filter, moves the
+        // selected item by ten.
+        [Fact]
+        public void ShiftLeftThroughTheMessageFilterMovesTheItemByTen()
+        {
+            BoardHelper.Click(new Point(60, 50));
+            int x = frame.BoundingRect.X;
+            Assert.True(BoardHelper.FilterKey(Keys.Shift | Keys.Left));
+            Assert.Equal(x - 10, frame.BoundingRect.X);
+        }
+
         // C3: copy and paste, duplicate, cut.
         [Fact]
         public void CopyPasteDuplicateAndCutChangeTheItems()
