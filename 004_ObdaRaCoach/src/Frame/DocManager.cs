@@ -329,6 +329,12 @@ namespace ObdaRa.Coach.Frame
             m_comboBoxViewZoom.SelectedIndexChanged += new EventHandler(OnComboBoxViewZoomIndexChanged);
             m_comboBoxViewZoom.Enter += new EventHandler(OnComboBoxViewZoomEnter);
             m_comboBoxViewZoom.Leave += new EventHandler(OnComboBoxViewZoomLeave);
+            if (Utils.Helpers.IsMono)
+            {
+                // Mono raises no Leave when the focus goes on to the canvas, which is not
+                // selectable, so there a typed value is applied with Enter.
+                m_comboBoxViewZoom.KeyDown += new KeyEventHandler(OnComboBoxViewZoomKeyDown);
+            }
         }
 
         #endregion  // Register commands
@@ -2696,6 +2702,12 @@ namespace ObdaRa.Coach.Frame
             }
             m_zoomActiveView = null;
             if (!m_lockZoomChange)
+                UpdateZoom();
+        }
+
+        private void OnComboBoxViewZoomKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter && !m_lockZoomChange)
                 UpdateZoom();
         }
 
