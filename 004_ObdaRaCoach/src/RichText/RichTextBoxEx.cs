@@ -12,6 +12,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 
 using ObdaRa.Coach.Drawing;
 
@@ -241,6 +242,11 @@ namespace ObdaRa.Coach.RichText
 		/// Event mask saved by the outermost BeginUpdate and restored by the matching EndUpdate.
 		/// </summary>
 		private int oldEventMask;
+		/// <summary>
+		/// True while the Rtf getter visits the paragraphs on Mono; those selections raise no
+		/// SelectionChanged.
+		/// </summary>
+		private bool readingAlignment = false;
 
 		#region Public Props
 		[Browsable(false)]
@@ -282,6 +288,15 @@ namespace ObdaRa.Coach.RichText
 		[Browsable(false)]
 		public RichTextAlign SelectionAlignment {
 			get {
+				if( Utils.Helpers.IsMono ) {
+					// Mono's control answers Left for paragraphs of different alignments.
+					switch( base.SelectionAlignment ) {
+						case HorizontalAlignment.Center: return RichTextAlign.Center;
+						case HorizontalAlignment.Right:  return RichTextAlign.Right;
+					}
+					return RichTextAlign.Left;
+				}
+
 				PARAFORMAT2 paraFormat = new PARAFORMAT2();
 				paraFormat.cbSize = Marshal.SizeOf( paraFormat );
 				SendMessage( new HandleRef(this, this.Handle), EM_GETPARAFORMAT, SCF_SELECTION, ref paraFormat );
@@ -301,6 +316,14 @@ namespace ObdaRa.Coach.RichText
 				return result;
 			}
 			set {
+				if( Utils.Helpers.IsMono ) {
+					// Mono's control has no justified paragraphs; they are left aligned.
+					base.SelectionAlignment = ( value == RichTextAlign.Center ) ? HorizontalAlignment.Center :
+						( value == RichTextAlign.Right ) ? HorizontalAlignment.Right : HorizontalAlignment.Left;
+					Modified = true;
+					return;
+				}
+
 				PARAFORMAT2 paraFormat = new PARAFORMAT2();
 				paraFormat.cbSize = Marshal.SizeOf( paraFormat );
 				paraFormat.dwMask = PFM_ALIGNMENT;
@@ -314,6 +337,11 @@ namespace ObdaRa.Coach.RichText
 		[Browsable(false)]
 		public int SelectionSize {
 			get {
+				if( Utils.Helpers.IsMono ) {
+					Font font = SelectionFont;
+					return ( font != null ) ? (int) font.SizeInPoints : -1;
+				}
+
 				int result;
 				
 				CHARFORMAT2 format = new CHARFORMAT2();
@@ -336,6 +364,15 @@ namespace ObdaRa.Coach.RichText
 				if( ( value > 0 ) &&
 					( value < 100 ) ) {
 					
+					if( Utils.Helpers.IsMono ) {
+						Font font = SelectionFont;
+						if( font != null && font.SizeInPoints != value ) {
+							SelectionFont = new Font( font.FontFamily, value, font.Style );
+							Modified = true;
+						}
+						return;
+					}
+
 					CHARFORMAT2 format = new CHARFORMAT2();
 					format.cbSize = Marshal.SizeOf( format );
 					format.dwMask = CFM_SIZE;
@@ -349,6 +386,11 @@ namespace ObdaRa.Coach.RichText
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public string SelectionFace {
 			get {
+				if( Utils.Helpers.IsMono ) {
+					Font font = SelectionFont;
+					return ( font != null ) ? font.Name : String.Empty;
+				}
+
 				CHARFORMAT2 format = new CHARFORMAT2();
 				format.cbSize = Marshal.SizeOf( format );
 				SendMessage( new HandleRef(this, this.Handle), EM_GETCHARFORMAT, SCF_SELECTION, ref format );
@@ -370,6 +412,15 @@ namespace ObdaRa.Coach.RichText
 				// A null value, or a name longer than 32 characters, throws while the buffer is
 				// filled; the empty catch swallows it and the selection keeps its face.
 				try {
+					if( Utils.Helpers.IsMono ) {
+						Font font = SelectionFont;
+						if( font != null && font.Name != value ) {
+							SelectionFont = new Font( value, font.Size, font.Style );
+							Modified = true;
+						}
+						return;
+					}
+
 					CHARFORMAT2 format = new CHARFORMAT2();
 					format.cbSize = Marshal.SizeOf( format );
 					format.dwMask = CFM_FACE;
@@ -385,6 +436,47 @@ namespace ObdaRa.Coach.RichText
 					SendMessage( new HandleRef(this, this.Handle), EM_SETCHARFORMAT, SCF_SELECTION, ref format );
 				}
 				catch( Exception ) {}
+			}
+		}
+
+		/// <summary>
+		/// Mono's RTF writer leaves out the paragraph alignment, so there each paragraph's
+		/// alignment is written after the \pard that opens the text and after each \par.
+		/// </summary>
+		[Browsable(false)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public new string Rtf {
+			get {
+				if( !Utils.Helpers.IsMono ) {
+					return base.Rtf;
+				}
+
+				string[] paragraphs = this.Text.Split( '\n' );
+				string[] aligns = new string[paragraphs.Length];
+				int selectionStart = this.SelectionStart;
+				int selectionLength = this.SelectionLength;
+				int charIndex = 0;
+				this.readingAlignment = true;
+				for( int index=0 ; index<paragraphs.Length ; index++ ) {
+					Select( charIndex, 0 );
+					RichTextAlign align = this.SelectionAlignment;
+					aligns[index] = ( align == RichTextAlign.Center ) ? "\\qc" : ( align == RichTextAlign.Right ) ? "\\qr" : "\\ql";
+					charIndex += paragraphs[index].Length + 1;
+				}
+				Select( selectionStart, selectionLength );
+				this.readingAlignment = false;
+
+				// An escaped backslash is matched first, so that typed text is never taken for a \par.
+				int paragraph = 0;
+				return Regex.Replace( base.Rtf, @"\\\\|\\pard?(?![a-z])",
+					match => ( match.Value == @"\\" ) ? match.Value : match.Value + aligns[Math.Min( paragraph++, aligns.Length - 1 )] );
+			}
+			set {
+				// Mono lays out the loaded text only in a control whose window exists.
+				if( Utils.Helpers.IsMono && !IsHandleCreated ) {
+					CreateHandle();
+				}
+				base.Rtf = value;
 			}
 		}
 
@@ -736,6 +828,12 @@ namespace ObdaRa.Coach.RichText
 			return FontStyle.Regular;
 		}
 		
+		protected override void OnSelectionChanged( EventArgs e ) {
+			if( !this.readingAlignment ) {
+				base.OnSelectionChanged( e );
+			}
+		}
+
 		protected override void OnContentsResized( ContentsResizedEventArgs e ) {
 			if( this.autoHeight ) {
 				// Example: a Height of 104 with a ClientSize.Height of 100 gives a borderHeight of

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using ObdaRa.Coach.Doc;
 using ObdaRa.Coach.Drawing;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Graph;
@@ -67,6 +68,49 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal("Pass and move", text.PlainText.TrimEnd());
             Assert.Contains("\\b", text.RichText);
             Assert.False(text.EditMode);
+        }
+
+        // F2: a word set in Arial 16 from the text toolbar and its paragraph centred keep their
+        // format when the document is saved and opened again, and are drawn so on the board.
+        [Fact]
+        public void FontSizeAndCentreAreSavedAndDrawn()
+        {
+            DocTree.Tree.Load();
+            DocNode node = BoardHelper.StoreDoc(DocTree.Tree.FolderContents, "F2 text", DocNodeType.DocExercise, 0);
+            AppData.DocMgr.OpenDoc(node);
+            string arial;
+            using (Font font = new Font("Arial", 16))
+                arial = font.Name;
+            Assert.Empty(Dialogs.Answer(() => BoardHelper.Draw(CmdId.IDTool_RichText, new Point(50, 50), new Point(350, 120)), form =>
+            {
+                RichTextBoxEx box = BoardHelper.AllControls(form).OfType<RichTextBoxEx>().First();
+                RichTextToolStrip tools = BoardHelper.AllControls(form).OfType<RichTextToolStrip>().First();
+                BoardHelper.Later(() =>
+                {
+                    box.SelectAll();
+                    box.SelectedText = "Pass and move";
+                    box.Select(0, 4);
+                    ((ToolStripComboBox)tools.Items["tbComboFont"]).SelectedItem = arial;
+                    ((ToolStripComboBox)tools.Items["tbComboFontSize"]).SelectedItem = "16";
+                    tools.Items.Cast<ToolStripItem>().First(t => (t.Tag as string) == "RichTextAlignCenter").PerformClick();
+                    ((Button)BoardHelper.AllControls(form).First(c => c.Name == "buttonOK")).PerformClick();
+                });
+            }));
+            Assert.Empty(Dialogs.Answer(() => BoardHelper.Invoke(CmdId.FileSave)));
+            Assert.Empty(Dialogs.Answer(() => BoardHelper.Invoke(CmdId.FileClose)));
+
+            GraphItemRichText text = AppData.DocMgr.OpenDoc(node).Doc.RootItem.Children.OfType<GraphItemRichText>().Single();
+            Assert.Contains(arial + ";", text.RichText);
+            Assert.Contains("\\fs32", text.RichText);
+            Assert.Contains("\\qc", text.RichText);
+            using (Bitmap drawn = text.DrawToBitmap(DrawTarget.Bitmap, DrawFlags.Normal, true))
+            {
+                Point[] dark = Enumerable.Range(0, drawn.Width).SelectMany(x => Enumerable.Range(0, drawn.Height).Select(y => new Point(x, y)))
+                    .Where(p => drawn.GetPixel(p.X, p.Y).A > 128 && drawn.GetPixel(p.X, p.Y).GetBrightness() < 0.5).ToArray();
+                int left = dark.Min(p => p.X), right = drawn.Width - 1 - dark.Max(p => p.X);
+                Assert.InRange(left - right, -8, 8);
+                Assert.True(left > 40, "The line is drawn centred, not from the left edge.");
+            }
         }
     }
 }
