@@ -182,7 +182,10 @@ namespace ObdaRa.Coach.Animation
 			{
 				try
 				{
-					Process.Start(testPage);
+					if (Helpers.IsMono)
+						Helpers.XdgOpen(testPage);
+					else
+						Process.Start(testPage);
 				}
 				catch (Exception ex)
 				{

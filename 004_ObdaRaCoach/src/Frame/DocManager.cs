@@ -1835,7 +1835,12 @@ namespace ObdaRa.Coach.Frame
                 {
                     // Offers to open the saved file with its associated program.
                     if (MsgBox.ShowRes("Messages_ExportPDF_Show", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
-                        System.Diagnostics.Process.Start(fileName);
+                    {
+                        if (Utils.Helpers.IsMono)
+                            Utils.Helpers.XdgOpen(fileName);
+                        else
+                            System.Diagnostics.Process.Start(fileName);
+                    }
                 }
             }
         }
@@ -1877,7 +1882,12 @@ namespace ObdaRa.Coach.Frame
                     if (dlg.FileName.Length > 0 && dlg.FileName.EndsWith("htm"))
                     {
                         if (MsgBox.ShowRes("Messages_ExportHtml_Show", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
-                            System.Diagnostics.Process.Start(dlg.FileName);
+                        {
+                            if (Utils.Helpers.IsMono)
+                                Utils.Helpers.XdgOpen(dlg.FileName);
+                            else
+                                System.Diagnostics.Process.Start(dlg.FileName);
+                        }
                     }
                 }
             }

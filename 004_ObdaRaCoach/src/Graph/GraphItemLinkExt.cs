@@ -144,6 +144,11 @@ namespace ObdaRa.Coach.Graph
 		{
             try
             {
+                if (Utils.Helpers.IsMono)
+                {
+                    Utils.Helpers.XdgOpen(URL);
+                    return;
+                }
                 ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.FileName = URL;
                 startInfo.WindowStyle = ProcessWindowStyle.Normal;

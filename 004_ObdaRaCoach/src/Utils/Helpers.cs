@@ -922,5 +922,17 @@ namespace ObdaRa.Coach.Utils
 
             RedrawWindow(form.Handle, IntPtr.Zero, IntPtr.Zero, RDW_INVALIDATE | RDW_ALLCHILDREN | RDW_FRAME);
         }
+
+        /// <summary>
+        /// Mono's Process.Start does not hand a document or an address to its program, so on Mono
+        /// they go to xdg-open (Debian's xdg-utils), which starts the program the desktop has for
+        /// them. The target is quoted for Mono's splitting of the argument line.
+        /// </summary>
+        public static void XdgOpen(string target)
+        {
+            System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo("xdg-open", "\"" + target.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"");
+            startInfo.UseShellExecute = false;
+            System.Diagnostics.Process.Start(startInfo);
+        }
     }
 }

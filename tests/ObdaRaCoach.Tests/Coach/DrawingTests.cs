@@ -149,6 +149,33 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Contains("plan.png", link.Label.Text);
         }
 
+        // C15: a double click on a link hands its file to the program that opens it, through
+        // xdg-open under Mono (a recording one stands first on PATH here).
+        [Fact]
+        public void DoubleClickOnALinkOpensItsFile()
+        {
+            string file = Path.Combine(fixture.Root, "notes.txt");
+            File.WriteAllText(file, "Warm up");
+            PlaceFile(CmdId.IDTool_Link, file, new Point(300, 300));
+            string bin = Path.Combine(fixture.Root, "bin"), opened = Path.Combine(fixture.Root, "opened");
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\nprintf '%s\\n' \"$@\" > " + opened + ".part && mv " + opened + ".part " + opened + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            try
+            {
+                Assert.Empty(Dialogs.Answer(() => DrawToolManager.Tool.OnLeftButtonDblClk(view, new Point(305, 305))));
+                for (int i = 0; i < 100 && !File.Exists(opened); i++)
+                    System.Threading.Thread.Sleep(50);
+                Assert.Equal(file + "\n", File.ReadAllText(opened));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+        }
+
         // C16: a video clip item keeps the chosen file.
         [Fact]
         public void VideoToolPlacesAVideoItem()

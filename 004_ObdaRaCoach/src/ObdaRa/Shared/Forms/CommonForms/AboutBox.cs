@@ -1200,7 +1200,10 @@ namespace ObdaRa.Shared.Forms.CommonForms
 		{
 			try
 			{
-				Process.Start(target);
+				if (ObdaRa.Coach.Utils.Helpers.IsMono)
+					ObdaRa.Coach.Utils.Helpers.XdgOpen(target);
+				else
+					Process.Start(target);
 			}
 			catch (Exception exception)
 			{
