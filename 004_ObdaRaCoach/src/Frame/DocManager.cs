@@ -502,6 +502,9 @@ namespace ObdaRa.Coach.Frame
             FormMain formMain = FormMain.MainForm;
             view.MdiParent = formMain;
             view.Enter += new EventHandler(ViewEnter);
+            // Mono raises no Enter when an MDI child is activated, only Activated.
+            if (Utils.Helpers.IsMono)
+                view.Activated += new EventHandler(ViewEnter);
             // Closing can cancel (save prompt on a document's last view). Closed removes the view
             // and, for the last view, the document too.
             view.Closing += new System.ComponentModel.CancelEventHandler(ViewClosing);

@@ -16,19 +16,23 @@ namespace ObdaRa.Coach.Tests.Coach
     public class AnimationTests : IDisposable
     {
         readonly GraphView view;
-        readonly GraphItemSymbol symbol;
         readonly AnimationSequence sequence;
 
-        /// <summary>G1: the animation tool turns a drag of a symbol into a motion path.</summary>
         public AnimationTests(CoachFixture fixture)
         {
             view = BoardHelper.NewBoard();
-            symbol = BoardHelper.PlaceSymbol(new Point(100, 100));
+            sequence = AnimatedSymbol(new Point(100, 100), new Point(300, 200));
+        }
+
+        /// <summary>G1: the animation tool turns a drag of a symbol into a motion path.</summary>
+        static AnimationSequence AnimatedSymbol(Point from, Point to)
+        {
+            GraphItemSymbol symbol = BoardHelper.PlaceSymbol(from);
             AppData.CmdMgr.InvokeCommand(CmdId.IDTool_Animation);
             // The first path opens its line's properties.
-            Assert.Empty(Dialogs.Answer(() => BoardHelper.Drag(new Point(100, 100), new Point(300, 200)),
+            Assert.Empty(Dialogs.Answer(() => BoardHelper.Drag(from, to),
                 form => BoardHelper.Press(form, "buttonOK")));
-            sequence = symbol.Animation == null ? null : symbol.Animation.Sequences.FirstOrDefault();
+            return symbol.Animation == null ? null : symbol.Animation.Sequences.FirstOrDefault();
         }
 
         public void Dispose()
@@ -42,6 +46,13 @@ namespace ObdaRa.Coach.Tests.Coach
         {
             return BoardHelper.AllControls(FormTimeline.Instance).OfType<ToolStrip>()
                 .SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Name == name);
+        }
+
+        /// <summary>The sequence of the timeline's first bar.</summary>
+        static object TimelineBar()
+        {
+            TimelineCtrl timeline = BoardHelper.AllControls(FormTimeline.Instance).OfType<TimelineCtrl>().First();
+            return ((Timeline)BoardHelper.Field(timeline, "timeline")).GetTrack(0)[0].Tag;
         }
 
         static void Mouse(Control control, string handler, Point point)
@@ -107,6 +118,24 @@ namespace ObdaRa.Coach.Tests.Coach
             using (Bitmap first = view.Doc.Animation.GetImageForFrame(0))
             using (Bitmap last = view.Doc.Animation.GetImageForFrame(sequence.StopFrame))
                 Assert.NotEqual(Pixels(first), Pixels(last));
+        }
+
+        // G4: with a second animated document open, activating the first one's window turns the
+        // timeline and the preview back to its animation.
+        [Fact]
+        public void ActivatingTheOtherWindowSwitchesTimelineAndPreview()
+        {
+            BoardHelper.NewBoard();
+            AnimationSequence other = AnimatedSymbol(new Point(200, 200), new Point(250, 400));
+            TimelineButton("tsbPreview").PerformClick();
+            Assert.Same(other, TimelineBar());
+
+            view.Activate();
+            Application.DoEvents();
+
+            Assert.Same(view, AppData.ViewAct);
+            Assert.Same(sequence, TimelineBar());
+            Assert.Same(view.Doc.Animation, AnimationPreview.GetInstance(null).Player.Animation);
         }
 
         static string Pixels(Bitmap bitmap)
