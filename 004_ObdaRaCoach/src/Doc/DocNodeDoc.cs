@@ -555,6 +555,11 @@ namespace ObdaRa.Coach.Doc
 			}
 
 			nodeCopy.CopyHeaderInfo(this);
+			// A plugin store exports and draws the copy node itself, so the copy holds the contents.
+			if (docDSTarget is DocDSPlugin)
+			{
+				nodeCopy.m_contents = docItem;
+			}
 			// All items are written, since the rows of the target may hold other data.
 			nodeCopy.SaveNode(docDSTarget, docEnv, parentFolder, scope | SaveScope.Categories, docItem, true);
 			return nodeCopy;

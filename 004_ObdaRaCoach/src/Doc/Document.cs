@@ -152,7 +152,7 @@ namespace ObdaRa.Coach.Doc
 			// Saving in place needs a bound node, no pending external import and CanSave; new,
 			// template-based and external documents, and those the user may not save, go through
 			// SaveAs.
-			if (m_node != null && m_transferExt == null && m_node.CanSave())
+			if (m_node != null && m_transferExt == null && m_node.CanSave() && !m_node.IsExtern)
 			{
 				SaveNode(m_node);
 				m_nodeProp = null;
@@ -291,7 +291,16 @@ namespace ObdaRa.Coach.Doc
 
 				node.Save();
 
-				// Only the animation's Modified flag is reset here.
+				// The database store marks the items it wrote as saved; a plugin store only exports
+				// them, so they are marked here once it has stored the node.
+				if (node.IsExtern && node.ID != 0)
+				{
+					m_itemRoot.Modified = false;
+					foreach (GraphItem item in m_itemRoot.ChildrenRecursive)
+						item.Modified = false;
+				}
+
+				// The animation's Modified flag is reset here for every store.
 				if (m_animation != null)   
 					m_animation.Modified = false;
 			}

@@ -32,7 +32,7 @@ namespace ObdaRa.Coach.Tests.Coach
         }
 
         /// <summary>Answers the save dialog: folder, type and name, then OK.</summary>
-        static Action<Form> SaveAs(DocNode folder, DocNodeType type, string name)
+        internal static Action<Form> SaveAs(DocNode folder, DocNodeType type, string name)
         {
             return form =>
             {

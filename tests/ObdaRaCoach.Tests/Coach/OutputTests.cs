@@ -35,7 +35,7 @@ namespace ObdaRa.Coach.Tests.Coach
             BoardHelper.CloseBoard();
         }
 
-        static string Run(string tool, params string[] arguments)
+        internal static string Run(string tool, params string[] arguments)
         {
             ProcessStartInfo info = new ProcessStartInfo(tool, string.Join(" ", arguments.Select(a => "\"" + a + "\"")))
             {

@@ -64,7 +64,9 @@ namespace ObdaRa.Coach.Tests.Coach
         }
 
         // H9: a board saved into the plug-in's document store lands in its folder (document,
-        // preview, PDF) and opens again from there.
+        // preview, PDF); File > Save stores a change there through the save dialog, as for every
+        // external document, and leaves the board unmodified; a document of the database copied
+        // into the store keeps its frames, in its PDF too; both open again from the store.
         [Fact]
         public void BoardSavedInThePluginStoreOpensAgainFromIt()
         {
@@ -88,23 +90,37 @@ namespace ObdaRa.Coach.Tests.Coach
                     form.BeginInvoke((Action)(() => ((Button)BoardHelper.Field(form, "m_btnOK")).PerformClick()));
                 },
                 Dialogs.Close(DialogResult.No)));
-                BoardHelper.CloseBoard();
+                BoardHelper.PlaceSymbol(new Point(160, 60));
+                // The save dialog comes up on the stored document: OK, replace it (Yes), PDF (No).
+                Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileSave),
+                    form => form.BeginInvoke((Action)(() => ((Button)BoardHelper.Field(form, "m_btnOK")).PerformClick())),
+                    Dialogs.Close(DialogResult.Yes), Dialogs.Close(DialogResult.No)));
+                Assert.False(AppData.DocMgr.ActiveDocument.Modified);
+                Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileClose)));
 
-                XmlDocument index = new XmlDocument();
-                index.Load(Path.Combine(folder, "store.xml"));
-                XmlElement stored = (XmlElement)index.SelectSingleNode("/store/document[@name='H9 drill']");
-                string id = stored.GetAttribute("id");
+                string id = StoredId(folder, "H9 drill");
                 Assert.True(File.Exists(Path.Combine(folder, id + ".uca")));
                 Assert.True(File.Exists(Path.Combine(folder, id + ".png")));
                 Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(folder, id + ".pdf")));
+                OpenFromStore("H9 drill");
+                Assert.Equal(new[] { "Player", "Player" }, AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemSymbol>().Select(s => s.Symbol.Name));
+                BoardHelper.CloseBoard();
 
-                Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileOpen), form =>
+                BoardHelper.StoreDoc(DocTree.Tree.FolderContents, "H9 copied", DocNodeType.DocExercise, 2);
+                Assert.Empty(StoreTests.InExplorer(form =>
                 {
-                    DocNode doc = DocTree.Tree.GetFolderForPlugin("Folder Store").GetChildren(DocFilter.FilterAll).Cast<DocNode>().Single(n => n.Name == "H9 drill");
-                    ((ListViewDocExplorer)BoardHelper.Field(form, "m_lvDoc")).SingleSelectedDocNode = doc;
-                    ((Button)BoardHelper.Field(form, "m_btnOK")).PerformClick();
-                }));
-                Assert.Equal("Player", AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemSymbol>().Single().Symbol.Name);
+                    StoreTests.Place(form, DocNodeType.FolderContents);
+                    StoreTests.Select(form, "H9 copied");
+                    ((MenuItem)BoardHelper.Field(form, "m_mitemLvDocCopy")).PerformClick();
+                    StoreTests.Place(form, DocNodeType.FolderExtDS);
+                    ((MenuItem)BoardHelper.Field(form, "m_mitemLvDocPaste")).PerformClick();
+                }, Dialogs.Close(DialogResult.No)));
+                string page = Path.Combine(fixture.Root, "h9-copied");
+                OutputTests.Run("pdftoppm", "-png", "-r", "96", "-singlefile", Path.Combine(folder, StoredId(folder, "H9 copied") + ".pdf"), page);
+                using (Bitmap bitmap = new Bitmap(page + ".png"))
+                    Assert.Contains(Enumerable.Range(0, bitmap.Width).SelectMany(x => Enumerable.Range(0, bitmap.Height).Select(y => bitmap.GetPixel(x, y))), c => c.GetBrightness() < 0.9);
+                OpenFromStore("H9 copied");
+                Assert.Equal(2, AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemFrame>().Count());
             }
             finally
             {
@@ -113,6 +129,25 @@ namespace ObdaRa.Coach.Tests.Coach
                 PluginManager.FilterPlugins(0);
                 StoreFolder();
             }
+        }
+
+        /// <summary>The id of the document of that name in the folder store's index.</summary>
+        static string StoredId(string folder, string name)
+        {
+            XmlDocument index = new XmlDocument();
+            index.Load(Path.Combine(folder, "store.xml"));
+            return ((XmlElement)index.SelectSingleNode("/store/document[@name='" + name + "']")).GetAttribute("id");
+        }
+
+        /// <summary>File > Open on the document of that name in the folder store.</summary>
+        static void OpenFromStore(string name)
+        {
+            Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileOpen), form =>
+            {
+                DocNode doc = DocTree.Tree.GetFolderForPlugin("Folder Store").GetChildren(DocFilter.FilterAll).Cast<DocNode>().Single(n => n.Name == name);
+                ((ListViewDocExplorer)BoardHelper.Field(form, "m_lvDoc")).SingleSelectedDocNode = doc;
+                ((Button)BoardHelper.Field(form, "m_btnOK")).PerformClick();
+            }));
         }
 
         // D5: the symbol plug-in's button on the Symbols page makes a symbol (a marker with the

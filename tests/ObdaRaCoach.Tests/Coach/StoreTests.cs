@@ -39,7 +39,7 @@ namespace ObdaRa.Coach.Tests.Coach
         /// Opens the store through File > Open and runs the steps once the window is up (so the
         /// windows they open can be answered by the further answers), then cancels it.
         /// </summary>
-        static List<string> InExplorer(Action<Form> steps, params Action<Form>[] answers)
+        internal static List<string> InExplorer(Action<Form> steps, params Action<Form>[] answers)
         {
             Action<Form> explorer = form => form.BeginInvoke(new Action(() =>
             {
@@ -55,7 +55,7 @@ namespace ObdaRa.Coach.Tests.Coach
             return Dialogs.Answer(() => Invoke(CmdId.FileOpen), new[] { explorer }.Concat(answers).ToArray());
         }
 
-        static void Place(Form explorer, DocNodeType place)
+        internal static void Place(Form explorer, DocNodeType place)
         {
             ToolBar places = Field<ToolBar>(explorer, "m_tbPlaces");
             ToolBarButton button = places.Buttons.Cast<ToolBarButton>().First(b => place.Equals(b.Tag));
@@ -83,7 +83,7 @@ namespace ObdaRa.Coach.Tests.Coach
             return List(explorer).Items.Cast<ListViewItem>().Where(i => ((DocNode)i.Tag).IsDoc).Select(i => i.Text).ToArray();
         }
 
-        static void Select(Form explorer, string name)
+        internal static void Select(Form explorer, string name)
         {
             ListViewDocExplorer list = List(explorer);
             list.SelectedItems.Clear();
@@ -421,28 +421,56 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.DoesNotContain(ShownNodes(), n => n.Name == "H7 other folder");
         }
 
-        // H8: a version 7 database is upgraded to version 8 after the user agrees, with a backup
-        // of the old file kept beside it.
+        // H8: a version 5 database is upgraded to version 8 after the user agrees, with a backup
+        // of the old file kept beside it; a board stored there with a symbol and a picture opens
+        // with both, unflipped and opaque.
         [Fact]
         public void OlderDatabaseIsUpgradedWithABackup()
         {
             string current = CoachOpt.DbFile;
-            string old = ShippedDatabase("old.s3db", 7);
+            string picture = Path.Combine(fixture.Root, "h8.png");
+            using (Bitmap bitmap = new Bitmap(40, 30))
+                bitmap.Save(picture);
+            NewBoard();
+            PlaceSymbol(new Point(60, 60));
+            Assert.Empty(Dialogs.Answer(() => Invoke(CmdId.IDTool_Image), BoardHelper.ChooseFile(picture)));
+            Click(new Point(200, 200));
+            Assert.Empty(Dialogs.Answer(() => Invoke(CmdId.FileSaveAs), DocumentTests.SaveAs(DocTree.Tree.FolderContents, DocNodeType.DocExercise, "H8 board")));
+            Assert.Empty(Dialogs.Answer(() => Invoke(CmdId.FileClose)));
+
+            // The database as version 5 had it: the columns and tables of v6.sql and v7.sql taken out.
+            string old = Path.Combine(fixture.Root, "old.s3db");
+            File.Copy(current, old, true);
+            foreach (string table in new[] { "graphitempicture", "graphitemsymbol" })
+                foreach (string column in new[] { "transparency", "clip_x", "clip_y", "clip_width", "clip_height", "flip" })
+                    Execute(old, "ALTER TABLE " + table + " DROP COLUMN " + column);
+            Execute(old, "ALTER TABLE graphitemsymbol DROP COLUMN own_color_subst");
+            Execute(old, "DROP TABLE graphitemvideo");
+            Execute(old, "ALTER TABLE symcoll DROP COLUMN unlockpwd");
+            Execute(old, "ALTER TABLE symcoll DROP COLUMN indexfile");
+            Execute(old, "UPDATE sysinfo SET val_int_sys = @version WHERE id_sys = 1", 5);
+            List<GraphItem> items;
             try
             {
                 Assert.Empty(Dialogs.Answer(() => Invoke(CmdId.DBSelect), ChooseFile(old),
                     form => form.BeginInvoke(new Action(() => Field<Button>(form, "buttonOK").PerformClick())), Dialogs.Close(DialogResult.OK)));
                 Assert.Equal(old, CoachOpt.DbFile);
+                DocNode board = StoredNodes().Single(n => n.Name == "H8 board");
+                Assert.Empty(Dialogs.Answer(() => AppData.DocMgr.OpenDoc(board)));
+                items = AppData.DocMgr.ActiveDocument.RootItem.Children.ToList();
             }
             finally
             {
+                CloseBoard();
                 Assert.Empty(Dialogs.Answer(() => Invoke(CmdId.DBSelect), ChooseFile(current)));
             }
 
+            Assert.Equal(new[] { typeof(GraphItemSymbol), typeof(GraphItemPicture) }, items.Select(i => i.GetType()));
+            Assert.All(items.Cast<GraphItemImage>(), i => Assert.True(i.Transparency == 255 && i.FlipStates == FlipStates.Unflipped));
             Assert.Equal(8L, Convert.ToInt64(Execute(old, "SELECT val_int_sys FROM sysinfo WHERE id_sys = 1")));
             Assert.Equal("DefV2_Sport_Golf", Execute(old, "SELECT code_symcoll FROM symcoll WHERE sport = 'Golf'"));
-            string backup = Path.Combine(fixture.Root, "old_v7.s3db");
-            Assert.Equal(7L, Convert.ToInt64(Execute(backup, "SELECT val_int_sys FROM sysinfo WHERE id_sys = 1")));
+            string backup = Path.Combine(fixture.Root, "old_v5.s3db");
+            Assert.Equal(5L, Convert.ToInt64(Execute(backup, "SELECT val_int_sys FROM sysinfo WHERE id_sys = 1")));
         }
 
         // H8: an upgrade the user declines leaves the file and the current store as they were.

@@ -26,3 +26,7 @@ ALTER TABLE graphitemsymbol ADD COLUMN clip_height INT;
 ALTER TABLE graphitemsymbol ADD COLUMN flip INT;
 
 ALTER TABLE graphitemsymbol ADD COLUMN own_color_subst INT;
+
+UPDATE graphitempicture SET transparency = 255, flip = 0;
+
+UPDATE graphitemsymbol SET transparency = 255, flip = 0;
