@@ -16,8 +16,7 @@ namespace ObdaRa.Coach.Frame
         public CAPrintPreviewDialog(PrintDocument doc)
         {
             // Finds the built-in toolbar and button by their control names; the new button copies
-            // the old one's text, image and name. Mono's dialog has no such toolbar (it keeps its
-            // own print button).
+            // the old one's text, image and name.
             ToolStrip ts = this.Controls["ToolStrip1"] as ToolStrip;
             if (ts != null)
             {
@@ -27,6 +26,20 @@ namespace ObdaRa.Coach.Frame
 
                 ts.Items.Remove(printButton);
                 ts.Items.Insert(0, b);
+            }
+            else if (Utils.Helpers.IsMono)
+            {
+                // Mono's dialog has a ToolBar instead, whose first button (print) does nothing.
+                foreach (Control c in this.Controls)
+                {
+                    ToolBar tb = c as ToolBar;
+                    if (tb != null)
+                        tb.ButtonClick += delegate(object sender, ToolBarButtonClickEventArgs e)
+                        {
+                            if (e.Button == tb.Buttons[0])
+                                OnPrintClick(sender, e);
+                        };
+                }
             }
 
             Document = doc;
@@ -61,6 +74,9 @@ namespace ObdaRa.Coach.Frame
             if (pd.ShowDialog(this) == DialogResult.OK)
             {
                 Document.PrinterSettings = pd.PrinterSettings;
+                // Mono's preview leaves its preview controller on the document.
+                if (Utils.Helpers.IsMono)
+                    Document.PrintController = new StandardPrintController();
                 Document.Print();
                 this.Close();
             }

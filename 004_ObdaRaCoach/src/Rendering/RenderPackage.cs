@@ -10,6 +10,8 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Runtime.InteropServices;
+using BitMiracle.LibTiff.Classic;
 using ObdaRa.Coach.Doc;
 
 namespace ObdaRa.Coach.Rendering {
@@ -63,7 +65,13 @@ namespace ObdaRa.Coach.Rendering {
       }
       else if (imageFormat.Guid == ImageFormat.Tiff.Guid) {
         // all images in one multi-frame TIFF
-        SaveImagesToTiff(fileName);
+        if (Utils.Helpers.IsMono) {
+          // libgdiplus has no Image.SaveAdd
+          SaveImagesToTiffLibTiff(fileName);
+        }
+        else {
+          SaveImagesToTiff(fileName);
+        }
         // Every image becomes a page of one TIFF file, so a single file is reported.
         return 1;
       }
@@ -178,6 +186,42 @@ namespace ObdaRa.Coach.Rendering {
           erithmeticEncoderParameter.Dispose();
         }
         erithmeticEncoderParameters.Dispose();
+      }
+    }
+
+    private void SaveImagesToTiffLibTiff(string fileName) {
+      // One page (directory) per image, as 8-bit RGBA rows with unassociated alpha, LZW compressed.
+      using (Tiff tiff = Tiff.Open(fileName, "w")) {
+        for (int page = 0; page < images.Count; page++) {
+          Bitmap bitmap = (Bitmap)images[page];
+          tiff.SetField(TiffTag.SUBFILETYPE, FileType.PAGE);
+          tiff.SetField(TiffTag.PAGENUMBER, page, images.Count);
+          tiff.SetField(TiffTag.IMAGEWIDTH, bitmap.Width);
+          tiff.SetField(TiffTag.IMAGELENGTH, bitmap.Height);
+          tiff.SetField(TiffTag.BITSPERSAMPLE, 8);
+          tiff.SetField(TiffTag.SAMPLESPERPIXEL, 4);
+          tiff.SetField(TiffTag.EXTRASAMPLES, 1, new short[] { (short)ExtraSample.UNASSALPHA });
+          tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.RGB);
+          tiff.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
+          tiff.SetField(TiffTag.COMPRESSION, Compression.LZW);
+          tiff.SetField(TiffTag.XRESOLUTION, bitmap.HorizontalResolution);
+          tiff.SetField(TiffTag.YRESOLUTION, bitmap.VerticalResolution);
+          tiff.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+          BitmapData data = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+          byte[] row = new byte[bitmap.Width * 4];
+          for (int y = 0; y < bitmap.Height; y++) {
+            Marshal.Copy(data.Scan0 + y * data.Stride, row, 0, row.Length);
+            // BGRA in memory, RGBA in the file
+            for (int x = 0; x < row.Length; x += 4) {
+              byte blue = row[x];
+              row[x] = row[x + 2];
+              row[x + 2] = blue;
+            }
+            tiff.WriteScanline(row, y);
+          }
+          bitmap.UnlockBits(data);
+          tiff.WriteDirectory();
+        }
       }
     }
 

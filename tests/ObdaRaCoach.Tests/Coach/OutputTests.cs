@@ -56,31 +56,49 @@ namespace ObdaRa.Coach.Tests.Coach
             return Run("unzip", "-Z1", zip).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
+        /// <summary>Whether a picture holds a drawn (visible, dark) pixel.</summary>
+        static bool HasInk(Bitmap picture)
+        {
+            return Enumerable.Range(0, picture.Width).SelectMany(x => Enumerable.Range(0, picture.Height).Select(y => picture.GetPixel(x, y))).Any(c => c.A > 0 && c.GetBrightness() < 0.5);
+        }
+
         // J1: File > Print shows the preview of the board's pages; the pages drawn are those
-        // that hold items.
+        // that hold items. The preview's print button, after the printer dialog, prints them to
+        // the printer.
         [Fact]
-        public void PrintPreviewShowsThePagesWithItems()
+        public void PrintPreviewShowsAndPrintsThePagesWithItems()
         {
             PrintDocument printed = null;
             string other = null;
+            int printerPages = 0;
             Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FilePrint), form =>
             {
                 if (form is PrintPreviewDialog)
+                {
                     printed = ((PrintPreviewDialog)form).Document;
+                    printed.PrintPage += (sender, e) => printerPages += printed.PrintController.IsPreview ? 0 : 1;
+                    ToolBar bar = form.Controls.OfType<ToolBar>().First();
+                    BoardHelper.Later(() =>
+                    {
+                        BoardHelper.Call(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(bar.Buttons[0]));
+                        form.DialogResult = DialogResult.Cancel;
+                    });
+                }
                 else
+                {
                     other = form.GetType().Name + ": " + BoardHelper.Field(form, "msgbox_text");
-                form.DialogResult = DialogResult.Cancel;
-            }));
+                    form.DialogResult = DialogResult.Cancel;
+                }
+            }, form => BoardHelper.Later(BoardHelper.Field<Button>(BoardHelper.Field(form, "owner"), "accept_button").PerformClick)));
             Assert.Null(other);
-            Assert.NotNull(printed);
+            Assert.Equal(1, printerPages);
 
             PreviewPrintController controller = new PreviewPrintController();
             printed.PrintController = controller;
             printed.Print();
             PreviewPageInfo[] pages = controller.GetPreviewPageInfo();
             Assert.Single(pages);
-            Bitmap page = (Bitmap)pages[0].Image;
-            Assert.Contains(Enumerable.Range(0, page.Width).SelectMany(x => Enumerable.Range(0, page.Height).Select(y => page.GetPixel(x, y))), c => c.A > 0 && c.GetBrightness() < 0.5);
+            Assert.True(HasInk((Bitmap)pages[0].Image));
         }
 
         // J2: File > Export > PDF writes one page, holding the board's picture.
@@ -153,7 +171,8 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.All(moves, m => Assert.Contains(m.Attribute("refid").Value, ids));
         }
 
-        // J4: File > Export > Images writes each format as a readable image of the board.
+        // J4: File > Export > Images writes each format as a readable image of the board; TIFF
+        // holds one page per item, the frame's page first.
         [Theory]
         [InlineData("tif", "Tiff")]
         [InlineData("png", "Png")]
@@ -172,6 +191,11 @@ namespace ObdaRa.Coach.Tests.Coach
             {
                 Assert.True(image.Width > 100);
                 Assert.Equal(((ImageFormat)typeof(ImageFormat).GetProperty(format).GetValue(null)).Guid, image.RawFormat.Guid);
+                if (extension == "tif")
+                {
+                    Assert.Equal(2, image.GetFrameCount(FrameDimension.Page));
+                    Assert.True(HasInk(new Bitmap(image)));
+                }
             }
         }
     }
