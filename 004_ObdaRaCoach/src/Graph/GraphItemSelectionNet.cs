@@ -272,8 +272,8 @@ namespace ObdaRa.Coach.Graph
         }
 
         /// <summary>
-        /// Selected lines can be merged into one: the merge comes first, then the items of every
-        /// selection.
+        /// Selected lines can be merged into one: when a line is among the selected items, the
+        /// merge comes first, then the items that every item offers.
         /// </summary>
         protected override IEnumerable<ToolStripItem> CreatePostContextMenuItems(bool useForContext)
         {
