@@ -5,8 +5,13 @@
  * small site in memory (three lists, two items, two users in one group) and answers each
  * operation of the table below with a body built from that site and from the request (list and
  * group names, the batch of UpdateListItems, titles, file names), in the element names and
- * namespaces of the real services. UpdateListItems changes the items it holds. An operation that
- * is not in the table, or names a list or group the site lacks, gets a SOAP fault.
+ * namespaces of the real services. UpdateListItems changes the items it holds. Its users, groups
+ * and roles, each list's permissions and views, the web parts of its page default.aspx, and the
+ * document and meeting workspaces made below it (members, folders, documents, list data, meetings,
+ * attendees' responses; a workspace's services answer at its own address) change with the writes
+ * of UserGroup, Permissions, Views, WebPartPages, DWS and Meetings and show in their reads. An
+ * operation that is not in the table, or names a list, user, group, role, view, page, web part or
+ * workspace the site lacks, gets a SOAP fault.
  * Usage: SharePointServer [port]; under Mono: mono SharePointServer.exe [port]. Ctrl+C ends it.
  */
 using System;
@@ -42,6 +47,8 @@ namespace SharePointServer
             public string Id, Title, Template;
             public List<Dictionary<string, string>> Items = new List<Dictionary<string, string>>();
             public int LastId;
+            public List<SpView> Views = new List<SpView> { NewView("All Items", "HTML", true) };
+            public List<Permission> Permissions = new List<Permission> { new Permission { Type = "group", MemberId = "3", Mask = "1011028719" } };
         }
 
         static readonly List<SpList> lists = new List<SpList>
@@ -55,14 +62,98 @@ namespace SharePointServer
             new SpList { Id = "{4d7c2b83-6e1f-4a90-a3d5-8c2b6e0f3c30}", Title = "Team Pictures", Template = "109" },
         };
 
-        // ID, name, login, e-mail of each user; every user is in the one group "Coaches" (ID 3).
-        static readonly string[][] users = { new[] { "1", "Anna Berg", @"COACH\aberg", "aberg@example.org" }, new[] { "2", "Tom Lind", @"COACH\tlind", "tlind@example.org" } };
-        const string groupName = "Coaches";
+        // ID, name, login, e-mail, notes of each user of the site; groups, roles and workspaces hold these rows.
+        static readonly List<string[]> users = new List<string[]> { new[] { "1", "Anna Berg", @"COACH\aberg", "aberg@example.org", "" }, new[] { "2", "Tom Lind", @"COACH\tlind", "tlind@example.org", "" } };
+
+        /// <summary>A group of the site: its owner (a user's or a group's ID) and its members.</summary>
+        class SpGroup
+        {
+            public string Id, Name, Description, OwnerId;
+            public bool OwnerIsUser;
+            public List<string[]> Users = new List<string[]>();
+        }
+
+        /// <summary>A role of the web (a permission level): its mask, and the users and groups that hold it.</summary>
+        class SpRole
+        {
+            public string Id, Name, Description, Mask;
+            public List<string[]> Users = new List<string[]>();
+            public List<SpGroup> Groups = new List<SpGroup>();
+        }
+
+        static readonly List<SpGroup> groups = new List<SpGroup>
+        {
+            new SpGroup { Id = "3", Name = "Coaches", Description = "The coaches of the club", OwnerId = "1", OwnerIsUser = true, Users = { users[0], users[1] } },
+        };
+        static readonly List<SpRole> roles = new List<SpRole>
+        {
+            new SpRole { Id = "1073741826", Name = "Reader", Description = "Can view only", Mask = "138612833" },
+            new SpRole { Id = "1073741827", Name = "Contributor", Description = "Can view, add, update and delete", Mask = "1011028719", Users = { users[0], users[1] }, Groups = { groups[0] } },
+        };
+        // Users and groups share one series of IDs; roles have their own.
+        static int lastMemberId = 3, lastRoleId = 1073741827;
+
+        /// <summary>A permission on a list: the member's kind ("user", "group" or "role"), its ID and its mask.</summary>
+        class Permission
+        {
+            public string Type, MemberId, Mask;
+        }
+
+        /// <summary>
+        /// A view of a list: its page's file name, its attributes (Name is its ID) and its parts (Query,
+        /// ViewFields, RowLimit, the HTML parts …) as XML, by element name.
+        /// </summary>
+        class SpView
+        {
+            public string File;
+            public Dictionary<string, string> Attrs = new Dictionary<string, string>();
+            public Dictionary<string, string> Parts = new Dictionary<string, string>();
+        }
+
+        static readonly string[] viewParts = { "Query", "ViewFields", "RowLimit", "Aggregations", "Formats" };
+        static readonly string[] htmlParts = { "Toolbar", "ViewHeader", "ViewBody", "ViewFooter", "ViewEmpty", "RowLimitExceeded" };
+
+        /// <summary>The site's web part pages by their address below the site, each with its web parts' XML by storage key.</summary>
+        static readonly Dictionary<string, Dictionary<Guid, string>> pages = new Dictionary<string, Dictionary<Guid, string>>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "default.aspx", new Dictionary<Guid, string>() },
+        };
+
+        /// <summary>
+        /// A document or meeting workspace below the site: its address (ending in "/"), title, members,
+        /// folders of Shared Documents, documents (ID, name), the items of its lists and its meetings.
+        /// </summary>
+        class SpWorkspace
+        {
+            public string Url, Title;
+            public bool IsMeeting;
+            public List<string[]> Members = new List<string[]>();
+            public List<string> Folders = new List<string> { "Shared Documents" };
+            public List<string[]> Documents = new List<string[]>();
+            public Dictionary<string, List<Dictionary<string, string>>> Data = new Dictionary<string, List<Dictionary<string, string>>>
+            {
+                { "Tasks", new List<Dictionary<string, string>>() }, { "Links", new List<Dictionary<string, string>>() },
+            };
+            public int LastId;
+            public List<SpMeeting> Meetings = new List<SpMeeting>();
+        }
+
+        /// <summary>A meeting: its fields (UID, InstanceID, Title, Location, Start, End, Sequence, Organizer) and each attendee's response by e-mail.</summary>
+        class SpMeeting
+        {
+            public Dictionary<string, string> Fields = new Dictionary<string, string>();
+            public Dictionary<string, string> Responses = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            public bool Removed;
+        }
+
+        static readonly List<SpWorkspace> workspaces = new List<SpWorkspace>();
 
         /// <summary>One request: the service, the operation, the element that holds the arguments.</summary>
         class Call
         {
             public string Host, Service, Operation;
+            /// <summary>The web the request went to: its path below the site, "" for the site itself.</summary>
+            public string Web;
             public XmlElement Body;
 
             public XmlElement Element(string name)
@@ -109,7 +200,18 @@ namespace SharePointServer
                 "AlertsManagementUrl", c.Host + "_layouts/MySubs.aspx", "AlertWebTitle", "Coach Site", "NewAlertUrl", c.Host + "_layouts/SubNew.aspx", "AlertWebId", webId)
                 + "<Alerts>" + Join(lists, l => "<Alert>" + Elements("Id", "{a1e7" + l.Id.Substring(5), "Title", l.Title, "Active", "true", "EventType", "All",
                     "AlertForTitle", l.Title, "AlertForUrl", c.Host + "Lists/" + l.Title, "EditAlertUrl", c.Host + "_layouts/SubEdit.aspx") + "</Alert>") + "</Alerts>") },
-            { "DWS.asmx CreateDws", c => c.Result(SecurityElement.Escape("<Results>" + Elements("Url", c.Host + c.Arg("name"), "DoclibUrl", "Shared Documents", "ParentWeb", c.Host) + "<FailedUsers/></Results>")) },
+            { "DWS.asmx CanCreateDwsUrl", c => c.Result(SecurityElement.Escape(Elements("Result", FreeUrl(c, c.Arg("url"))))) },
+            { "DWS.asmx CreateDws", CreateDws },
+            { "DWS.asmx CreateFolder", Folder },
+            { "DWS.asmx DeleteDws", c => { workspaces.Remove(Workspace(c)); return c.Result(dwsDone); } },
+            { "DWS.asmx DeleteFolder", Folder },
+            { "DWS.asmx FindDwsDoc", c => { SpWorkspace ws = Workspace(c); return c.Result(SecurityElement.Escape(Elements("Result", c.Host + ws.Url + "Shared Documents/" + Named(ws.Documents, d => d[0], c.Arg("id"), "Document")[1]))); } },
+            { "DWS.asmx GetDwsData", c => c.Result(SecurityElement.Escape(DwsData(c, Workspace(c)))) },
+            { "DWS.asmx GetDwsMetaData", c => { SpWorkspace ws = Workspace(c); return c.Result(SecurityElement.Escape("<Results>" + Elements("SubscribeUrl", c.Host + ws.Url + "_layouts/SubNew.aspx",
+                "WorkspaceType", ws.IsMeeting ? "MWS" : "DWS", "Title", ws.Title, "DocUrl", c.Arg("document"), "Minimal", c.Arg("minimal")) + ((c.Arg("minimal") == "true") ? "" : DwsData(c, ws)) + "</Results>")); } },
+            { "DWS.asmx RemoveDwsUser", c => { SpWorkspace ws = Workspace(c); ws.Members.Remove(Named(ws.Members, u => u[0], c.Arg("id"), "User")); return c.Result(dwsDone); } },
+            { "DWS.asmx RenameDws", c => { Workspace(c).Title = c.Arg("title"); return c.Result(dwsDone); } },
+            { "DWS.asmx UpdateDwsData", UpdateDwsData },
             { "Forms.asmx GetFormCollection", c => c.Result("<Forms>" + Join(new[] { "DispForm", "EditForm", "NewForm" },
                 f => "<Form" + Attr("Type", f.Replace("Disp", "Display")) + Attr("Url", "Lists/" + c.List("listName").Title + "/" + f + ".aspx") + "/>") + "</Forms>") },
             { "Imaging.asmx ListPictureLibrary", c => c.Result(Join(lists.Where(l => l.Template == "109"), l => "<Library" + Attr("name", l.Id) + Attr("title", l.Title) + Attr("guid", l.Id) + Attr("url", l.Title) + "/>")) },
@@ -118,9 +220,26 @@ namespace SharePointServer
             { "Lists.asmx GetListCollection", c => c.Result("<Lists>" + Join(lists, l => "<List" + Attr("ID", l.Id) + Attr("Title", l.Title) + Attr("ServerTemplate", l.Template)
                 + Attr("BaseType", (l.Template == "100") ? "0" : "1") + Attr("ItemCount", l.Items.Count.ToString()) + Attr("DefaultViewUrl", "/Lists/" + l.Title + "/AllItems.aspx") + "/>") + "</Lists>") },
             { "Lists.asmx UpdateListItems", UpdateListItems },
-            { "Meetings.asmx CreateWorkspace", c => c.Result("<CreateWorkspace" + Attr("Url", c.Host + c.Arg("title").Replace(" ", "")) + "/>") },
-            { "Permissions.asmx GetPermissionCollection", c => c.Result("<GetPermissionCollection><Permissions><Permission" + Attr("MemberID", "3") + Attr("Mask", "1011028719")
-                + Attr("MemberIsUser", "False") + Attr("MemberGlobal", "True") + Attr("GroupName", groupName) + Attr("ObjectName", c.List("objectName").Title) + "/></Permissions></GetPermissionCollection>") },
+            { "Meetings.asmx AddMeeting", AddMeeting },
+            { "Meetings.asmx AddMeetingFromICal", AddMeeting },
+            { "Meetings.asmx CreateWorkspace", c => c.Result("<CreateWorkspace" + Attr("Url", c.Host + NewWorkspace(c, c.Arg("title").Replace(" ", ""), c.Arg("title"), true).Url.TrimEnd('/')) + "/>") },
+            { "Meetings.asmx DeleteWorkspace", c => { workspaces.Remove(MeetingWorkspace(c)); return ""; } },
+            { "Meetings.asmx GetMeetingWorkspaces", c => c.Result("<MeetingWorkspaces>" + Join(workspaces.Where(w => w.IsMeeting && w.Url.StartsWith(c.Web) && w.Url != c.Web),
+                w => "<Workspace" + Attr("Url", c.Host + w.Url.TrimEnd('/')) + Attr("Title", w.Title) + "/>") + "</MeetingWorkspaces>") },
+            { "Meetings.asmx GetMeetingsInformation", MeetingsInformation },
+            { "Meetings.asmx RemoveMeeting", c => { Meeting(c, c.Arg("uid"), false).Removed = true; return ""; } },
+            { "Meetings.asmx RestoreMeeting", c => { Meeting(c, c.Arg("uid"), true).Removed = false; return ""; } },
+            { "Meetings.asmx SetAttendeeResponse", c => { Meeting(c, c.Arg("uid"), false).Responses[c.Arg("attendeeEmail")] = c.Arg("response"); return ""; } },
+            { "Meetings.asmx SetWorkspaceTitle", c => { MeetingWorkspace(c).Title = c.Arg("title"); return ""; } },
+            { "Meetings.asmx UpdateMeeting", UpdateMeeting },
+            { "Meetings.asmx UpdateMeetingFromICal", UpdateMeeting },
+            { "Permissions.asmx AddPermission", c => ChangePermission(c, "Add", c.Arg("permissionType"), c.Arg("permissionIdentifier"), c.Arg("permissionMask")) },
+            { "Permissions.asmx AddPermissionCollection", c => Join(Entries(c, "permissionsInfoXml", "PermissionMask"), e => ChangePermission(c, "Add", e.LocalName,
+                e.GetAttribute((e.LocalName == "User") ? "LoginName" : e.LocalName + "Name"), e.GetAttribute("PermissionMask"))) },
+            { "Permissions.asmx GetPermissionCollection", c => { SpList list = PermissionList(c); return Own(c, "<Permissions>" + Join(list.Permissions, p => PermissionXml(list, p)) + "</Permissions>"); } },
+            { "Permissions.asmx RemovePermission", c => ChangePermission(c, "Remove", c.Arg("permissionType"), c.Arg("permissionIdentifier"), "") },
+            { "Permissions.asmx RemovePermissionCollection", c => Join(Listed(c, "memberIdsXml", "ID"), id => ChangePermission(c, "Remove", null, id, "")) },
+            { "Permissions.asmx UpdatePermission", c => ChangePermission(c, "Update", c.Arg("permissionType"), c.Arg("permissionIdentifier"), c.Arg("permissionMask")) },
             { "SiteData.asmx GetWeb", c => Elements("GetWebResult", "0") + "<sWebMetadata>" + Elements("WebID", webId, "Title", "Coach Site", "Description", "Team site of the coaches",
                 "Author", users[0][2], "Language", "1033", "LastModified", modified, "LastModifiedForceRecrawl", modified, "NoIndex", "False", "ValidSecurityInfo", "true",
                 "InheritedSecurity", "false", "AllowAnonymousAccess", "false", "AnonymousViewListItems", "false", "Permissions", "") + "</sWebMetadata>"
@@ -128,20 +247,76 @@ namespace SharePointServer
                 + "<vLists>" + Join(lists, l => "<_sListWithTime>" + Elements("InternalName", l.Id, "LastModified", modified, "IsEmpty", (l.Items.Count == 0) ? "true" : "false") + "</_sListWithTime>") + "</vLists>"
                 + "<vFPUrls>" + Join(lists.Where(l => l.Template != "100"), l => "<_sFPUrl>" + Elements("Url", c.Host + l.Title, "LastModified", modified, "IsFolder", "true") + "</_sFPUrl>") + "</vFPUrls>"
                 + Elements("strRoles", "<Roles><Role ID=\"1073741826\" Name=\"Reader\"/><Role ID=\"1073741827\" Name=\"Contributor\"/></Roles>")
-                + "<vRolesUsers>" + Join(users, u => Elements("string", "<User ID=\"" + u[0] + "\" Role=\"Contributor\"/>")) + "</vRolesUsers>"
-                + "<vRolesGroups>" + Elements("string", "<Group ID=\"3\" Name=\"" + groupName + "\"/>") + "</vRolesGroups>" },
+                + "<vRolesUsers>" + Join(roles.SelectMany(r => r.Users.Select(u => "<User" + Attr("ID", u[0]) + Attr("Role", r.Name) + "/>")), a => Elements("string", a)) + "</vRolesUsers>"
+                + "<vRolesGroups>" + Join(WebGroups(), g => Elements("string", "<Group" + Attr("ID", g.Id) + Attr("Name", g.Name) + "/>")) + "</vRolesGroups>" },
             { "Sites.asmx GetSiteTemplates", c => Elements("GetSiteTemplatesResult", "0") + "<TemplateList>"
                 + "<Template ID=\"1\" Title=\"Team Site\" Name=\"STS#0\" IsUnique=\"false\" IsHidden=\"false\" Description=\"A site for teams\" ImageUrl=\"/_layouts/images/stsprev.png\" IsCustom=\"false\"/>"
                 + "<Template ID=\"2\" Title=\"Meeting Workspace\" Name=\"MPS#0\" IsUnique=\"false\" IsHidden=\"false\" Description=\"A site for meetings\" ImageUrl=\"/_layouts/images/mwsprev.png\" IsCustom=\"false\"/>"
                 + "</TemplateList>" },
-            { "UserGroup.asmx GetUserCollectionFromGroup", c => c.Result("<GetUserCollectionFromGroup><Users>" + Join(GroupUsers(c.Arg("groupName")), u => "<User" + Attr("ID", u[0]) + Attr("Sid", "")
-                + Attr("Name", u[1]) + Attr("LoginName", u[2]) + Attr("Email", u[3]) + Attr("Notes", "") + Attr("IsSiteAdmin", "False") + Attr("IsDomainGroup", "False") + "/>") + "</Users></GetUserCollectionFromGroup>") },
+            { "UserGroup.asmx AddGroup", AddGroup },
+            { "UserGroup.asmx AddGroupToRole", c => Add(Role(c.Arg("roleName")).Groups, new[] { Group(c.Arg("groupName")) }) },
+            { "UserGroup.asmx AddRole", c => Add(roles, new[] { new SpRole { Name = NewName(roles, r => r.Name, c.Arg("roleName"), "Role"), Description = c.Arg("description"),
+                Mask = c.Arg("permissionMask"), Id = (++lastRoleId).ToString() } }) },
+            { "UserGroup.asmx AddUserCollectionToGroup", c => Add(Group(c.Arg("groupName")).Users, UsersInfo(c)) },
+            { "UserGroup.asmx AddUserCollectionToRole", c => Add(Role(c.Arg("roleName")).Users, UsersInfo(c)) },
+            { "UserGroup.asmx AddUserToGroup", c => Add(Group(c.Arg("groupName")).Users, new[] { SiteUser(c.Arg("userName"), c.Arg("userLoginName"), c.Arg("userEmail"), c.Arg("userNotes")) }) },
+            { "UserGroup.asmx AddUserToRole", c => Add(Role(c.Arg("roleName")).Users, new[] { SiteUser(c.Arg("userName"), c.Arg("userLoginName"), c.Arg("userEmail"), c.Arg("userNotes")) }) },
+            { "UserGroup.asmx GetAllUserCollectionFromWeb", c => Users(c, users.Where(u => roles.Any(r => r.Users.Contains(u) || r.Groups.Any(g => g.Users.Contains(u))))) },
+            { "UserGroup.asmx GetGroupCollection", c => Groups(c, Listed(c, "groupNamesXml", "GroupName").Select(Group)) },
+            { "UserGroup.asmx GetGroupCollectionFromRole", c => Groups(c, Role(c.Arg("roleName")).Groups) },
+            { "UserGroup.asmx GetGroupCollectionFromSite", c => Groups(c, groups) },
+            { "UserGroup.asmx GetGroupCollectionFromUser", c => { string[] user = User(c.Arg("userLoginName")); return Groups(c, groups.Where(g => g.Users.Contains(user))); } },
+            { "UserGroup.asmx GetGroupCollectionFromWeb", c => Groups(c, WebGroups()) },
+            { "UserGroup.asmx GetGroupInfo", c => Own(c, GroupXml(Group(c.Arg("groupName")))) },
+            { "UserGroup.asmx GetRoleCollection", c => Roles(c, Listed(c, "roleNamesXml", "RoleName").Select(Role)) },
+            { "UserGroup.asmx GetRoleCollectionFromGroup", c => { SpGroup group = Group(c.Arg("groupName")); return Roles(c, roles.Where(r => r.Groups.Contains(group))); } },
+            { "UserGroup.asmx GetRoleCollectionFromUser", c => { string[] user = User(c.Arg("userLoginName")); return Roles(c, roles.Where(r => r.Users.Contains(user))); } },
+            { "UserGroup.asmx GetRoleCollectionFromWeb", c => Roles(c, roles) },
+            { "UserGroup.asmx GetRoleInfo", c => Own(c, RoleXml(Role(c.Arg("roleName")))) },
+            { "UserGroup.asmx GetUserCollection", c => Users(c, Listed(c, "userLoginNamesXml", "LoginName").Select(User)) },
+            { "UserGroup.asmx GetUserCollectionFromGroup", c => Users(c, Group(c.Arg("groupName")).Users) },
+            { "UserGroup.asmx GetUserCollectionFromRole", c => Users(c, Role(c.Arg("roleName")).Users) },
+            { "UserGroup.asmx GetUserCollectionFromSite", c => Users(c, users) },
+            { "UserGroup.asmx GetUserCollectionFromWeb", c => Users(c, users.Where(u => roles.Any(r => r.Users.Contains(u)))) },
+            { "UserGroup.asmx GetUserInfo", c => Own(c, UserXml(User(c.Arg("userLoginName")))) },
+            { "UserGroup.asmx GetUserLoginFromEmail", c => Own(c, Join(Listed(c, "emailXml", "Email").Select(e => Named(users, u => u[3], e, "User")),
+                u => "<User" + Attr("Email", u[3]) + Attr("Login", u[2]) + Attr("DisplayName", u[1]) + Attr("SiteUser", "1") + "/>")) },
+            { "UserGroup.asmx RemoveGroup", c => { SpGroup group = Group(c.Arg("groupName")); roles.ForEach(r => r.Groups.Remove(group)); return Remove(groups, new[] { group }); } },
+            { "UserGroup.asmx RemoveGroupFromRole", c => Remove(Role(c.Arg("roleName")).Groups, new[] { Group(c.Arg("groupName")) }) },
+            { "UserGroup.asmx RemoveRole", c => Remove(roles, new[] { Role(c.Arg("roleName")) }) },
+            { "UserGroup.asmx RemoveUserCollectionFromGroup", c => Remove(Group(c.Arg("groupName")).Users, Listed(c, "userLoginNamesXml", "LoginName").Select(User)) },
+            { "UserGroup.asmx RemoveUserCollectionFromRole", c => Remove(Role(c.Arg("roleName")).Users, Listed(c, "userLoginNamesXml", "LoginName").Select(User)) },
+            { "UserGroup.asmx RemoveUserCollectionFromSite", c => RemoveFromSite(Listed(c, "userLoginNamesXml", "LoginName").Select(User)) },
+            { "UserGroup.asmx RemoveUserFromGroup", c => Remove(Group(c.Arg("groupName")).Users, new[] { User(c.Arg("userLoginName")) }) },
+            { "UserGroup.asmx RemoveUserFromRole", c => Remove(Role(c.Arg("roleName")).Users, new[] { User(c.Arg("userLoginName")) }) },
+            { "UserGroup.asmx RemoveUserFromSite", c => RemoveFromSite(new[] { User(c.Arg("userLoginName")) }) },
+            { "UserGroup.asmx RemoveUserFromWeb", c => { string[] user = User(c.Arg("userLoginName")); roles.ForEach(r => r.Users.Remove(user)); return ""; } },
+            { "UserGroup.asmx UpdateGroupInfo", UpdateGroupInfo },
+            { "UserGroup.asmx UpdateRoleInfo", c => { SpRole role = Role(c.Arg("oldRoleName")); role.Name = NewName(roles.Where(r => r != role), r => r.Name, c.Arg("roleName"), "Role");
+                role.Description = c.Arg("description"); role.Mask = c.Arg("permissionMask"); return ""; } },
+            { "UserGroup.asmx UpdateUserInfo", c => { string[] user = User(c.Arg("userLoginName")); user[1] = c.Arg("userName"); user[3] = c.Arg("userEmail"); user[4] = c.Arg("userNotes"); return ""; } },
             { "Versions.asmx GetVersions", c => c.Result("<results><list" + Attr("id", lists[0].Id) + "/><versioning enabled=\"1\"/>"
                 + "<result" + Attr("version", "@2.0") + Attr("url", c.Host + c.Arg("fileName")) + Attr("created", modified) + Attr("createdBy", users[0][2]) + Attr("size", "2048") + Attr("comments", "") + "/>"
                 + "<result" + Attr("version", "1.0") + Attr("url", c.Host + "_vti_history/512/" + c.Arg("fileName")) + Attr("created", modified) + Attr("createdBy", users[1][2]) + Attr("size", "1024") + Attr("comments", "") + "/></results>") },
-            { "Views.asmx GetViewCollection", c => c.Result("<Views><View" + Attr("Name", "{b3c9" + c.List("listName").Id.Substring(5)) + Attr("DefaultView", "TRUE") + Attr("DisplayName", "All Items")
-                + Attr("Url", "Lists/" + c.List("listName").Title + "/AllItems.aspx") + Attr("BaseViewID", "1") + Attr("Type", "HTML") + "/></Views>") },
-            { "WebPartPages.asmx AddWebPart", c => c.Result(Guid.NewGuid().ToString()) },
+            { "Views.asmx AddView", AddView },
+            { "Views.asmx DeleteView", c => { SpList list = c.List("listName"); return Remove(list.Views, new[] { View(list, c) }); } },
+            { "Views.asmx GetView", c => { SpList list = c.List("listName"); return c.Result(ViewXml(list, View(list, c), viewParts)); } },
+            { "Views.asmx GetViewCollection", c => { SpList list = c.List("listName"); return c.Result("<Views>" + Join(list.Views, v => ViewXml(list, v, new string[0])) + "</Views>"); } },
+            { "Views.asmx GetViewHtml", c => { SpList list = c.List("listName"); return c.Result(ViewXml(list, View(list, c), viewParts.Concat(htmlParts))); } },
+            { "Views.asmx UpdateView", c => UpdateView(c, viewParts) },
+            { "Views.asmx UpdateViewHtml", c => UpdateView(c, viewParts.Concat(htmlParts)) },
+            { "WebPartPages.asmx AddWebPart", c => { Dictionary<Guid, string> page = Page(c, "pageUrl"); Guid key = Guid.NewGuid(); page.Add(key, Parse(c.Arg("webPartXml")).DocumentElement.OuterXml);
+                return c.Result(key.ToString()); } },
+            { "WebPartPages.asmx DeleteWebPart", c => { Dictionary<Guid, string> page = Page(c, "pageUrl"); page.Remove(PartKey(page, c.Arg("storageKey"))); return ""; } },
+            { "WebPartPages.asmx GetWebPart", c => { Dictionary<Guid, string> page = Page(c, "pageurl"); return c.Result(SecurityElement.Escape(page[PartKey(page, c.Arg("storageKey"))])); } },
+            { "WebPartPages.asmx GetWebPartCrossPageCompatibility", c => c.Result(SecurityElement.Escape(Consumers(c, Page(c, "sourcePageUrl"), Page(c, "targetPageUrl")))) },
+            { "WebPartPages.asmx GetWebPartPageConnectionInfo", c => c.Result(SecurityElement.Escape(Consumers(c, Page(c, "sourcePageUrl"), Page(c, "sourcePageUrl")))) },
+            { "WebPartPages.asmx GetWebPartPageDocument", c => c.Result(SecurityElement.Escape("<html><body>" + Join(Page(c, "documentName"), p => PartXml(p.Key, p.Value)) + "</body></html>")) },
+            { "WebPartPages.asmx GetWebPartProperties", c => c.Result("<WebParts>" + Join(Page(c, "pageUrl"), p => PartXml(p.Key, p.Value)) + "</WebParts>") },
+            { "WebPartPages.asmx GetXmlDataFromDataSource", DataSourceRows },
+            { "WebPartPages.asmx RenderWebPartForEdit", c => c.Result(SecurityElement.Escape("<div" + Attr("class", "ms-WPBody") + ">" + SecurityElement.Escape(PartTitle(c.Arg("webPartXml"))) + "</div>")) },
+            { "WebPartPages.asmx SaveWebPart", c => { Dictionary<Guid, string> page = Page(c, "pageUrl"); page[PartKey(page, c.Arg("storageKey"))] = Parse(c.Arg("webPartXml")).DocumentElement.OuterXml;
+                return ""; } },
             { "Webs.asmx GetWebCollection", c => c.Result("<Webs><Web" + Attr("Title", "Training") + Attr("Url", c.Host + "training") + "/></Webs>") },
             { "DspSts.asmx queryRequest", Query },
         };
@@ -188,6 +363,8 @@ namespace SharePointServer
                 envelope.Load(request.InputStream);
                 XmlElement body = envelope.DocumentElement.ChildNodes.OfType<XmlElement>().First(e => e.LocalName == "Body");
                 call.Body = body.ChildNodes.OfType<XmlElement>().First();
+                string path = Uri.UnescapeDataString(request.Url.AbsolutePath);
+                call.Web = (path.LastIndexOf("/_vti_") > 0) ? path.Substring(1, path.LastIndexOf("/_vti_")) : "";
 
                 Func<Call, string> answer;
                 if (!answers.TryGetValue(call.Service + " " + call.Operation, out answer))
@@ -287,11 +464,558 @@ namespace SharePointServer
             return item;
         }
 
-        static IEnumerable<string[]> GroupUsers(string name)
+        /// <summary>The entry whose key is the name, compared without case; a fault if there is none.</summary>
+        static T Named<T>(IEnumerable<T> entries, Func<T, string> key, string name, string what) where T : class
         {
-            if (!String.Equals(name, groupName, StringComparison.OrdinalIgnoreCase))
-                throw new SoapFault("Group cannot be found: " + name);
-            return users;
+            T entry = entries.FirstOrDefault(e => String.Equals(key(e), name, StringComparison.OrdinalIgnoreCase));
+            if (entry == null)
+                throw new SoapFault(what + " cannot be found: " + name);
+            return entry;
+        }
+
+        /// <summary>The name for a new or renamed entry; a fault if it is empty or another entry has it.</summary>
+        static string NewName<T>(IEnumerable<T> others, Func<T, string> key, string name, string what)
+        {
+            if (String.IsNullOrEmpty(name) || others.Any(e => String.Equals(key(e), name, StringComparison.OrdinalIgnoreCase)))
+                throw new SoapFault(what + " name is empty or taken: " + name);
+            return name;
+        }
+
+        static string[] User(string login)
+        {
+            return Named(users, u => u[2], login, "User");
+        }
+
+        static SpGroup Group(string name)
+        {
+            return Named(groups, g => g.Name, name, "Group");
+        }
+
+        static SpRole Role(string name)
+        {
+            return Named(roles, r => r.Name, name, "Role");
+        }
+
+        /// <summary>The site's user with this login, added to the site first if it is new.</summary>
+        static string[] SiteUser(string name, string login, string email, string notes)
+        {
+            string[] user = users.FirstOrDefault(u => String.Equals(u[2], login, StringComparison.OrdinalIgnoreCase));
+            if (user == null)
+            {
+                user = new[] { (++lastMemberId).ToString(), name, NewName(users, u => u[2], login, "User"), email, notes };
+                users.Add(user);
+            }
+            return user;
+        }
+
+        /// <summary>The groups that hold a role of the web.</summary>
+        static IEnumerable<SpGroup> WebGroups()
+        {
+            return groups.Where(g => roles.Any(r => r.Groups.Contains(g)));
+        }
+
+        /// <summary>The elements of an XML argument that carry the attribute, e.g. each User with a LoginName.</summary>
+        static IEnumerable<XmlElement> Entries(Call c, string arg, string attribute)
+        {
+            XmlElement e = c.Element(arg);
+            return (e == null) ? new XmlElement[0] : e.GetElementsByTagName("*").OfType<XmlElement>().Where(x => x.HasAttribute(attribute)).ToList();
+        }
+
+        /// <summary>The values of the attribute on the elements of an XML argument.</summary>
+        static IEnumerable<string> Listed(Call c, string arg, string attribute)
+        {
+            return Entries(c, arg, attribute).Select(e => e.GetAttribute(attribute));
+        }
+
+        /// <summary>The users that usersInfoXml lists (Name, LoginName, Email, Notes), as users of the site.</summary>
+        static IEnumerable<string[]> UsersInfo(Call c)
+        {
+            return Entries(c, "usersInfoXml", "LoginName").Select(e => SiteUser(e.GetAttribute("Name"), e.GetAttribute("LoginName"), e.GetAttribute("Email"), e.GetAttribute("Notes")));
+        }
+
+        /// <summary>Adds each entry that the list lacks (all are looked up first, so a fault changes nothing).</summary>
+        static string Add<T>(List<T> list, IEnumerable<T> entries)
+        {
+            foreach (T entry in entries.ToList())
+                if (!list.Contains(entry))
+                    list.Add(entry);
+            return "";
+        }
+
+        /// <summary>Removes each entry (all are looked up first, so a fault changes nothing).</summary>
+        static string Remove<T>(List<T> list, IEnumerable<T> entries)
+        {
+            foreach (T entry in entries.ToList())
+                list.Remove(entry);
+            return "";
+        }
+
+        /// <summary>Removes the users from the site, its groups, roles and workspaces.</summary>
+        static string RemoveFromSite(IEnumerable<string[]> gone)
+        {
+            foreach (string[] user in gone.ToList())
+            {
+                users.Remove(user);
+                groups.ForEach(g => g.Users.Remove(user));
+                roles.ForEach(r => r.Users.Remove(user));
+                workspaces.ForEach(w => w.Members.Remove(user));
+            }
+            return "";
+        }
+
+        /// <summary>Wraps content in an element named after the operation, inside its Result element.</summary>
+        static string Own(Call c, string content)
+        {
+            return c.Result("<" + c.Operation + ">" + content + "</" + c.Operation + ">");
+        }
+
+        static string Users(Call c, IEnumerable<string[]> list)
+        {
+            return Own(c, "<Users>" + Join(list, UserXml) + "</Users>");
+        }
+
+        static string Groups(Call c, IEnumerable<SpGroup> list)
+        {
+            return Own(c, "<Groups>" + Join(list, GroupXml) + "</Groups>");
+        }
+
+        static string Roles(Call c, IEnumerable<SpRole> list)
+        {
+            return Own(c, "<Roles>" + Join(list, RoleXml) + "</Roles>");
+        }
+
+        static string UserXml(string[] u)
+        {
+            return "<User" + Attr("ID", u[0]) + Attr("Sid", "") + Attr("Name", u[1]) + Attr("LoginName", u[2]) + Attr("Email", u[3]) + Attr("Notes", u[4])
+                + Attr("IsSiteAdmin", "False") + Attr("IsDomainGroup", "False") + "/>";
+        }
+
+        static string GroupXml(SpGroup g)
+        {
+            return "<Group" + Attr("ID", g.Id) + Attr("Name", g.Name) + Attr("Description", g.Description) + Attr("OwnerID", g.OwnerId) + Attr("OwnerIsUser", g.OwnerIsUser ? "True" : "False") + "/>";
+        }
+
+        static string RoleXml(SpRole r)
+        {
+            return "<Role" + Attr("ID", r.Id) + Attr("Name", r.Name) + Attr("Description", r.Description) + Attr("Type", "Custom") + Attr("PermissionMask", r.Mask) + "/>";
+        }
+
+        /// <summary>Sets the group's owner from ownerIdentifier: a user's login, or a group's name when ownerType is not "user".</summary>
+        static void SetOwner(SpGroup group, Call c)
+        {
+            bool user = String.Equals(c.Arg("ownerType"), "user", StringComparison.OrdinalIgnoreCase);
+            group.OwnerId = user ? User(c.Arg("ownerIdentifier"))[0] : Group(c.Arg("ownerIdentifier")).Id;
+            group.OwnerIsUser = user;
+        }
+
+        /// <summary>Adds a group with its owner and its default user as first member.</summary>
+        static string AddGroup(Call c)
+        {
+            SpGroup group = new SpGroup { Name = NewName(groups, g => g.Name, c.Arg("groupName"), "Group"), Description = c.Arg("description"), Users = { User(c.Arg("defaultUserLoginName")) } };
+            SetOwner(group, c);
+            group.Id = (++lastMemberId).ToString();
+            groups.Add(group);
+            return "";
+        }
+
+        static string UpdateGroupInfo(Call c)
+        {
+            SpGroup group = Group(c.Arg("oldGroupName"));
+            string name = NewName(groups.Where(g => g != group), g => g.Name, c.Arg("groupName"), "Group");
+            SetOwner(group, c);
+            group.Name = name;
+            group.Description = c.Arg("description");
+            return "";
+        }
+
+        /// <summary>The list whose permissions the call names (objectName); the stand-in keeps permissions of lists only.</summary>
+        static SpList PermissionList(Call c)
+        {
+            if (!String.Equals(c.Arg("objectType"), "List", StringComparison.OrdinalIgnoreCase))
+                throw new SoapFault("The stand-in keeps permissions of lists only, not of a " + c.Arg("objectType"));
+            return c.List("objectName");
+        }
+
+        /// <summary>
+        /// Adds, updates or removes (cmd) the permission of a member on the list the call names: a user
+        /// by login, a group or a role by name, or, when type is null, any member by ID. A fault if the
+        /// member is unknown, or its permission exists (Add) or is missing (Update, Remove).
+        /// </summary>
+        static string ChangePermission(Call c, string cmd, string type, string member, string mask)
+        {
+            SpList list = PermissionList(c);
+            type = (type == null) ? null : type.ToLowerInvariant();
+            string id = (type == null) ? member : (type == "user") ? User(member)[0] : (type == "group") ? Group(member).Id : Role(member).Id;
+            Permission permission = list.Permissions.FirstOrDefault(p => (type == null || p.Type == type) && p.MemberId == id);
+            if ((permission == null) != (cmd == "Add"))
+                throw new SoapFault(((cmd == "Add") ? "Permission exists already: " : "Permission cannot be found: ") + member + " on " + list.Title);
+            if (cmd == "Add")
+                list.Permissions.Add(new Permission { Type = type, MemberId = id, Mask = mask });
+            else if (cmd == "Update")
+                permission.Mask = mask;
+            else
+                list.Permissions.Remove(permission);
+            return "";
+        }
+
+        /// <summary>A permission as the service lists it, named by its member's login, group or role name; "" once the member is gone.</summary>
+        static string PermissionXml(SpList list, Permission p)
+        {
+            string[] user = users.FirstOrDefault(u => p.Type == "user" && u[0] == p.MemberId);
+            SpGroup group = groups.FirstOrDefault(g => p.Type == "group" && g.Id == p.MemberId);
+            SpRole role = roles.FirstOrDefault(r => p.Type == "role" && r.Id == p.MemberId);
+            if (user == null && group == null && role == null)
+                return "";
+            return "<Permission" + Attr("MemberID", p.MemberId) + Attr("Mask", p.Mask) + Attr("MemberIsUser", (user != null) ? "True" : "False") + Attr("MemberGlobal", (group != null) ? "True" : "False")
+                + ((user != null) ? Attr("UserLogin", user[2]) : (group != null) ? Attr("GroupName", group.Name) : Attr("RoleName", role.Name)) + Attr("ObjectName", list.Title) + "/>";
+        }
+
+        static SpView NewView(string displayName, string type, bool isDefault)
+        {
+            SpView view = new SpView { File = displayName.Replace(" ", "") + ".aspx" };
+            view.Attrs["Name"] = "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}";
+            view.Attrs["DisplayName"] = displayName;
+            view.Attrs["Type"] = type;
+            view.Attrs["BaseViewID"] = "1";
+            if (isDefault)
+                view.Attrs["DefaultView"] = "TRUE";
+            return view;
+        }
+
+        /// <summary>The view the call names (viewName, its ID; the default view when empty); a fault if the list lacks it.</summary>
+        static SpView View(SpList list, Call c)
+        {
+            string name = c.Arg("viewName");
+            SpView view = list.Views.FirstOrDefault(v => String.Equals(v.Attrs["Name"], name, StringComparison.OrdinalIgnoreCase) || (name == "" && v.Attrs.ContainsKey("DefaultView")));
+            if (view == null)
+                throw new SoapFault("View does not exist: " + name);
+            return view;
+        }
+
+        /// <summary>
+        /// Sets on the view each part the call sends (an argument whose element is named in parts) and
+        /// the attributes of viewProperties' View element; DefaultView="TRUE" makes it the list's default.
+        /// A part sent in no namespace is kept without its xmlns="", so that the answer gives it the service's.
+        /// </summary>
+        static void SetView(SpList list, SpView view, Call c, IEnumerable<string> parts)
+        {
+            foreach (XmlElement part in c.Body.ChildNodes.OfType<XmlElement>().Select(a => a.ChildNodes.OfType<XmlElement>().FirstOrDefault()).Where(e => e != null))
+            {
+                if (parts.Contains(part.LocalName))
+                    view.Parts[part.LocalName] = part.OuterXml.Replace(" xmlns=\"\"", "");
+                else if (part.LocalName == "View")
+                    foreach (XmlAttribute a in part.Attributes)
+                        if (a.Name != "Name" && a.Name != "DefaultView" && !a.Name.StartsWith("xmlns"))
+                            view.Attrs[a.Name] = a.Value;
+            }
+            if (c.Arg("makeViewDefault") == "true" || c.Body.GetElementsByTagName("*").OfType<XmlElement>().Any(e => e.LocalName == "View" && e.GetAttribute("DefaultView") == "TRUE"))
+            {
+                list.Views.ForEach(v => v.Attrs.Remove("DefaultView"));
+                view.Attrs["DefaultView"] = "TRUE";
+            }
+        }
+
+        /// <summary>Adds a view named viewName (its display name) with the parts sent, and answers with it.</summary>
+        static string AddView(Call c)
+        {
+            SpList list = c.List("listName");
+            SpView view = NewView(NewName(list.Views, v => v.Attrs["DisplayName"], c.Arg("viewName"), "View"), c.Arg("type"), false);
+            list.Views.Add(view);
+            SetView(list, view, c, viewParts);
+            return c.Result(ViewXml(list, view, viewParts));
+        }
+
+        static string UpdateView(Call c, IEnumerable<string> parts)
+        {
+            SpList list = c.List("listName");
+            SpView view = View(list, c);
+            SetView(list, view, c, parts);
+            return c.Result(ViewXml(list, view, parts));
+        }
+
+        /// <summary>A view with its attributes, its page's address and those of its parts that are named.</summary>
+        static string ViewXml(SpList list, SpView view, IEnumerable<string> parts)
+        {
+            return "<View" + String.Concat(view.Attrs.Select(a => Attr(a.Key, a.Value))) + Attr("Url", "Lists/" + list.Title + "/" + view.File) + ">"
+                + Join(parts.Where(view.Parts.ContainsKey), p => view.Parts[p]) + "</View>";
+        }
+
+        /// <summary>XML text of a string argument; a fault if it is not well-formed.</summary>
+        static XmlDocument Parse(string xml)
+        {
+            XmlDocument document = new XmlDocument();
+            try
+            {
+                document.LoadXml(xml);
+            }
+            catch (XmlException ex)
+            {
+                throw new SoapFault("The XML is not well-formed: " + ex.Message);
+            }
+            return document;
+        }
+
+        /// <summary>The web part page the argument names, by its address below the site or in full.</summary>
+        static Dictionary<Guid, string> Page(Call c, string arg)
+        {
+            string url = c.Arg(arg);
+            Dictionary<Guid, string> page;
+            if (!pages.TryGetValue((url.StartsWith(c.Host, StringComparison.OrdinalIgnoreCase) ? url.Substring(c.Host.Length) : url).TrimStart('/'), out page))
+                throw new SoapFault("Page does not exist: " + url);
+            return page;
+        }
+
+        /// <summary>The storage key of a web part on the page; a fault if the page lacks it.</summary>
+        static Guid PartKey(Dictionary<Guid, string> page, string key)
+        {
+            Guid id;
+            if (!Guid.TryParse(key, out id) || !page.ContainsKey(id))
+                throw new SoapFault("Web part does not exist: " + key);
+            return id;
+        }
+
+        /// <summary>A web part's XML with its storage key as ID.</summary>
+        static string PartXml(Guid key, string xml)
+        {
+            XmlDocument part = Parse(xml);
+            part.DocumentElement.SetAttribute("ID", key.ToString("B"));
+            return part.DocumentElement.OuterXml;
+        }
+
+        static string PartTitle(string xml)
+        {
+            XmlElement title = Parse(xml).GetElementsByTagName("*").OfType<XmlElement>().FirstOrDefault(e => e.LocalName == "Title");
+            return (title == null) ? "" : title.InnerText;
+        }
+
+        /// <summary>
+        /// The connections a provider web part (providerPartID, a key on the source page) can make: one
+        /// for each other web part of the target page.
+        /// </summary>
+        static string Consumers(Call c, Dictionary<Guid, string> source, Dictionary<Guid, string> target)
+        {
+            Guid provider = PartKey(source, c.Arg("providerPartID"));
+            return "<Connections" + Attr("ProviderPartID", provider.ToString("B")) + ">" + Join(target.Where(p => p.Key != provider),
+                p => "<Consumer" + Attr("ID", p.Key.ToString("B")) + Attr("Title", PartTitle(p.Value)) + "/>") + "</Connections>";
+        }
+
+        /// <summary>The items of the list that the data source query names (by title or ID), as Rows.</summary>
+        static string DataSourceRows(Call c)
+        {
+            string query = c.Arg("queryXml");
+            SpList list = lists.FirstOrDefault(l => query.IndexOf(l.Title, StringComparison.OrdinalIgnoreCase) >= 0 || query.IndexOf(l.Id, StringComparison.OrdinalIgnoreCase) >= 0);
+            if (list == null)
+                throw new SoapFault("The data source names no list of the site");
+            return c.Result(SecurityElement.Escape("<Rows>" + Join(list.Items, i => "<Row" + String.Concat(i.Select(f => Attr(f.Key, f.Value))) + "/>") + "</Rows>"));
+        }
+
+        // A document workspace operation's answer on success.
+        static readonly string dwsDone = SecurityElement.Escape("<Result/>");
+
+        /// <summary>The workspace the request went to; a fault if the web is none.</summary>
+        static SpWorkspace Workspace(Call c)
+        {
+            return Named(workspaces, w => w.Url, c.Web, "Workspace");
+        }
+
+        static SpWorkspace MeetingWorkspace(Call c)
+        {
+            SpWorkspace ws = Workspace(c);
+            if (!ws.IsMeeting)
+                throw new SoapFault("Not a meeting workspace: " + c.Host + c.Web);
+            return ws;
+        }
+
+        /// <summary>Adds a workspace named name below the web of the request; a fault if that web exists.</summary>
+        static SpWorkspace NewWorkspace(Call c, string name, string title, bool meeting)
+        {
+            SpWorkspace ws = new SpWorkspace { Url = NewName(workspaces, w => w.Url, (name == "") ? "" : c.Web + name + "/", "Workspace"), Title = title, IsMeeting = meeting };
+            workspaces.Add(ws);
+            return ws;
+        }
+
+        /// <summary>The address asked for, or the first free one made from it by a number.</summary>
+        static string FreeUrl(Call c, string url)
+        {
+            string free = url;
+            for (int i = 1; workspaces.Any(w => String.Equals(w.Url, c.Web + free + "/", StringComparison.OrdinalIgnoreCase)); i++)
+                free = url + i;
+            return free;
+        }
+
+        /// <summary>The elements inside the root of a string argument's XML (none for "").</summary>
+        static List<XmlElement> Items(string xml)
+        {
+            return (xml == "") ? new List<XmlElement>() : Parse(xml).DocumentElement.ChildNodes.OfType<XmlElement>().ToList();
+        }
+
+        /// <summary>
+        /// Creates a document workspace with the users (UserInfo items, by e-mail) that are users of the
+        /// site, the others answered as failed, and the documents (items with ID and Name).
+        /// </summary>
+        static string CreateDws(Call c)
+        {
+            List<XmlElement> members = Items(c.Arg("users")), documents = Items(c.Arg("documents"));
+            SpWorkspace ws = NewWorkspace(c, c.Arg("name"), c.Arg("title"), false);
+            List<string> failed = new List<string>();
+            foreach (XmlElement member in members)
+            {
+                string[] user = users.FirstOrDefault(u => String.Equals(u[3], member.GetAttribute("Email"), StringComparison.OrdinalIgnoreCase));
+                if (user == null)
+                    failed.Add(member.GetAttribute("Email"));
+                else
+                    ws.Members.Add(user);
+            }
+            ws.Documents.AddRange(documents.Select(d => new[] { d.GetAttribute("ID"), d.GetAttribute("Name") }));
+            return c.Result(SecurityElement.Escape("<Results>" + Elements("Url", c.Host + ws.Url.TrimEnd('/'), "DoclibUrl", "Shared Documents", "ParentWeb", c.Host + c.Web)
+                + "<FailedUsers>" + Join(failed, e => "<User" + Attr("Email", e) + "/>") + "</FailedUsers></Results>"));
+        }
+
+        /// <summary>
+        /// Creates (CreateFolder) or deletes with its subfolders (DeleteFolder) the folder url of the
+        /// workspace; its parent must exist, and it must not exist (create) or must (delete).
+        /// </summary>
+        static string Folder(Call c)
+        {
+            SpWorkspace ws = Workspace(c);
+            string url = c.Arg("url").Trim('/');
+            bool create = c.Operation == "CreateFolder";
+            if (ws.Folders.Contains(url) == create || !ws.Folders.Contains(url.Substring(0, Math.Max(0, url.LastIndexOf('/')))))
+                throw new SoapFault((create ? "Folder exists already or has no parent: " : "Folder cannot be found: ") + url);
+            if (create)
+                ws.Folders.Add(url);
+            else
+                ws.Folders.RemoveAll(f => f == url || f.StartsWith(url + "/"));
+            return c.Result(dwsDone);
+        }
+
+        /// <summary>
+        /// A workspace's data: title, members, the items of its lists, its folders and documents, and its
+        /// meetings with the attendees' responses. A document the call names must be one of its documents.
+        /// </summary>
+        static string DwsData(Call c, SpWorkspace ws)
+        {
+            string document = c.Arg("document");
+            if (document != "" && !ws.Documents.Any(d => "Shared Documents/" + d[1] == document))
+                throw new SoapFault("Document cannot be found: " + document);
+            return "<Results>" + Elements("Title", ws.Title, "LastUpdate", modified)
+                + "<Members>" + Join(ws.Members, u => "<Member>" + Elements("ID", u[0], "Name", u[1], "LoginName", u[2], "Email", u[3]) + "</Member>") + "</Members>"
+                + Join(ws.Data, l => "<List" + Attr("Name", l.Key) + ">" + Join(l.Value, Row) + "</List>")
+                + "<Folders>" + Join(ws.Folders, f => "<Folder" + Attr("Url", f) + "/>") + "</Folders>"
+                + "<Documents>" + Join(ws.Documents, d => "<Document" + Attr("ID", d[0]) + Attr("Url", "Shared Documents/" + d[1]) + "/>") + "</Documents>"
+                + "<Meetings>" + Join(ws.Meetings.Where(m => !m.Removed), m => "<Meeting" + String.Concat(m.Fields.Select(f => Attr(f.Key, f.Value))) + ">"
+                    + Join(m.Responses, r => "<Attendee" + Attr("Email", r.Key) + Attr("Response", r.Value) + "/>") + "</Meeting>") + "</Meetings></Results>";
+        }
+
+        /// <summary>
+        /// Carries out the batch on the workspace's lists: each Method names its list (SetList) and, by
+        /// SetVar, its command (Cmd: Save or Delete), its item (ID: New or a number) and the fields
+        /// (named after the last "#"); answers with a Result per method holding the item's ID.
+        /// </summary>
+        static string UpdateDwsData(Call c)
+        {
+            SpWorkspace ws = Workspace(c);
+            StringBuilder results = new StringBuilder("<Results>");
+            foreach (XmlElement method in Parse(c.Arg("updates")).GetElementsByTagName("Method"))
+            {
+                XmlElement setList = method.ChildNodes.OfType<XmlElement>().FirstOrDefault(e => e.LocalName == "SetList");
+                List<Dictionary<string, string>> items;
+                if (setList == null || !ws.Data.TryGetValue(setList.InnerText, out items))
+                    throw new SoapFault("List does not exist: " + ((setList == null) ? "" : setList.InnerText));
+                Dictionary<string, string> fields = new Dictionary<string, string> { { "Cmd", "" }, { "ID", "" } };
+                foreach (XmlElement setVar in method.ChildNodes.OfType<XmlElement>().Where(e => e.LocalName == "SetVar"))
+                    fields[setVar.GetAttribute("Name").Split('#').Last()] = setVar.InnerText;
+                string cmd = fields["Cmd"], id = fields["ID"];
+                fields.Remove("Cmd");
+                fields.Remove("ID");
+                Dictionary<string, string> item = (id == "New") ? new Dictionary<string, string> { { "ID", (++ws.LastId).ToString() } } : items.FirstOrDefault(i => i["ID"] == id);
+                if (item == null || (cmd != "Save" && cmd != "Delete"))
+                    throw new SoapFault("Item does not exist or the command is unknown: " + id + " " + cmd);
+                if (cmd == "Delete")
+                    items.Remove(item);
+                else if (id == "New")
+                    items.Add(item);
+                foreach (KeyValuePair<string, string> field in fields)
+                    item[field.Key] = field.Value;
+                results.Append("<Result" + Attr("ID", method.GetAttribute("ID")) + Attr("Code", "0") + ">" + Elements("ID", item["ID"]) + "</Result>");
+            }
+            return c.Result(SecurityElement.Escape(results.Append("</Results>").ToString()));
+        }
+
+        /// <summary>The meeting of the workspace with this UID, among the removed ones or the others.</summary>
+        static SpMeeting Meeting(Call c, string uid, bool removed)
+        {
+            return Named(MeetingWorkspace(c).Meetings.Where(m => m.Removed == removed), m => m.Fields["UID"], uid, "Meeting");
+        }
+
+        /// <summary>
+        /// The meeting fields the call sends: its arguments (AddMeeting, UpdateMeeting) or the first value
+        /// of each property of its iCalendar text (null where it has none); Attendees holds the attendees'
+        /// e-mails, one a line.
+        /// </summary>
+        static Dictionary<string, string> MeetingFields(Call c)
+        {
+            if (!c.Operation.EndsWith("FromICal"))
+                return new Dictionary<string, string> { { "UID", c.Arg("uid") }, { "Title", c.Arg("title") }, { "Location", c.Arg("location") },
+                    { "Start", c.Arg("utcDateStart") }, { "End", c.Arg("utcDateEnd") }, { "Sequence", c.Arg("sequence") }, { "Attendees", "" } };
+            string[] properties = { "UID", "SUMMARY", "LOCATION", "DTSTART", "DTEND", "SEQUENCE", "ATTENDEE" };
+            string[] fields = { "UID", "Title", "Location", "Start", "End", "Sequence", "Attendees" };
+            Dictionary<string, string> ical = properties.ToDictionary(p => p, p => (string)null);
+            foreach (string line in c.Arg("icalText").Split('\n'))
+            {
+                int colon = line.IndexOf(':');
+                string property = (colon > 0) ? line.Substring(0, colon).Split(';')[0].ToUpperInvariant() : "", value = line.Substring(colon + 1).Trim();
+                if (property == "ATTENDEE")
+                    ical[property] += value.Substring(value.IndexOf(':') + 1) + "\n";
+                else if (ical.ContainsKey(property) && ical[property] == null)
+                    ical[property] = value;
+            }
+            return Enumerable.Range(0, fields.Length).ToDictionary(i => fields[i], i => ical[properties[i]]);
+        }
+
+        /// <summary>Sets the meeting's fields that are given; each new attendee gets an empty response.</summary>
+        static void SetMeeting(SpMeeting meeting, Dictionary<string, string> fields)
+        {
+            foreach (KeyValuePair<string, string> field in fields.Where(f => f.Key != "Attendees" && f.Value != null))
+                meeting.Fields[field.Key] = field.Value;
+            if (fields.ContainsKey("Attendees") && fields["Attendees"] != null)
+                foreach (string attendee in fields["Attendees"].Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                    if (!meeting.Responses.ContainsKey(attendee))
+                        meeting.Responses[attendee] = "";
+        }
+
+        /// <summary>Adds a meeting (AddMeeting, AddMeetingFromICal) of an organizer who is a user of the site to the meeting workspace.</summary>
+        static string AddMeeting(Call c)
+        {
+            SpWorkspace ws = MeetingWorkspace(c);
+            Dictionary<string, string> fields = MeetingFields(c);
+            SpMeeting meeting = new SpMeeting { Fields = { { "UID", NewName(ws.Meetings, m => m.Fields["UID"], fields["UID"], "Meeting") }, { "InstanceID", (ws.Meetings.Count + 1).ToString() },
+                { "Organizer", Named(users, u => u[3], c.Arg("organizerEmail"), "User")[3] }, { "Title", "" } } };
+            SetMeeting(meeting, fields);
+            ws.Meetings.Add(meeting);
+            return c.Result("<" + c.Operation + Attr("Url", c.Host + ws.Url + "default.aspx?InstanceID=" + meeting.Fields["InstanceID"]) + Attr("HostTitle", meeting.Fields["Title"])
+                + Attr("UniquePermissions", "False") + "/>");
+        }
+
+        /// <summary>Changes a meeting (UpdateMeeting, UpdateMeetingFromICal, which keeps the attendees when told to ignore them).</summary>
+        static string UpdateMeeting(Call c)
+        {
+            Dictionary<string, string> fields = MeetingFields(c);
+            if (c.Arg("ignoreAttendees") == "true")
+                fields.Remove("Attendees");
+            SetMeeting(Meeting(c, fields["UID"], false), fields);
+            return (c.Operation == "UpdateMeeting") ? "" : c.Result("<UpdateMeetingFromICal><AttendeeUpdateStatus" + Attr("Code", "0") + Attr("Detail", "") + Attr("ManageUserPage", "") + "/></UpdateMeetingFromICal>");
+        }
+
+        /// <summary>What requestFlags asks for: 1 whether workspaces can be made, 2 the languages, 4 the templates, 8 the status of the meeting workspace.</summary>
+        static string MeetingsInformation(Call c)
+        {
+            uint flags = UInt32.Parse(c.Arg("requestFlags"));
+            return c.Result("<MeetingsInformation>" + (((flags & 1) != 0) ? Elements("AllowCreate", "True") : "")
+                + (((flags & 2) != 0) ? "<ListTemplateLanguages>" + Elements("LCID", c.Arg("lcid")) + "</ListTemplateLanguages>" : "")
+                + (((flags & 4) != 0) ? "<ListTemplates><Template" + Attr("Name", "MPS#0") + Attr("Title", "Meeting Workspace") + Attr("Id", "2") + "/></ListTemplates>" : "")
+                + (((flags & 8) != 0) ? "<WorkspaceStatus" + Attr("UniquePermissions", "False") + Attr("MeetingCount", MeetingWorkspace(c).Meetings.Count(m => !m.Removed).ToString())
+                    + Attr("AnonymousAccess", "False") + Attr("AllowAuthenticatedUsers", "False") + "/>" : "") + "</MeetingsInformation>");
         }
 
         static string Row(Dictionary<string, string> item)

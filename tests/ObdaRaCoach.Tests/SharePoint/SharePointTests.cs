@@ -124,18 +124,38 @@ namespace ObdaRa.Coach.Tests.SharePointServices
             Assert.Equal("Coaches", Values(web, "/SharePoint/GroupsPerSite/Group/@Name").Single());
         }
 
+        static XmlNode Xml(string xml)
+        {
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(xml);
+            return document.DocumentElement;
+        }
+
         [Fact]
         public void S6_UsersOfAGroup()
         {
             Assert.Equal(new[] { @"COACH\aberg", @"COACH\tlind" }, Values(SharePoint.UserGroupGetUserCollectionFromGroup("Coaches"), "//d:User/@LoginName"));
+
+            SharePoint.UserGroupAddGroup("Keepers", @"COACH\aberg", "user", @"COACH\tlind", "Goalkeeper coaches");
+            SharePoint.UserGroupAddUserToGroup("Keepers", "Eva Holm", @"COACH\eholm", "eholm@example.org", "");
+            Assert.Equal(new[] { @"COACH\tlind", @"COACH\eholm" }, Values(SharePoint.UserGroupGetUserCollectionFromGroup("Keepers"), "//d:User/@LoginName"));
+
+            SharePoint.UserGroupRemoveUserFromGroup("Keepers", @"COACH\eholm");
+            Assert.Equal(@"COACH\tlind", Values(SharePoint.UserGroupGetUserCollectionFromGroup("Keepers"), "//d:User/@LoginName").Single());
+            SharePoint.UserGroupRemoveGroup("Keepers");
+            Assert.Equal("Coaches", Values(SharePoint.UserGroupGetGroupCollectionFromSite(), "//d:Group/@Name").Single());
         }
 
         [Fact]
         public void S7_PermissionsOfAList()
         {
-            XmlNode permissions = SharePoint.PermissionsGetPermissionCollection("Coach Documents", "List");
+            SharePoint.PermissionsAddPermission("Team Pictures", "List", @"COACH\tlind", "user", 138612833);
+            Assert.Equal("138612833", Values(SharePoint.PermissionsGetPermissionCollection("Team Pictures", "List"), "//d:Permission[@UserLogin='COACH\\tlind']/@Mask").Single());
 
-            Assert.Equal("Coaches", Values(permissions, "//d:Permission[@ObjectName='Coach Documents']/@GroupName").Single());
+            SharePoint.PermissionsRemovePermission("Team Pictures", "List", @"COACH\tlind", "user");
+            XmlNode permissions = SharePoint.PermissionsGetPermissionCollection("Team Pictures", "List");
+            Assert.Equal("Coaches", Values(permissions, "//d:Permission[@ObjectName='Team Pictures']/@GroupName").Single());
+            Assert.Empty(Values(permissions, "//d:Permission/@UserLogin"));
         }
 
         [Fact]
@@ -149,25 +169,58 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         [Fact]
         public void S9_ViewsOfAList()
         {
-            Assert.Equal("Lists/Training Plans/AllItems.aspx", Values(SharePoint.ViewsGetViewCollection("Training Plans"), "//sp:View[@DisplayName='All Items']/@Url").Single());
+            XmlNode added = SharePoint.ViewsAddView("Training Plans", "By Title", Xml("<ViewFields><FieldRef Name=\"Title\"/></ViewFields>"),
+                Xml("<Query><OrderBy><FieldRef Name=\"Title\"/></OrderBy></Query>"), Xml("<RowLimit>20</RowLimit>"), "HTML", false);
+            string id = Values(added, "//sp:View/@Name").Single();
+            Assert.Equal("20", Values(SharePoint.ViewsGetView("Training Plans", id), "//sp:View/sp:RowLimit").Single());
+
+            SharePoint.ViewsDeleteView("Training Plans", id);
+            Assert.Equal("Lists/Training Plans/AllItems.aspx", Values(SharePoint.ViewsGetViewCollection("Training Plans"), "//sp:View/@Url").Single());
         }
 
         [Fact]
-        public void S10_AddedWebPartGetsAKey()
+        public void S10_WebPartIsAddedToAPageAndDeleted()
         {
             Guid key = SharePoint.WebPartPagesAddWebPart("default.aspx", "<WebPart xmlns=\"http://schemas.microsoft.com/WebPart/v2\"><Title>Training Plans</Title></WebPart>", 2);
+            Assert.Equal("Training Plans", Values(SharePoint.WebPartPagesGetWebPartProperties("default.aspx", 2), "//w:WebPart[@ID='" + key.ToString("B") + "']/w:Title").Single());
 
-            Assert.NotEqual(Guid.Empty, key);
+            SharePoint.WebPartPagesDeleteWebPart("default.aspx", key, 2);
+            Assert.Empty(Values(SharePoint.WebPartPagesGetWebPartProperties("default.aspx", 2), "//w:WebPart[@ID='" + key.ToString("B") + "']"));
         }
 
         [Fact]
-        public void S11_S12_WorkspacesAreCreatedAtTheirAddress()
+        public void S11_DocumentWorkspaceHoldsItsMembersAndFolders()
         {
-            XmlDocument dws = new XmlDocument();
-            dws.LoadXml(SharePoint.DwsCreateDws("MatchAnalysis", "", "Match analysis", ""));
-
+            XmlNode dws = Xml(SharePoint.DwsCreateDws("MatchAnalysis", "<UserInfo><item Email=\"tlind@example.org\" Name=\"Tom Lind\"/></UserInfo>", "Match analysis", ""));
             Assert.Equal(site + "MatchAnalysis", dws.SelectSingleNode("/Results/Url").InnerText);
+
+            SharePoint.WebServiceSharePointHost = site + "MatchAnalysis/";
+            SharePoint.DwsCreateFolder("Shared Documents/Set pieces");
+            XmlNode data = Xml(SharePoint.DwsGetDwsData("", ""));
+            Assert.Equal(@"COACH\tlind", data.SelectSingleNode("/Results/Members/Member/LoginName").InnerText);
+            Assert.NotNull(data.SelectSingleNode("/Results/Folders/Folder[@Url='Shared Documents/Set pieces']"));
+
+            SharePoint.DwsDeleteFolder("Shared Documents/Set pieces");
+            SharePoint.DwsRemoveDwsUser("2");
+            data = Xml(SharePoint.DwsGetDwsData("", ""));
+            Assert.Null(data.SelectSingleNode("/Results/Members/Member"));
+            Assert.Equal("Shared Documents", data.SelectSingleNode("/Results/Folders/Folder/@Url").Value);
+        }
+
+        [Fact]
+        public void S12_MeetingWorkspaceHoldsItsMeetingsAndResponses()
+        {
             Assert.Equal(site + "Teammeeting", SharePoint.MeetingsCreateWorkspace("Team meeting", "MPS#0", 1033).Attributes["Url"].Value);
+
+            SharePoint.WebServiceSharePointHost = site + "Teammeeting/";
+            DateTime start = new DateTime(2025, 3, 1, 18, 0, 0, DateTimeKind.Utc);
+            SharePoint.MeetingsAddMeeting("aberg@example.org", "match-42", 0, start, "Match briefing", "Club house", start, start.AddHours(1), false);
+            SharePoint.MeetingsSetAttendeeResponse("tlind@example.org", 0, "match-42", 0, start, start, 0);
+            XmlNode data = Xml(SharePoint.DwsGetDwsData("", ""));
+            Assert.Equal("responseAccepted", data.SelectSingleNode("/Results/Meetings/Meeting[@UID='match-42']/Attendee[@Email='tlind@example.org']/@Response").Value);
+
+            SharePoint.MeetingsRemoveMeeting(0, "match-42", 1, start, true);
+            Assert.Null(Xml(SharePoint.DwsGetDwsData("", "")).SelectSingleNode("/Results/Meetings/Meeting"));
         }
 
         [Fact]
