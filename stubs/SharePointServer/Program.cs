@@ -205,7 +205,8 @@ namespace SharePointServer
             { "DWS.asmx CreateFolder", Folder },
             { "DWS.asmx DeleteDws", c => { workspaces.Remove(Workspace(c)); return c.Result(dwsDone); } },
             { "DWS.asmx DeleteFolder", Folder },
-            { "DWS.asmx FindDwsDoc", c => { SpWorkspace ws = Workspace(c); return c.Result(SecurityElement.Escape(Elements("Result", c.Host + ws.Url + "Shared Documents/" + Named(ws.Documents, d => d[0], c.Arg("id"), "Document")[1]))); } },
+            { "DWS.asmx FindDwsDoc", c => { SpWorkspace ws = Workspace(c); return c.Result(SecurityElement.Escape(Elements("Result", c.Host + ws.Url + "Shared Documents/"
+                + Named(ws.Documents, d => d[0], c.Arg("id"), "Document")[1]))); } },
             { "DWS.asmx GetDwsData", c => c.Result(SecurityElement.Escape(DwsData(c, Workspace(c)))) },
             { "DWS.asmx GetDwsMetaData", c => { SpWorkspace ws = Workspace(c); return c.Result(SecurityElement.Escape("<Results>" + Elements("SubscribeUrl", c.Host + ws.Url + "_layouts/SubNew.aspx",
                 "WorkspaceType", ws.IsMeeting ? "MWS" : "DWS", "Title", ws.Title, "DocUrl", c.Arg("document"), "Minimal", c.Arg("minimal")) + ((c.Arg("minimal") == "true") ? "" : DwsData(c, ws)) + "</Results>")); } },
@@ -224,7 +225,7 @@ namespace SharePointServer
             { "Meetings.asmx AddMeetingFromICal", AddMeeting },
             { "Meetings.asmx CreateWorkspace", c => c.Result("<CreateWorkspace" + Attr("Url", c.Host + NewWorkspace(c, c.Arg("title").Replace(" ", ""), c.Arg("title"), true).Url.TrimEnd('/')) + "/>") },
             { "Meetings.asmx DeleteWorkspace", c => { workspaces.Remove(MeetingWorkspace(c)); return ""; } },
-            { "Meetings.asmx GetMeetingWorkspaces", c => c.Result("<MeetingWorkspaces>" + Join(workspaces.Where(w => w.IsMeeting && w.Url.StartsWith(c.Web) && w.Url != c.Web),
+            { "Meetings.asmx GetMeetingWorkspaces", c => c.Result("<MeetingWorkspaces>" + Join(workspaces.Where(w => w.IsMeeting && w.Url.StartsWith(c.Web, StringComparison.OrdinalIgnoreCase) && w.Url != c.Web),
                 w => "<Workspace" + Attr("Url", c.Host + w.Url.TrimEnd('/')) + Attr("Title", w.Title) + "/>") + "</MeetingWorkspaces>") },
             { "Meetings.asmx GetMeetingsInformation", MeetingsInformation },
             { "Meetings.asmx RemoveMeeting", c => { Meeting(c, c.Arg("uid"), false).Removed = true; return ""; } },
@@ -236,7 +237,7 @@ namespace SharePointServer
             { "Permissions.asmx AddPermission", c => ChangePermission(c, "Add", c.Arg("permissionType"), c.Arg("permissionIdentifier"), c.Arg("permissionMask")) },
             { "Permissions.asmx AddPermissionCollection", c => Join(Entries(c, "permissionsInfoXml", "PermissionMask"), e => ChangePermission(c, "Add", e.LocalName,
                 e.GetAttribute((e.LocalName == "User") ? "LoginName" : e.LocalName + "Name"), e.GetAttribute("PermissionMask"))) },
-            { "Permissions.asmx GetPermissionCollection", c => { SpList list = PermissionList(c); return Own(c, "<Permissions>" + Join(list.Permissions, p => PermissionXml(list, p)) + "</Permissions>"); } },
+            { "Permissions.asmx GetPermissionCollection", c => { SpList list = PermissionList(c); return Wrap(c, "<Permissions>" + Join(list.Permissions, p => PermissionXml(list, p)) + "</Permissions>"); } },
             { "Permissions.asmx RemovePermission", c => ChangePermission(c, "Remove", c.Arg("permissionType"), c.Arg("permissionIdentifier"), "") },
             { "Permissions.asmx RemovePermissionCollection", c => Join(Listed(c, "memberIdsXml", "ID"), id => ChangePermission(c, "Remove", null, id, "")) },
             { "Permissions.asmx UpdatePermission", c => ChangePermission(c, "Update", c.Arg("permissionType"), c.Arg("permissionIdentifier"), c.Arg("permissionMask")) },
@@ -267,19 +268,19 @@ namespace SharePointServer
             { "UserGroup.asmx GetGroupCollectionFromSite", c => Groups(c, groups) },
             { "UserGroup.asmx GetGroupCollectionFromUser", c => { string[] user = User(c.Arg("userLoginName")); return Groups(c, groups.Where(g => g.Users.Contains(user))); } },
             { "UserGroup.asmx GetGroupCollectionFromWeb", c => Groups(c, WebGroups()) },
-            { "UserGroup.asmx GetGroupInfo", c => Own(c, GroupXml(Group(c.Arg("groupName")))) },
+            { "UserGroup.asmx GetGroupInfo", c => Wrap(c, GroupXml(Group(c.Arg("groupName")))) },
             { "UserGroup.asmx GetRoleCollection", c => Roles(c, Listed(c, "roleNamesXml", "RoleName").Select(Role)) },
             { "UserGroup.asmx GetRoleCollectionFromGroup", c => { SpGroup group = Group(c.Arg("groupName")); return Roles(c, roles.Where(r => r.Groups.Contains(group))); } },
             { "UserGroup.asmx GetRoleCollectionFromUser", c => { string[] user = User(c.Arg("userLoginName")); return Roles(c, roles.Where(r => r.Users.Contains(user))); } },
             { "UserGroup.asmx GetRoleCollectionFromWeb", c => Roles(c, roles) },
-            { "UserGroup.asmx GetRoleInfo", c => Own(c, RoleXml(Role(c.Arg("roleName")))) },
+            { "UserGroup.asmx GetRoleInfo", c => Wrap(c, RoleXml(Role(c.Arg("roleName")))) },
             { "UserGroup.asmx GetUserCollection", c => Users(c, Listed(c, "userLoginNamesXml", "LoginName").Select(User)) },
             { "UserGroup.asmx GetUserCollectionFromGroup", c => Users(c, Group(c.Arg("groupName")).Users) },
             { "UserGroup.asmx GetUserCollectionFromRole", c => Users(c, Role(c.Arg("roleName")).Users) },
             { "UserGroup.asmx GetUserCollectionFromSite", c => Users(c, users) },
             { "UserGroup.asmx GetUserCollectionFromWeb", c => Users(c, users.Where(u => roles.Any(r => r.Users.Contains(u)))) },
-            { "UserGroup.asmx GetUserInfo", c => Own(c, UserXml(User(c.Arg("userLoginName")))) },
-            { "UserGroup.asmx GetUserLoginFromEmail", c => Own(c, Join(Listed(c, "emailXml", "Email").Select(e => Named(users, u => u[3], e, "User")),
+            { "UserGroup.asmx GetUserInfo", c => Wrap(c, UserXml(User(c.Arg("userLoginName")))) },
+            { "UserGroup.asmx GetUserLoginFromEmail", c => Wrap(c, Join(Listed(c, "emailXml", "Email").Select(e => Named(users, u => u[3], e, "User")),
                 u => "<User" + Attr("Email", u[3]) + Attr("Login", u[2]) + Attr("DisplayName", u[1]) + Attr("SiteUser", "1") + "/>")) },
             { "UserGroup.asmx RemoveGroup", c => { SpGroup group = Group(c.Arg("groupName")); roles.ForEach(r => r.Groups.Remove(group)); return Remove(groups, new[] { group }); } },
             { "UserGroup.asmx RemoveGroupFromRole", c => Remove(Role(c.Arg("roleName")).Groups, new[] { Group(c.Arg("groupName")) }) },
@@ -564,24 +565,24 @@ namespace SharePointServer
         }
 
         /// <summary>Wraps content in an element named after the operation, inside its Result element.</summary>
-        static string Own(Call c, string content)
+        static string Wrap(Call c, string content)
         {
             return c.Result("<" + c.Operation + ">" + content + "</" + c.Operation + ">");
         }
 
         static string Users(Call c, IEnumerable<string[]> list)
         {
-            return Own(c, "<Users>" + Join(list, UserXml) + "</Users>");
+            return Wrap(c, "<Users>" + Join(list, UserXml) + "</Users>");
         }
 
         static string Groups(Call c, IEnumerable<SpGroup> list)
         {
-            return Own(c, "<Groups>" + Join(list, GroupXml) + "</Groups>");
+            return Wrap(c, "<Groups>" + Join(list, GroupXml) + "</Groups>");
         }
 
         static string Roles(Call c, IEnumerable<SpRole> list)
         {
-            return Own(c, "<Roles>" + Join(list, RoleXml) + "</Roles>");
+            return Wrap(c, "<Roles>" + Join(list, RoleXml) + "</Roles>");
         }
 
         static string UserXml(string[] u)
