@@ -502,9 +502,14 @@ namespace ObdaRa.Coach.Frame
             FormMain formMain = FormMain.MainForm;
             view.MdiParent = formMain;
             view.Enter += new EventHandler(ViewEnter);
-            // Mono raises no Enter when an MDI child is activated, only Activated.
+            // Mono raises no Enter when an MDI child is activated, only Activated, and not that
+            // either for a child left without Deactivate (the focus was outside it, in the zoom
+            // box say, when another child was activated). Every activation focuses the child.
             if (Utils.Helpers.IsMono)
-                view.Activated += new EventHandler(ViewEnter);
+            {
+                view.Activated += new EventHandler(MonoViewActivated);
+                view.GotFocus += new EventHandler(MonoViewActivated);
+            }
             // Closing can cancel (save prompt on a document's last view). Closed removes the view
             // and, for the last view, the document too.
             view.Closing += new System.ComponentModel.CancelEventHandler(ViewClosing);
@@ -793,6 +798,8 @@ namespace ObdaRa.Coach.Frame
             // Forget the view captured by the zoom combo box if it is the one closing.
             if (view == m_zoomActiveView)
                 m_zoomActiveView = null;
+            if (view == m_monoViewEntered)
+                m_monoViewEntered = null;
 
             if (lastDocView)
             {
@@ -819,6 +826,18 @@ namespace ObdaRa.Coach.Frame
             {
                 OnActiveViewChanged();
             }
+        }
+
+        /// <summary>Under Mono, the view that ViewEnter last ran for.</summary>
+        private GraphView m_monoViewEntered;
+
+        // Under Mono, runs ViewEnter once per change of the active view.
+        private void MonoViewActivated(object sender, EventArgs e)
+        {
+            if (AppData.ViewAct == m_monoViewEntered)
+                return;
+            m_monoViewEntered = AppData.ViewAct;
+            ViewEnter(sender, e);
         }
 
         // Views entered

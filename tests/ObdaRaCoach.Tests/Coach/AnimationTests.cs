@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using ObdaRa.Coach.Animation;
+using ObdaRa.Coach.Controls;
 using ObdaRa.Coach.Drawing;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Graph;
@@ -136,6 +137,31 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Same(view, AppData.ViewAct);
             Assert.Same(sequence, TimelineBar());
             Assert.Same(view.Doc.Animation, AnimationPreview.GetInstance(null).Player.Animation);
+        }
+
+        // G4: with the focus in the zoom box when the first window is activated, a click on the
+        // second one's board makes it active again (Mono raises no Activated for it then) and
+        // the timeline and the zoom box follow.
+        [Fact]
+        public void ClickingTheFormerWindowsBoardSwitchesTimelineAndZoom()
+        {
+            GraphView other = BoardHelper.NewBoard();
+            AnimationSequence otherSequence = AnimatedSymbol(new Point(200, 200), new Point(250, 400));
+            other.Canvas.Zoom = 2;
+            ComboBoxZoom zoom = (ComboBoxZoom)BoardHelper.Field(AppData.DocMgr, "m_comboBoxViewZoom");
+            zoom.Focus();
+            view.Activate();
+            Application.DoEvents();
+            Assert.Same(sequence, TimelineBar());
+
+            // A click on a board reaches its window as WM_PARENTNOTIFY, which activates it.
+            typeof(Form).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(other, new object[] { Message.Create(other.Handle, 0x0210, (IntPtr)0x0201, IntPtr.Zero) });
+            Application.DoEvents();
+
+            Assert.Same(other, AppData.ViewAct);
+            Assert.Same(otherSequence, TimelineBar());
+            Assert.Equal(200, zoom.Zoom);
         }
 
         static string Pixels(Bitmap bitmap)
