@@ -926,10 +926,20 @@ namespace ObdaRa.Coach.Utils
         /// <summary>
         /// Mono's Process.Start does not hand a document or an address to its program, so on Mono
         /// they go to xdg-open (Debian's xdg-utils), which starts the program the desktop has for
-        /// them. The target is quoted for Mono's splitting of the argument line.
+        /// them. xdg-open is not waited for: a local file or folder that does not exist is refused
+        /// here with the Win32Exception Process.Start throws for it, and addresses (http:, mailto:
+        /// and the like) go to xdg-open unchecked. The target is quoted for Mono's splitting of
+        /// the argument line.
         /// </summary>
         public static void XdgOpen(string target)
         {
+            Uri uri;
+            if (!Uri.TryCreate(target, UriKind.Absolute, out uri) || uri.IsFile)
+            {
+                string path = uri == null ? target : uri.LocalPath;
+                if (!File.Exists(path) && !Directory.Exists(path))
+                    throw new System.ComponentModel.Win32Exception(2); // ERROR_FILE_NOT_FOUND
+            }
             System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo("xdg-open", "\"" + target.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"");
             startInfo.UseShellExecute = false;
             System.Diagnostics.Process.Start(startInfo);

@@ -176,6 +176,20 @@ namespace ObdaRa.Coach.Tests.Coach
             }
         }
 
+        // C15: a double click on a link whose file has been deleted says that no program opens it.
+        [Fact]
+        public void DoubleClickOnALinkToADeletedFileSaysSo()
+        {
+            string file = Path.Combine(fixture.Root, "gone.txt");
+            File.WriteAllText(file, "Cool down");
+            PlaceFile(CmdId.IDTool_Link, file, new Point(300, 300));
+            File.Delete(file);
+            string message = null;
+            Assert.Empty(Dialogs.Answer(() => DrawToolManager.Tool.OnLeftButtonDblClk(view, new Point(305, 305)),
+                form => { message = (string)BoardHelper.Field(form, "msgbox_text"); form.DialogResult = DialogResult.OK; }));
+            Assert.Equal(ObdaRa.Shared.Tools.ResMgr.GetString("Messages_LinkExt_NoAppAssociated", file), message);
+        }
+
         // C16: a video clip item keeps the chosen file.
         [Fact]
         public void VideoToolPlacesAVideoItem()
