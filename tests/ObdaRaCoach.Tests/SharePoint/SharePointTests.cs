@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Xml;
 using ObdaRa.Shared.SharePointServices;
 using Xunit;
@@ -33,22 +35,57 @@ namespace ObdaRa.Coach.Tests.SharePointServices
             return SharePoint.RunXPathQuery(node, xpath).Cast<XmlNode>().Select(n => n.Value ?? n.InnerText).ToArray();
         }
 
-        [Fact]
-        public void S1_AlertsAreFlattenedUnderTheRoot()
+        static XmlNode Caml(string xml)
         {
-            XmlNode alerts = SharePoint.AlertsGetAlerts();
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(xml);
+            return document.DocumentElement;
+        }
 
-            Assert.Equal("Coach Site", Values(alerts, "/SharePoint/*[1]/@AlertWebTitle").Single());
-            Assert.Equal(new[] { "Coach Documents", "Training Plans", "Team Pictures" }, Values(alerts, "/SharePoint/Alerts/*/@Title"));
+        /// <summary>Uploads the bytes through a local file, as ImagingUpload takes them.</summary>
+        static void Upload(string list, string folder, string name, byte[] bytes)
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            File.WriteAllBytes(file, bytes);
+            try
+            {
+                SharePoint.ImagingUpload(list, folder, file, name, false);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         [Fact]
-        public void S2_S17_ListTitlesComeFromAPrefixedXPathQuery()
+        public void S1_DeletedAlertIsGoneFromTheAlerts()
         {
+            XmlNode alerts = SharePoint.AlertsGetAlerts();
+            string unknown = "{00000000-0000-0000-0000-000000000001}";
+
+            XmlNode failures = SharePoint.AlertsDeleteAlerts(new[] { Values(alerts, "/SharePoint/Alerts/*[@Title='Team Pictures']/@Id").Single(), unknown });
+
+            Assert.Equal("Coach Site", Values(alerts, "/SharePoint/*[1]/@AlertWebTitle").Single());
+            Assert.Equal(unknown, Values(failures, "/SharePoint/AlertsFailures/*/@ID").Single());
+            Assert.Equal(new[] { "Coach Documents", "Training Plans" }, Values(SharePoint.AlertsGetAlerts(), "/SharePoint/Alerts/*/@Title").Take(2));
+            Assert.DoesNotContain("Team Pictures", Values(SharePoint.AlertsGetAlerts(), "/SharePoint/Alerts/*/@Title"));
+        }
+
+        [Fact]
+        public void S2_S17_AddedUpdatedAndDeletedListShowsInTheListQueries()
+        {
+            SharePoint.ListsAddList("Match Reports", "Reports", 100);
+            SharePoint.ListsUpdateList("Match Reports", Caml("<List Description=\"Reports of the matches\"/>"),
+                Caml("<Fields><Method ID=\"1\"><Field Type=\"Number\" DisplayName=\"Goals\"/></Method></Fields>"), null, null, "");
             XmlNode lists = SharePoint.ListsGetListCollection();
 
-            Assert.Equal(new[] { "Coach Documents", "Training Plans", "Team Pictures" }, Values(lists, "//sp:List/@Title"));
+            Assert.Equal(new[] { "Coach Documents", "Training Plans", "Team Pictures" }, Values(lists, "//sp:List/@Title").Take(3));
+            Assert.Contains("Match Reports", Values(lists, "//sp:List/@Title"));
             Assert.Empty(SharePoint.RunXPathQuery(lists, "//List"));
+            Assert.Equal("Reports of the matches", Values(SharePoint.ListsGetListAndView("Match Reports", ""), "//sp:List/@Description").Single());
+            Assert.Contains("Goals", Values(SharePoint.ListsGetList("Match Reports"), "//sp:Field/@Name"));
+            SharePoint.ListsDeleteList("Match Reports");
+            Assert.DoesNotContain("Match Reports", Values(SharePoint.ListsGetListCollection(), "//sp:List/@Title"));
         }
 
         [Fact]
@@ -57,6 +94,7 @@ namespace ObdaRa.Coach.Tests.SharePointServices
             Batch batch = new Batch();
             batch.AddMethod("Update", new Dictionary<string, string> { { "ID", "1" }, { "Title", "Warm-up, 15 minutes" } });
             int added = batch.AddMethod("New", new Dictionary<string, string> { { "Title", "Cool-down" } });
+            string since = DateTime.UtcNow.AddMinutes(-1).ToString("yyyy-MM-ddTHH:mm:ssZ");
             bool noError;
 
             XmlNode result = SharePoint.ListsUpdateListItems("Training Plans", batch, out noError);
@@ -64,6 +102,9 @@ namespace ObdaRa.Coach.Tests.SharePointServices
             Assert.True(noError);
             Assert.Equal("Warm-up, 15 minutes", Values(result, "//sp:Result[@ID='1,Update']/z:row/@ows_Title").Single());
             Assert.Equal("3", Values(result, "//sp:Result[@ID='" + added + ",New']/z:row/@ows_ID").Single());
+            Assert.Equal(new[] { "1", "3" }, Values(SharePoint.ListsGetListItemChanges("Training Plans", null, since, null), "//z:row/@ows_ID"));
+            Assert.Equal("3", Values(SharePoint.ListsGetListItems("Training Plans", "", Caml("<Query><Where><Eq><FieldRef Name=\"Title\"/><Value Type=\"Text\">Cool-down</Value></Eq></Where></Query>"),
+                null, "", null), "//z:row/@ows_ID").Single());
         }
 
         [Fact]
@@ -93,13 +134,20 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         }
 
         [Fact]
-        public void S3_AttachmentIsAddedToTheItem()
+        public void S3_AttachmentIsKeptUntilDeleted()
         {
             string file = Path.Combine(Path.GetTempPath(), "drill-notes-" + Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllText(file, "Two touches, then pass.");
             try
             {
-                Assert.Equal(site + "Lists/Training Plans/Attachments/1/" + Path.GetFileName(file), SharePoint.ListsAddAttachment("Training Plans", "1", file));
+                string url = SharePoint.ListsAddAttachment("Training Plans", "1", file);
+
+                Assert.Equal(site + "Lists/Training Plans/Attachments/1/" + Path.GetFileName(file), url);
+                Assert.Contains(url, Values(SharePoint.ListsGetAttachmentCollection("Training Plans", "1"), "//sp:Attachment"));
+                Assert.Contains(url, Values(SharePoint.SiteDataGetAttachments("Training Plans", "1"), "/SharePoint/Attachments/Attachment/@Name"));
+                Assert.Equal("Two touches, then pass.", new WebClient().DownloadString(url));
+                SharePoint.ListsDeleteAttachment("Training Plans", "1", url);
+                Assert.DoesNotContain(url, Values(SharePoint.ListsGetAttachmentCollection("Training Plans", "1"), "//sp:Attachment"));
             }
             finally
             {
@@ -108,19 +156,41 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         }
 
         [Fact]
-        public void S4_SiteTemplatesAndWebs()
+        public void S4_CreatedSiteIsAmongTheWebs()
         {
+            SharePoint.AdministrationCreateSite(site + "u17", "Under 17", "The under-17 team", "STS#0", @"COACH\aberg", "Anna Berg", "aberg@example.org", "", "");
+
             Assert.Equal(new[] { "STS#0", "MPS#0" }, Values(SharePoint.SitesGetSiteTemplates(1033), "/SharePoint/Templates/*/@Name"));
-            Assert.Equal("Training", Values(SharePoint.WebsGetWebCollection(), "//sp:Web/@Title").Single());
+            Assert.Equal(new[] { "Training", "Under 17" }, Values(SharePoint.WebsGetWebCollection(), "//sp:Web/@Title").Where(t => t != "Under 19"));
+            Assert.Equal(new[] { "Coach Site", "Training", "Under 17" }, Values(SharePoint.WebsGetAllSubWebCollection(), "//sp:Web/@Title").Where(t => t != "Under 19"));
+            Assert.Equal("The under-17 team", Values(SharePoint.WebsGetWeb(site + "u17"), "//sp:Web/@Description").Single());
+            Assert.Equal(site + "u17", SharePoint.WebsWebUrlFromPageUrl(site + "u17/default.aspx"));
+            Assert.Equal(site, SharePoint.WebsWebUrlFromPageUrl(site + "Lists/Training Plans/AllItems.aspx"));
+            Assert.Equal(new[] { "custlist", "doclib", "piclib" }, Values(SharePoint.WebsGetListTemplates(), "//sp:ListTemplate/@Name"));
         }
 
         [Fact]
-        public void S5_SiteDataOfTheWebIsGatheredIntoOneDocument()
+        public void S5_SiteDataShowsWhatWasWritten()
         {
-            XmlNode web = SharePoint.SiteDataGetWeb();
+            SharePoint.ListsAddList("Scouting", "Players to watch", 101);
+            Upload("Scouting", "", "lena.txt", Encoding.UTF8.GetBytes("Keeper, strong in the air."));
+            SharePoint.ListsUpdateList("Scouting", null, Caml("<Fields><Method ID=\"1\"><Field Type=\"Text\" DisplayName=\"Position\"/></Method></Fields>"), null, null, "");
+            Batch batch = new Batch();
+            batch.AddMethod("Update", new Dictionary<string, string> { { "ID", "1" }, { "Position", "Keeper" } });
+            bool noError;
+            SharePoint.ListsUpdateListItems("Scouting", batch, out noError);
 
+            string id = Values(SharePoint.SiteDataGetListCollection(), "/SharePoint/Lists/*[@Title='Scouting']/@InternalName").Single();
+            Assert.Contains("Position", Values(SharePoint.SiteDataGetList(id), "/SharePoint/Properties/*/@Name"));
+            XmlDocument items = new XmlDocument();
+            items.LoadXml(SharePoint.SiteDataGetListItems(id, "<Where><Eq><FieldRef Name=\"Position\"/><Value Type=\"Text\">Keeper</Value></Eq></Where>", "<FieldRef Name=\"FileLeafRef\"/>", 10));
+            Assert.Equal("lena.txt", items.SelectSingleNode("//*[local-name()='row']/@ows_FileLeafRef").Value);
+            Assert.Equal(site + "Scouting/lena.txt", Values(SharePoint.SiteDataEnumerateFolder(site + "Scouting"), "/SharePoint/Folders/*/@Url").Single());
+            Assert.Equal(new[] { site, site + "training" }, SharePoint.SiteDataGetSiteAndWeb(site + "training/default.aspx"));
+            Assert.Contains(site + "training", Values(SharePoint.SiteDataGetSite(), "/SharePoint/Webs/*/@Url"));
+            XmlNode web = SharePoint.SiteDataGetWeb();
             Assert.Equal("Coach Site", Values(web, "/SharePoint/*[1]/@Title").Single());
-            Assert.Equal(3, SharePoint.RunXPathQuery(web, "/SharePoint/Lists/*").Count);
+            Assert.Contains(id, Values(web, "/SharePoint/Lists/*/@InternalName"));
             Assert.Equal("Coaches", Values(web, "/SharePoint/GroupsPerSite/Group/@Name").Single());
         }
 
@@ -139,11 +209,19 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         }
 
         [Fact]
-        public void S8_VersionsOfAFile()
+        public void S8_RestoredVersionIsTheCurrentOne()
         {
-            XmlNode versions = SharePoint.VersionsGetVersions("Coach Documents/Season plan.uca");
+            const string file = "Coach Documents/Season plan.uca";
+            Assert.Equal(new[] { "@2.0", "1.0" }, Values(SharePoint.VersionsGetVersions(file), "//sp:result/@version"));
 
-            Assert.Equal(new[] { "@2.0", "1.0" }, Values(versions, "//sp:result/@version"));
+            SharePoint.VersionsRestoreVersion(file, "1.0");
+            SharePoint.VersionsDeleteVersion(file, "2.0");
+
+            Assert.Equal(new[] { "@3.0", "1.0" }, Values(SharePoint.VersionsGetVersions(file), "//sp:result/@version"));
+            XmlNode download = SharePoint.ImagingDownload("Coach Documents", "", new[] { "Season plan.uca" }, 0, true);
+            Assert.Equal("Season plan, first draft", Encoding.UTF8.GetString(Convert.FromBase64String(Values(download, "//y:File").Single())));
+            SharePoint.VersionsDeleteAllVersions(file);
+            Assert.Equal("@3.0", Values(SharePoint.VersionsGetVersions(file), "//sp:result/@version").Single());
         }
 
         [Fact]
@@ -171,10 +249,35 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         }
 
         [Fact]
-        public void S13_S14_PictureLibrariesAndForms()
+        public void S13_UploadedPictureComesBackFromTheDownload()
         {
+            string folder = Values(SharePoint.ImagingCreateNewFolder("Team Pictures", ""), "//y:Folder/@name").Single();
+            SharePoint.ImagingRename("Team Pictures", "", (XmlElement)Caml("<rename><file oldFileName=\"" + folder + "\" newFileName=\"Kick-off\"/></rename>"));
+            Upload("Team Pictures", "Kick-off", "red.png", new byte[] { 137, 80, 78, 71, 1 });
+            Upload("Team Pictures", "Kick-off", "blue.png", new byte[] { 137, 80, 78, 71, 2 });
+
+            SharePoint.ImagingDelete("Team Pictures", "Kick-off", new[] { "red.png" });
+
+            XmlNode download = SharePoint.ImagingDownload("Team Pictures", "Kick-off", new[] { "blue.png" }, 0, true);
+            Assert.Equal(new byte[] { 137, 80, 78, 71, 2 }, Convert.FromBase64String(Values(download, "//y:File").Single()));
+            Assert.Equal(new[] { "blue.png" }, Values(SharePoint.ImagingGetListItems("Team Pictures", "Kick-off"), "//z:row/@ows_FileLeafRef"));
+            string id = Values(SharePoint.ImagingGetItemsXMLData("Team Pictures", "Kick-off", new[] { "blue.png" }), "//z:row/@ows_ID").Single();
+            Assert.Equal("blue.png", Values(SharePoint.ImagingGetItemsByIds("Team Pictures", new[] { UInt32.Parse(id) }), "//z:row/@ows_FileLeafRef").Single());
+            Assert.Equal("Team Pictures", Values(SharePoint.ImagingCheckSubwebAndList(site + "Team Pictures/Kick-off"), "//y:Result/@ListTitle").Single());
             Assert.Equal("Team Pictures", Values(SharePoint.ImagingListPictureLibrary(), "//y:Library/@title").Single());
-            Assert.Equal(new[] { "DisplayForm", "EditForm", "NewForm" }, Values(SharePoint.FormsGetFormCollection("Training Plans"), "//sp:Form/@Type"));
+        }
+
+        [Fact]
+        public void S14_FormsShowTheFieldsOfTheirList()
+        {
+            SharePoint.ListsAddList("Injuries", "", 100);
+            SharePoint.ListsUpdateList("Injuries", null, Caml("<Fields><Method ID=\"1\"><Field Type=\"DateTime\" DisplayName=\"Back on\"/></Method></Fields>"), null, null, "");
+
+            XmlNode form = SharePoint.FormsGetForm("Injuries", "Lists/Injuries/EditForm.aspx");
+
+            Assert.Equal("EditForm", Values(form, "//sp:Form/@Type").Single());
+            Assert.Equal(new[] { "ID", "Title", "Back on" }, Values(form, "//sp:Field/@Name"));
+            Assert.Equal(new[] { "DisplayForm", "EditForm", "NewForm" }, Values(SharePoint.FormsGetFormCollection("Injuries"), "//sp:Form/@Type"));
         }
 
         [Fact]
@@ -191,11 +294,17 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         }
 
         [Fact]
-        public void S16_AdministrationUsesItsOwnHost()
+        public void S16_AdministrationUsesItsOwnHostToCreateAndDeleteSites()
         {
             SharePoint.WebServiceSharePointHost = "";
-
             Assert.Equal("1033", SharePoint.AdministrationGetLanguages().InnerText);
+
+            Assert.Equal(site + "u19", SharePoint.AdministrationCreateSite(site + "u19", "Under 19", "", "MPS#0", @"COACH\tlind", "Tom Lind", "tlind@example.org", "", ""));
+            SharePoint.AdministrationRefreshConfigCache(Guid.NewGuid().ToString(), "False");
+            SharePoint.WebServiceSharePointHost = site;
+            Assert.Contains(site + "u19", Values(SharePoint.SiteDataGetSite(), "/SharePoint/Webs/*/@Url"));
+            SharePoint.AdministrationDeleteSite(site + "u19");
+            Assert.DoesNotContain("Under 19", Values(SharePoint.WebsGetWebCollection(), "//sp:Web/@Title"));
         }
 
         [Fact]
