@@ -226,7 +226,8 @@ namespace ObdaRa.Coach.ExamplePlugin
         }
 
         /// <summary>
-        /// Moves the program's temporary .uca and PDF into the store and saves the preview as PNG.
+        /// Moves the program's temporary .uca into the store, copies its PDF (the program may
+        /// still open that one) and saves the preview as PNG.
         /// </summary>
         public ICAFileSourceItem CreateCoachItem(string name, string localpath, Image preview, string localPdf)
         {
@@ -234,7 +235,7 @@ namespace ObdaRa.Coach.ExamplePlugin
             int id = int.Parse(child.GetAttribute("id"));
             MoveFile(localpath, store.ItemFile(id, ".uca"));
             if (!string.IsNullOrEmpty(localPdf))
-                MoveFile(localPdf, store.ItemFile(id, ".pdf"));
+                File.Copy(localPdf, store.ItemFile(id, ".pdf"), true);
             if (preview != null)
                 preview.Save(store.ItemFile(id, ".png"), ImageFormat.Png);
             store.Save();

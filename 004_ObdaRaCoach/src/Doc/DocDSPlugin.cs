@@ -204,6 +204,23 @@ namespace ObdaRa.Coach.Doc
             return null;
         }
 
+        /// <summary>
+        /// The document in the item's local file, read as the importer reads it and prepared for
+        /// its import, without opening it; null for an unknown item.
+        /// </summary>
+        public DocTransfer ReadDocTransfer(int id)
+        {
+            ICAFileSourceItem item = plugin.GetItemById(id);
+
+            if (item != null)
+            {
+                foreach (DocTransfer transfer in DocImporter.LoadDocumentsFrom(item.LocalPath))
+                    return transfer;
+            }
+
+            return null;
+        }
+
         public bool CanSave(int id)
         {
             ICAFileSourceItem item = plugin.GetItemById(id);

@@ -106,7 +106,7 @@ namespace ObdaRa.Coach.Doc
             }
         }
 
-        private IEnumerable<DocTransfer> LoadDocumentsFrom(String fileName)
+        internal static IEnumerable<DocTransfer> LoadDocumentsFrom(String fileName)
         {
             DocDSXml docXml = DocTransferData.ReadImportDoc(fileName);
             // A null read gives an empty sequence, so this file adds nothing to the count.

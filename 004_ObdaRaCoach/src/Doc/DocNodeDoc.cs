@@ -494,11 +494,24 @@ namespace ObdaRa.Coach.Doc
 			// Save the designated parent to the datasource.
 			DocNode parentSave = SaveParent(docDSTarget, docEnv, parent, scope, flags);
 
-			// The contents come from the store of this node, also for a copy into another store.
+			// The contents come from the store of this node, also for a copy into another store. A
+			// plugin store keeps them only in its item's file, which is read and imported as the
+			// importer does.
 			IDocItem docItem = null;
 			if ((scope & SaveScope.Contents) != 0)
 			{
 				docItem = GetDocContents();
+				DocDSPlugin docDSPlugin = GetDS() as DocDSPlugin;
+				if (docItem == null && docDSPlugin != null && m_id != 0)
+				{
+					using (DocTransfer transfer = docDSPlugin.ReadDocTransfer(m_id))
+					{
+						if (transfer != null && transfer.ImportDoc(transfer.GetDocument()))
+						{
+							docItem = transfer.GetDocument().GetDocContents();
+						}
+					}
+				}
 			}
 
 			if ((flags & SaveFlags.SaveCopy) == 0)

@@ -64,9 +64,11 @@ namespace ObdaRa.Coach.Tests.Coach
         }
 
         // H9: a board saved into the plug-in's document store lands in its folder (document,
-        // preview, PDF); File > Save stores a change there through the save dialog, as for every
-        // external document, and leaves the board unmodified; a document of the database copied
-        // into the store keeps its frames, in its PDF too; both open again from the store.
+        // preview, PDF), and the PDF the program offers to open stays; File > Save stores a change
+        // there through the save dialog, as for every external document, and leaves the board
+        // unmodified; a document of the database copied into the store keeps its frames, in its
+        // PDF too; both open again from the store; a document of the store copied into the
+        // database keeps its frames and symbols.
         [Fact]
         public void BoardSavedInThePluginStoreOpensAgainFromIt()
         {
@@ -79,7 +81,11 @@ namespace ObdaRa.Coach.Tests.Coach
             {
                 DocNode storeFolder = StoreFolder();
                 BoardHelper.NewBoard();
+                BoardHelper.Draw(CmdId.IDTool_Frame, new Point(200, 150), new Point(260, 200));
+                BoardHelper.Draw(CmdId.IDTool_Frame, new Point(300, 150), new Point(360, 200));
                 BoardHelper.PlaceSymbol(new Point(60, 60));
+                Func<string[]> programPdfs = () => Directory.GetFiles(Path.GetTempPath(), "ucaFolderStore.*H9 drill.pdf");
+                string[] oldPdfs = programPdfs();
                 Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileSaveAs), form =>
                 {
                     DocNodeTreeCombo folders = (DocNodeTreeCombo)BoardHelper.Field(form, "m_comboFolder");
@@ -90,6 +96,10 @@ namespace ObdaRa.Coach.Tests.Coach
                     form.BeginInvoke((Action)(() => ((Button)BoardHelper.Field(form, "m_btnOK")).PerformClick()));
                 },
                 Dialogs.Close(DialogResult.No)));
+                byte[] storedPdf = File.ReadAllBytes(Path.Combine(folder, StoredId(folder, "H9 drill") + ".pdf"));
+                string programPdf = programPdfs().Except(oldPdfs).FirstOrDefault(f => File.ReadAllBytes(f).SequenceEqual(storedPdf));
+                Assert.NotNull(programPdf);
+                File.Delete(programPdf);
                 BoardHelper.PlaceSymbol(new Point(160, 60));
                 // The save dialog comes up on the stored document: OK, replace it (Yes), PDF (No).
                 Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileSave),
@@ -106,15 +116,14 @@ namespace ObdaRa.Coach.Tests.Coach
                 Assert.Equal(new[] { "Player", "Player" }, AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemSymbol>().Select(s => s.Symbol.Name));
                 BoardHelper.CloseBoard();
 
+                Assert.Empty(CopyInExplorer("H9 drill", DocNodeType.FolderExtDS, DocNodeType.FolderContents));
+                OpenFromStore("H9 drill", DocTree.Tree.FolderContents);
+                Assert.Equal(2, AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemFrame>().Count());
+                Assert.Equal(new[] { "Player", "Player" }, AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemSymbol>().Select(s => s.Symbol.Name));
+                Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileClose)));
+
                 BoardHelper.StoreDoc(DocTree.Tree.FolderContents, "H9 copied", DocNodeType.DocExercise, 2);
-                Assert.Empty(StoreTests.InExplorer(form =>
-                {
-                    StoreTests.Place(form, DocNodeType.FolderContents);
-                    StoreTests.Select(form, "H9 copied");
-                    ((MenuItem)BoardHelper.Field(form, "m_mitemLvDocCopy")).PerformClick();
-                    StoreTests.Place(form, DocNodeType.FolderExtDS);
-                    ((MenuItem)BoardHelper.Field(form, "m_mitemLvDocPaste")).PerformClick();
-                }, Dialogs.Close(DialogResult.No)));
+                Assert.Empty(CopyInExplorer("H9 copied", DocNodeType.FolderContents, DocNodeType.FolderExtDS, Dialogs.Close(DialogResult.No)));
                 string page = Path.Combine(fixture.Root, "h9-copied");
                 OutputTests.Run("pdftoppm", "-png", "-r", "96", "-singlefile", Path.Combine(folder, StoredId(folder, "H9 copied") + ".pdf"), page);
                 using (Bitmap bitmap = new Bitmap(page + ".png"))
@@ -131,6 +140,19 @@ namespace ObdaRa.Coach.Tests.Coach
             }
         }
 
+        /// <summary>The document explorer's Copy on the named document of one place and Paste in another.</summary>
+        static System.Collections.Generic.List<string> CopyInExplorer(string name, DocNodeType from, DocNodeType to, params Action<Form>[] answers)
+        {
+            return StoreTests.InExplorer(form =>
+            {
+                StoreTests.Place(form, from);
+                StoreTests.Select(form, name);
+                ((MenuItem)BoardHelper.Field(form, "m_mitemLvDocCopy")).PerformClick();
+                StoreTests.Place(form, to);
+                ((MenuItem)BoardHelper.Field(form, "m_mitemLvDocPaste")).PerformClick();
+            }, answers);
+        }
+
         /// <summary>The id of the document of that name in the folder store's index.</summary>
         static string StoredId(string folder, string name)
         {
@@ -139,12 +161,12 @@ namespace ObdaRa.Coach.Tests.Coach
             return ((XmlElement)index.SelectSingleNode("/store/document[@name='" + name + "']")).GetAttribute("id");
         }
 
-        /// <summary>File > Open on the document of that name in the folder store.</summary>
-        static void OpenFromStore(string name)
+        /// <summary>File > Open on the document of that name in the folder store (or the folder given).</summary>
+        static void OpenFromStore(string name, DocNode folder = null)
         {
             Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileOpen), form =>
             {
-                DocNode doc = DocTree.Tree.GetFolderForPlugin("Folder Store").GetChildren(DocFilter.FilterAll).Cast<DocNode>().Single(n => n.Name == name);
+                DocNode doc = (folder ?? DocTree.Tree.GetFolderForPlugin("Folder Store")).GetChildren(DocFilter.FilterAll).Cast<DocNode>().Single(n => n.Name == name);
                 ((ListViewDocExplorer)BoardHelper.Field(form, "m_lvDoc")).SingleSelectedDocNode = doc;
                 ((Button)BoardHelper.Field(form, "m_btnOK")).PerformClick();
             }));
