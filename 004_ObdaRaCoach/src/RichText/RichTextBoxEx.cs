@@ -11,6 +11,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 
@@ -542,6 +543,27 @@ namespace ObdaRa.Coach.RichText
 		#endregion
 
 		#region Intialization
+		/// <summary>
+		/// Once Mono has laid out a line whose whole width differs from the sum of its characters,
+		/// it measures each later line that starts in that line's first font from the line's start
+		/// in each run's own font: a line of several fonts comes out too narrow, and a centred one
+		/// is drawn off centre from its second layout on. Mono's table of such fonts is kept empty,
+		/// so every layout measures as the first one does.
+		/// </summary>
+		private class NoKerningFonts : System.Collections.Hashtable {
+			public override bool ContainsKey( object key ) { return false; }
+			public override void Add( object key, object value ) {}
+		}
+
+		static RichTextBoxEx()
+		{
+			if( Utils.Helpers.IsMono ) {
+				Type line = typeof( RichTextBox ).Assembly.GetType( "System.Windows.Forms.Line" );
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor( line.TypeHandle );
+				line.GetField( "kerning_fonts", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, new NoKerningFonts() );
+			}
+		}
+
 		public RichTextBoxEx()
 		{
 			// This turns off double-buffering because it causes the image of the other sprites to

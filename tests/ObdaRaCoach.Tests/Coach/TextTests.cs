@@ -103,6 +103,8 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Contains(arial + ";", text.RichText);
             Assert.Contains("\\fs32", text.RichText);
             Assert.Contains("\\qc", text.RichText);
+            // Drawn twice, as repaints draw it: the second drawing is checked.
+            text.DrawToBitmap(DrawTarget.Bitmap, DrawFlags.Normal, true).Dispose();
             using (Bitmap drawn = text.DrawToBitmap(DrawTarget.Bitmap, DrawFlags.Normal, true))
             {
                 Point[] dark = Enumerable.Range(0, drawn.Width).SelectMany(x => Enumerable.Range(0, drawn.Height).Select(y => new Point(x, y)))
