@@ -468,9 +468,12 @@ namespace ObdaRa.Coach.RichText
 				this.readingAlignment = false;
 
 				// An escaped backslash is matched first, so that typed text is never taken for a \par.
+				// The writer also ends the last paragraph with a \par, which would load as one more
+				// empty paragraph; that one is left out.
 				int paragraph = 0;
 				return Regex.Replace( base.Rtf, @"\\\\|\\pard?(?![a-z])",
-					match => ( match.Value == @"\\" ) ? match.Value : match.Value + aligns[Math.Min( paragraph++, aligns.Length - 1 )] );
+					match => ( match.Value == @"\\" ) ? match.Value :
+						( paragraph == aligns.Length ) ? String.Empty : match.Value + aligns[paragraph++] );
 			}
 			set {
 				// Mono lays out the loaded text only in a control whose window exists.
@@ -776,7 +779,14 @@ namespace ObdaRa.Coach.RichText
 
 		#region Event Handling
 		protected override void OnHandleCreated( EventArgs e ) {
+			// Mono formats the whole text in the control's Font each time the window is created (as
+			// the Font was set before the first one), so a window recreated for a BorderStyle change
+			// is given its text's own RTF back.
+			string rtf = ( Utils.Helpers.IsMono && RecreatingHandle ) ? Rtf : null;
 			base.OnHandleCreated (e);
+			if( rtf != null ) {
+				Rtf = rtf;
+			}
 			
 			// Set in OnHandleCreated so that it is applied again whenever the native window is
 			// recreated.

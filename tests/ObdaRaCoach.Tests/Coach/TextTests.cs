@@ -114,5 +114,72 @@ namespace ObdaRa.Coach.Tests.Coach
                 Assert.True(left > 40, "The line is drawn centred, not from the left edge.");
             }
         }
+
+        /// <summary>
+        /// Runs the user's edit in the text dialog a moment after it is up, then presses the named
+        /// button; an error raised by the edit, or a message box where the dialog was awaited, is
+        /// added to errors.
+        /// </summary>
+        static Action<Form> Edit(System.Collections.Generic.List<string> errors, Action<RichTextBoxEx> edit, string button)
+        {
+            return form =>
+            {
+                RichTextBoxEx box = BoardHelper.AllControls(form).OfType<RichTextBoxEx>().FirstOrDefault();
+                if (box == null)
+                {
+                    errors.Add(form.Text + ": " + string.Join(" | ", BoardHelper.AllControls(form).Select(c => c.Text)));
+                    form.DialogResult = DialogResult.Cancel;
+                    return;
+                }
+                BoardHelper.Later(() =>
+                {
+                    try
+                    {
+                        edit(box);
+                    }
+                    catch (Exception e)
+                    {
+                        errors.Add(e.ToString());
+                    }
+                    ((Button)BoardHelper.AllControls(form).First(c => c.Name == button)).PerformClick();
+                });
+            };
+        }
+
+        const string Formatted = @"{\rtf1\ansi\deff0{\fonttbl{\f0 DejaVu Serif;}}\pard\qc\f0\fs40 Pass and \b move\b0\par\pard\qr Shoot\par}";
+
+        /// <summary>A stored text in DejaVu Serif 20, one paragraph centred and one right aligned, with a bold word.</summary>
+        GraphItemRichText FormattedText()
+        {
+            GraphItemRichText text = null;
+            Assert.Empty(Dialogs.Answer(() => text = (GraphItemRichText)BoardHelper.Draw(CmdId.IDTool_RichText, new Point(50, 50), new Point(350, 150)),
+                Write("x")));
+            text.SetRichText(Formatted, "Pass and move\nShoot\n");
+            return text;
+        }
+
+        // F2: a stored formatted text opened again in the dialog shows its face, size and bold
+        // word, and keeps them, its alignments and its paragraphs when a character is typed and
+        // OK pressed.
+        [Fact]
+        public void ReopenedTextKeepsItsFormat()
+        {
+            GraphItemRichText text = FormattedText();
+            var errors = new System.Collections.Generic.List<string>();
+            string shown = null;
+            Assert.Empty(Dialogs.Answer(() => DrawToolManager.Tool.OnLeftButtonDblClk(view, new Point(100, 80)), Edit(errors, box =>
+            {
+                box.Select(9, 4);
+                shown = box.SelectedText + " " + box.SelectionFace + " " + box.SelectionSize + " " + box.SelectionBold;
+                box.Select(0, 0);
+                box.SelectedText = "A";
+            }, "buttonOK")));
+            Assert.Empty(errors);
+            Assert.Equal("move DejaVu Serif 20 True", shown);
+            Assert.Equal("APass and move\nShoot\n", text.PlainText);
+            foreach (string format in new[] { "DejaVu Serif;", "\\fs40", "\\b ", "\\qc", "\\qr" })
+                Assert.Contains(format, text.RichText);
+            Assert.DoesNotContain("DejaVu Sans", text.RichText);
+        }
     }
 }
