@@ -860,7 +860,18 @@ namespace ObdaRa.Coach.RichText
 			return FontStyle.Regular;
 		}
 		
+		/// <summary>
+		/// Mono's SelectionFont reads a selection length that only Select and SelectAll set; typing
+		/// or a loaded text leaves it stale, and at an empty line SelectionFont then throws. It is
+		/// set from the selection on each change, before the handlers read the formatting.
+		/// </summary>
+		private static readonly FieldInfo monoSelectionLength =
+			typeof( TextBoxBase ).GetField( "selection_length", BindingFlags.NonPublic | BindingFlags.Instance );
+
 		protected override void OnSelectionChanged( EventArgs e ) {
+			if( Utils.Helpers.IsMono ) {
+				monoSelectionLength.SetValue( this, ( SelectionLength > 0 ) ? SelectionLength : -1 );
+			}
 			if( !this.readingAlignment ) {
 				base.OnSelectionChanged( e );
 			}

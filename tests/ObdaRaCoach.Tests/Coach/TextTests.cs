@@ -181,5 +181,39 @@ namespace ObdaRa.Coach.Tests.Coach
                 Assert.Contains(format, text.RichText);
             Assert.DoesNotContain("DejaVu Sans", text.RichText);
         }
+
+        // F2: Cancel in the dialog of a stored text, after a character is typed, closes it
+        // without an error and leaves the text as it was.
+        [Fact]
+        public void CancelledEditLeavesTextUnchanged()
+        {
+            GraphItemRichText text = FormattedText();
+            var errors = new System.Collections.Generic.List<string>();
+            Assert.Empty(Dialogs.Answer(() => DrawToolManager.Tool.OnLeftButtonDblClk(view, new Point(100, 80)), Edit(errors, box =>
+            {
+                box.Select(0, 0);
+                box.SelectedText = "A";
+            }, "buttonCancel")));
+            Assert.Empty(errors);
+            Assert.Equal(Formatted, text.RichText);
+            Assert.False(text.EditMode);
+        }
+
+        // F2: a word typed over the selected initial text of a new text, then a line break (the
+        // keys as the message loop hands them over), raise no error.
+        [Fact]
+        public void LineBreakTypedInNewText()
+        {
+            GraphItemRichText text = null;
+            var errors = new System.Collections.Generic.List<string>();
+            System.Reflection.MethodInfo wndProc = typeof(RichTextBox).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.Empty(Dialogs.Answer(() => text = (GraphItemRichText)BoardHelper.Draw(CmdId.IDTool_RichText, new Point(50, 50), new Point(350, 150)), Edit(errors, box =>
+            {
+                foreach (char key in "Pass\rmove")
+                    wndProc.Invoke(box, new object[] { Message.Create(box.Handle, 0x0102, (IntPtr)key, IntPtr.Zero) });
+            }, "buttonOK")));
+            Assert.Empty(errors);
+            Assert.Equal("Pass\nmove", text.PlainText);
+        }
     }
 }
