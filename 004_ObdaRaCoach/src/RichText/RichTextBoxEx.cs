@@ -11,6 +11,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 
@@ -467,9 +468,12 @@ namespace ObdaRa.Coach.RichText
 				this.readingAlignment = false;
 
 				// An escaped backslash is matched first, so that typed text is never taken for a \par.
+				// The writer also ends the last paragraph with a \par, which would load as one more
+				// empty paragraph; that one is left out.
 				int paragraph = 0;
 				return Regex.Replace( base.Rtf, @"\\\\|\\pard?(?![a-z])",
-					match => ( match.Value == @"\\" ) ? match.Value : match.Value + aligns[Math.Min( paragraph++, aligns.Length - 1 )] );
+					match => ( match.Value == @"\\" ) ? match.Value :
+						( paragraph == aligns.Length ) ? String.Empty : match.Value + aligns[paragraph++] );
 			}
 			set {
 				// Mono lays out the loaded text only in a control whose window exists.
@@ -542,6 +546,27 @@ namespace ObdaRa.Coach.RichText
 		#endregion
 
 		#region Intialization
+		/// <summary>
+		/// Once Mono has laid out a line whose whole width differs from the sum of its characters,
+		/// it measures each later line that starts in that line's first font from the line's start
+		/// in each run's own font: a line of several fonts comes out too narrow, and a centred one
+		/// is drawn off centre from its second layout on. Mono's table of such fonts is kept empty,
+		/// so every layout measures as the first one does.
+		/// </summary>
+		private class NoKerningFonts : System.Collections.Hashtable {
+			public override bool ContainsKey( object key ) { return false; }
+			public override void Add( object key, object value ) {}
+		}
+
+		static RichTextBoxEx()
+		{
+			if( Utils.Helpers.IsMono ) {
+				Type line = typeof( RichTextBox ).Assembly.GetType( "System.Windows.Forms.Line" );
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor( line.TypeHandle );
+				line.GetField( "kerning_fonts", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, new NoKerningFonts() );
+			}
+		}
+
 		public RichTextBoxEx()
 		{
 			// This turns off double-buffering because it causes the image of the other sprites to
@@ -754,7 +779,14 @@ namespace ObdaRa.Coach.RichText
 
 		#region Event Handling
 		protected override void OnHandleCreated( EventArgs e ) {
+			// Mono formats the whole text in the control's Font each time the window is created (as
+			// the Font was set before the first one), so a window recreated for a BorderStyle change
+			// is given its text's own RTF back.
+			string rtf = ( Utils.Helpers.IsMono && RecreatingHandle ) ? Rtf : null;
 			base.OnHandleCreated (e);
+			if( rtf != null ) {
+				Rtf = rtf;
+			}
 			
 			// Set in OnHandleCreated so that it is applied again whenever the native window is
 			// recreated.
@@ -828,7 +860,18 @@ namespace ObdaRa.Coach.RichText
 			return FontStyle.Regular;
 		}
 		
+		/// <summary>
+		/// Mono's SelectionFont reads a selection length that only Select and SelectAll set; typing
+		/// or a loaded text leaves it stale, and at an empty line SelectionFont then throws. It is
+		/// set from the selection on each change, before the handlers read the formatting.
+		/// </summary>
+		private static readonly FieldInfo monoSelectionLength =
+			typeof( TextBoxBase ).GetField( "selection_length", BindingFlags.NonPublic | BindingFlags.Instance );
+
 		protected override void OnSelectionChanged( EventArgs e ) {
+			if( Utils.Helpers.IsMono ) {
+				monoSelectionLength.SetValue( this, ( SelectionLength > 0 ) ? SelectionLength : -1 );
+			}
 			if( !this.readingAlignment ) {
 				base.OnSelectionChanged( e );
 			}
