@@ -222,9 +222,9 @@ namespace SharePointServer
                     "AlertForTitle", l.Title, "AlertForUrl", c.Host + "Lists/" + l.Title, "EditAlertUrl", c.Host + "_layouts/SubEdit.aspx") + "</Alert>") + "</Alerts>") },
             { "DWS.asmx CanCreateDwsUrl", c => c.Result(SecurityElement.Escape(Elements("Result", FreeUrl(c, c.Arg("url"))))) },
             { "DWS.asmx CreateDws", CreateDws },
-            { "DWS.asmx CreateFolder", Folder },
+            { "DWS.asmx CreateFolder", DwsFolder },
             { "DWS.asmx DeleteDws", c => { workspaces.Remove(Workspace(c)); return c.Result(dwsDone); } },
-            { "DWS.asmx DeleteFolder", Folder },
+            { "DWS.asmx DeleteFolder", DwsFolder },
             { "DWS.asmx FindDwsDoc", c => { SpWorkspace ws = Workspace(c); return c.Result(SecurityElement.Escape(Elements("Result", c.Host + ws.Url + "Shared Documents/"
                 + Named(ws.Documents, d => d[0], c.Arg("id"), "Document")[1]))); } },
             { "DWS.asmx GetDwsData", c => c.Result(SecurityElement.Escape(DwsData(c, Workspace(c)))) },
@@ -1331,7 +1331,7 @@ namespace SharePointServer
         /// Creates (CreateFolder) or deletes with its subfolders (DeleteFolder) the folder url of the
         /// workspace; its parent must exist, and it must not exist (create) or must (delete).
         /// </summary>
-        static string Folder(Call c)
+        static string DwsFolder(Call c)
         {
             SpWorkspace ws = Workspace(c);
             string url = c.Arg("url").Trim('/');
