@@ -1158,7 +1158,7 @@ namespace ObdaRa.Shared.SharePointServices
       System.Xml.XmlElement aListsElement = AddChildElement(retVal.DocumentElement, ListsNodeNodeName);
       System.Xml.XmlElement aFoldersElement = AddChildElement(retVal.DocumentElement, FoldersNodeName);
       System.Xml.XmlElement aGroupsElement = AddChildElement(retVal.DocumentElement, GroupsNodeName);
-      AddChildElement(retVal.DocumentElement, RolesNodeName);
+      System.Xml.XmlElement aRolesElement = AddChildElement(retVal.DocumentElement, RolesNodeName);
       System.Xml.XmlElement aRolesUsersElement = AddChildElement(retVal.DocumentElement, RolesUserNodeName);
 
       // Each array is expanded only when it is not null; a null array leaves its container empty.
@@ -1184,7 +1184,7 @@ namespace ObdaRa.Shared.SharePointServices
         }
       }
 
-      aRolesUsersElement.InnerXml = roles;
+      aRolesElement.InnerXml = roles;
 
       foreach(string acl in acls)
       {
@@ -1905,9 +1905,9 @@ namespace ObdaRa.Shared.SharePointServices
       aFileStream.Read(body, 0, body.Length);
       aFileStream.Close();
 
-      // The FileName string that located the local file is also passed as the attachment name; the
-      // reply string is returned as is.
-      string returnString = aService.AddAttachment(ListName, ListItemID, FileName, body);
+      // The file's name without its folder is passed as the attachment name; the reply string is
+      // returned as is.
+      string returnString = aService.AddAttachment(ListName, ListItemID, System.IO.Path.GetFileName(FileName), body);
       aService.Dispose();
 
       return returnString;

@@ -267,8 +267,7 @@ namespace SharePointServer
             { "Lists.asmx GetListCollection", c => c.Result("<Lists>" + Join(lists, l => ListXml(l, false)) + "</Lists>") },
             { "Lists.asmx GetListItemChanges", c => c.Result("<listitems>" + Data(Where(c.List("listName").Items.Where(i => (c.Arg("since") == "" || Time(Modified(i)) >= Time(c.Arg("since")))), c.Element("contains")),
                 c.Element("viewFields"), "") + "</listitems>") },
-            { "Lists.asmx GetListItems", c => c.Result("<listitems" + Attr("View", View(c.List("listName"), c).Attrs["Name"]) + ">"
-                + Data(Where(c.List("listName").Items, c.Element("query")), c.Element("viewFields"), c.Arg("rowLimit")) + "</listitems>") },
+            { "Lists.asmx GetListItems", ListItems },
             { "Lists.asmx UpdateList", UpdateList },
             { "Lists.asmx UpdateListItems", UpdateListItems },
             { "Meetings.asmx AddMeeting", AddMeeting },
@@ -508,7 +507,7 @@ namespace SharePointServer
 
         /// <summary>
         /// The list data retrieval query: the rows of the list that dsQuery's select names
-        /// ("/list[@id='…']"), kept to those whose field equals the value when the Where holds an Eq.
+        /// ("/list[@id='…']"), kept to those for which its Where holds.
         /// </summary>
         static string Query(Call c)
         {
@@ -759,11 +758,11 @@ namespace SharePointServer
             return c.Result("<Upload" + Attr("url", c.Host + list.Title + "/" + FilePath(item)) + Attr("version", FileVersions(list, item).Keys.Last() + ".0") + "/>");
         }
 
-        /// <summary>Keeps the bytes as an attachment of the item under the file's name; answers with its address.</summary>
+        /// <summary>Keeps the bytes as an attachment of the item under the name as it arrives; answers with its address.</summary>
         static string AddAttachment(Call c)
         {
             SpList list = c.List("listName");
-            string key = Item(list, c.Arg("listItemID"))["ID"] + "/" + c.Arg("fileName").Split('/', '\\').Last();
+            string key = Item(list, c.Arg("listItemID"))["ID"] + "/" + c.Arg("fileName");
             if (list.Attachments.ContainsKey(key))
                 throw new SoapFault("The item has an attachment of this name: " + key);
             list.Attachments[key] = Convert.FromBase64String(c.Arg("attachment"));
@@ -842,15 +841,46 @@ namespace SharePointServer
                 "LastModified", modified, permissionName, permission, "InheritedSecurity", "true", "AllowAnonymousAccess", "false", "AnonymousViewListItems", "false", "ReadSecurity", "1");
         }
 
-        /// <summary>The rows whose field equals (Eq) or holds (Contains) the value when the CAML holds either, else all rows.</summary>
+        /// <summary>The rows for which the CAML's Where (or a Contains given on its own) holds; all rows when it has neither.</summary>
         static IEnumerable<Dictionary<string, string>> Where(IEnumerable<Dictionary<string, string>> rows, XmlNode caml)
         {
-            XmlNode test = caml?.SelectSingleNode(".//*[local-name()='Eq' or local-name()='Contains']");
-            if (test == null)
-                return rows;
-            string field = test.SelectSingleNode("*[local-name()='FieldRef']/@Name").Value;
-            string value = test.SelectSingleNode("*[local-name()='Value']").InnerText;
-            return rows.Where(i => (test.LocalName == "Eq") ? Field(i, field) == value : Field(i, field).Contains(value));
+            XmlElement test = (XmlElement)caml?.SelectSingleNode(".//*[local-name()='Where']/* | *[local-name()='Contains']");
+            return rows.Where(i => test == null || Holds(test, i));
+        }
+
+        /// <summary>Whether a CAML test holds for the row; numbers are compared as numbers when both sides are numbers.</summary>
+        static bool Holds(XmlElement test, Dictionary<string, string> row)
+        {
+            List<XmlElement> parts = test.ChildNodes.OfType<XmlElement>().ToList();
+            string field = Field(row, test.SelectSingleNode("*[local-name()='FieldRef']/@Name")?.Value ?? "");
+            string value = test.SelectSingleNode("*[local-name()='Value']")?.InnerText ?? "";
+            double x, y;
+            System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;
+            int order = (Double.TryParse(field, System.Globalization.NumberStyles.Float, invariant, out x) && Double.TryParse(value, System.Globalization.NumberStyles.Float, invariant, out y))
+                ? x.CompareTo(y) : String.CompareOrdinal(field, value);
+            return test.LocalName switch
+            {
+                "And" => parts.All(p => Holds(p, row)), "Or" => parts.Any(p => Holds(p, row)),
+                "Eq" => order == 0, "Neq" => order != 0, "Gt" => order > 0, "Lt" => order < 0, "Geq" => order >= 0, "Leq" => order <= 0,
+                "Contains" => field.Contains(value), "BeginsWith" => field.StartsWith(value, StringComparison.Ordinal), "IsNull" => field == "", "IsNotNull" => field != "",
+                _ => throw new SoapFault("The query holds an unknown test: " + test.LocalName),
+            };
+        }
+
+        /// <summary>
+        /// The list's items as listitems, kept by the query, cut to the row limit and to the view fields; the view (the
+        /// default one when none is named) gives its Query, ViewFields and RowLimit where the call gives none.
+        /// </summary>
+        static string ListItems(Call c)
+        {
+            SpList list = c.List("listName");
+            SpView view = View(list, c);
+            Func<string, XmlNode> part = name =>
+            {
+                XmlElement given = c.Element(Char.ToLowerInvariant(name[0]) + name.Substring(1));
+                return (given != null && given.InnerXml.Trim() != "") ? given : view.Parts.ContainsKey(name) ? Xml(view.Parts[name]) : null;
+            };
+            return c.Result("<listitems" + Attr("View", view.Attrs["Name"]) + ">" + Data(Where(list.Items, part("Query")), part("ViewFields"), part("RowLimit")?.InnerText) + "</listitems>");
         }
 
         /// <summary>The rows as rs:data, the first rowLimit (a number above 0) of them, with only ID and the fields viewFields names if it names any.</summary>
@@ -1255,14 +1285,14 @@ namespace SharePointServer
                 p => "<Consumer" + Attr("ID", p.Key.ToString("B")) + Attr("Title", PartTitle(p.Value)) + "/>") + "</Connections>";
         }
 
-        /// <summary>The items of the list that the data source query names (by title or ID), as Rows.</summary>
+        /// <summary>The items of the list that the data source query names (by title or ID), kept by its Where, as Rows.</summary>
         static string DataSourceRows(Call c)
         {
             string query = c.Arg("queryXml");
             SpList list = lists.FirstOrDefault(l => query.IndexOf(l.Title, StringComparison.OrdinalIgnoreCase) >= 0 || query.IndexOf(l.Id, StringComparison.OrdinalIgnoreCase) >= 0);
             if (list == null)
                 throw new SoapFault("The data source names no list of the site");
-            return c.Result(SecurityElement.Escape("<Rows>" + Join(list.Items, i => "<Row" + String.Concat(i.Select(f => Attr(f.Key, f.Value))) + "/>") + "</Rows>"));
+            return c.Result(SecurityElement.Escape("<Rows>" + Join(Where(list.Items, Parse(query)), i => "<Row" + String.Concat(i.Select(f => Attr(f.Key, f.Value))) + "/>") + "</Rows>"));
         }
 
         // A document workspace operation's answer on success.

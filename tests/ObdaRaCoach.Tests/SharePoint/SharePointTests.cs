@@ -104,6 +104,10 @@ namespace ObdaRa.Coach.Tests.SharePointServices
             Assert.Equal(new[] { "1", "3" }, Values(SharePoint.ListsGetListItemChanges("Training Plans", null, since, null), "//z:row/@ows_ID"));
             Assert.Equal("3", Values(SharePoint.ListsGetListItems("Training Plans", "", Caml("<Query><Where><Eq><FieldRef Name=\"Title\"/><Value Type=\"Text\">Cool-down</Value></Eq></Where></Query>"),
                 null, "", null), "//z:row/@ows_ID").Single());
+            Assert.Equal(new[] { "2", "3" }, Values(SharePoint.ListsGetListItems("Training Plans", "", Caml("<Query><Where><Neq><FieldRef Name=\"ID\"/><Value Type=\"Counter\">1</Value></Neq></Where></Query>"),
+                null, "", null), "//z:row/@ows_ID"));
+            Assert.Equal(new[] { "1", "3" }, Values(SharePoint.ListsGetListItems("Training Plans", "", Caml("<Query><Where><Or><Eq><FieldRef Name=\"ID\"/><Value Type=\"Counter\">1</Value></Eq>"
+                + "<Gt><FieldRef Name=\"ID\"/><Value Type=\"Counter\">2</Value></Gt></Or></Where></Query>"), null, "", null), "//z:row/@ows_ID"));
         }
 
         [Fact]
@@ -177,6 +181,7 @@ namespace ObdaRa.Coach.Tests.SharePointServices
             batch.AddMethod("Update", new Dictionary<string, string> { { "ID", "1" }, { "Position", "Keeper" } });
             bool noError;
             SharePoint.ListsUpdateListItems("Scouting", batch, out noError);
+            SharePoint.UserGroupAddRole("Analyst", "Can view and comment", 138612833);
 
             string id = Values(SharePoint.SiteDataGetListCollection(), "/SharePoint/Lists/*[@Title='Scouting']/@InternalName").Single();
             Assert.Contains("Position", Values(SharePoint.SiteDataGetList(id), "/SharePoint/Properties/*/@Name"));
@@ -190,6 +195,7 @@ namespace ObdaRa.Coach.Tests.SharePointServices
             Assert.Equal("Coach Site", Values(web, "/SharePoint/*[1]/@Title").Single());
             Assert.Contains(id, Values(web, "/SharePoint/Lists/*/@InternalName"));
             Assert.Equal("Coaches", Values(web, "/SharePoint/GroupsPerSite/Group/@Name").Single());
+            Assert.Equal(new[] { "Reader", "Contributor", "Analyst" }, Values(web, "/SharePoint/Roles/Roles/Role/@Name"));
         }
 
         static XmlNode Xml(string xml)
@@ -246,9 +252,11 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         public void S9_ViewsOfAList()
         {
             XmlNode added = SharePoint.ViewsAddView("Training Plans", "By Title", Xml("<ViewFields><FieldRef Name=\"Title\"/></ViewFields>"),
-                Xml("<Query><OrderBy><FieldRef Name=\"Title\"/></OrderBy></Query>"), Xml("<RowLimit>20</RowLimit>"), "HTML", false);
+                Xml("<Query><Where><Eq><FieldRef Name=\"Title\"/><Value Type=\"Text\">Passing drill</Value></Eq></Where><OrderBy><FieldRef Name=\"Title\"/></OrderBy></Query>"),
+                Xml("<RowLimit>20</RowLimit>"), "HTML", false);
             string id = Values(added, "//sp:View/@Name").Single();
             Assert.Equal("20", Values(SharePoint.ViewsGetView("Training Plans", id), "//sp:View/sp:RowLimit").Single());
+            Assert.Equal("2", Values(SharePoint.ListsGetListItems("Training Plans", id, null, null, "", null), "//z:row/@ows_ID").Single());
 
             SharePoint.ViewsDeleteView("Training Plans", id);
             Assert.Equal("Lists/Training Plans/AllItems.aspx", Values(SharePoint.ViewsGetViewCollection("Training Plans"), "//sp:View/@Url").Single());
@@ -336,12 +344,14 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         {
             string listId = Values(SharePoint.ListsGetListCollection(), "//sp:List[@Title='Training Plans']/@ID").Single();
             XmlDocument where = new XmlDocument();
-            where.LoadXml("<Eq><FieldRef Name=\"Title\"/><Value Type=\"Text\">Passing drill</Value></Eq>");
+            where.LoadXml("<Or><Eq><FieldRef Name=\"ID\"/><Value Type=\"Counter\">9</Value></Eq><Eq><FieldRef Name=\"Title\"/><Value Type=\"Text\">Passing drill</Value></Eq></Or>");
 
             XmlNode rows = SharePoint.ListDataRetrievalQuery("1.0", "/list[@id='" + listId + "']", where.DocumentElement);
 
             Assert.Equal("2", rows.SelectSingleNode("//*[local-name()='Row']/@ID").Value);
             Assert.Single(rows.SelectNodes("//*[local-name()='Row']"));
+            string data = SharePoint.WebPartPagesGetXmlDataFromDataSource("<Query><List>Training Plans</List><Where>" + where.OuterXml + "</Where></Query>");
+            Assert.Equal("2", Values(Xml(data), "/Rows/Row/@ID").Single());
         }
 
         [Fact]
