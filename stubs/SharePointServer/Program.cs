@@ -4,9 +4,10 @@
  * calls, served by an HTTP listener on 127.0.0.1 (port 28439 unless one is given). It holds one
  * small site in memory (lists with their fields, items and attachment bytes, the folders and files
  * of the libraries with each file's versions, one alert per list, the root web and the sub-webs
- * that CreateSite adds, site and list templates, users, groups and roles, each list's permissions
- * and views, the web parts of its page default.aspx, and the document and meeting workspaces made
- * below it with their members, folders, documents, list data, meetings and attendees' responses)
+ * that CreateSite adds, site and list templates, users, groups and roles, the web's permissions,
+ * each list's permissions and views, the web parts of its page default.aspx, and the document and
+ * meeting workspaces made below it with their members, folders, documents, list data, meetings and
+ * attendees' responses)
  * and answers each operation of the table below with a body built from that site and from the
  * request, in the element names and namespaces of the real services. The writes change the site
  * and the reads show it; a workspace's services answer at its own address. An operation that is
@@ -42,19 +43,27 @@ namespace SharePointServer
             { "Views.asmx", soapNs }, { "WebPartPages.asmx", "http://microsoft.com/sharepoint/webpartpages" }, { "Webs.asmx", soapNs },
         };
 
-        class SpList
+        /// <summary>What a list and the web share: the title, the time of the last write that changed it, and the permissions on it.</summary>
+        class SpObject
         {
-            public string Id, Title, Template;
+            public string Title, Modified = modified;
+            public List<Permission> Permissions = new List<Permission> { new Permission { Type = "group", MemberId = "3", Mask = "1011028719" } };
+        }
+
+        class SpList : SpObject
+        {
+            public string Id, Template;
             public List<Dictionary<string, string>> Items = new List<Dictionary<string, string>>();
             public int LastId;
             public List<SpView> Views = new List<SpView> { NewView("All Items", "HTML", true) };
-            public List<Permission> Permissions = new List<Permission> { new Permission { Type = "group", MemberId = "3", Mask = "1011028719" } };
             public string Description = "";
             public bool AlertDeleted;
             public Dictionary<string, string> Fields = new Dictionary<string, string> { { "ID", "Counter" }, { "Title", "Text" } };
             // Attachment bytes by "item ID/file name"; the versions of each file (the last one current) by its item ID.
             public Dictionary<string, byte[]> Attachments = new Dictionary<string, byte[]>();
             public Dictionary<string, SortedDictionary<int, byte[]>> Versions = new Dictionary<string, SortedDictionary<int, byte[]>>();
+            // The upload time of each version by "item ID/version"; the seeded ones at the site's time.
+            public Dictionary<string, string> Uploaded = new Dictionary<string, string>();
         }
 
         static readonly List<SpList> lists = new List<SpList>
@@ -101,7 +110,7 @@ namespace SharePointServer
         // Users and groups share one series of IDs; roles have their own.
         static int lastMemberId = 3, lastRoleId = 1073741827;
 
-        /// <summary>A permission on a list: the member's kind ("user", "group" or "role"), its ID and its mask.</summary>
+        /// <summary>A permission on a list or the web: the member's kind ("user", "group" or "role"), its ID and its mask.</summary>
         class Permission
         {
             public string Type, MemberId, Mask;
@@ -156,9 +165,11 @@ namespace SharePointServer
 
         static readonly List<SpWorkspace> workspaces = new List<SpWorkspace>();
 
-        // Site-relative URL, title and description of the site's root web and of each sub-web (CreateSite adds one, DeleteSite removes it).
+        // Site-relative URL, title and description of the site's root web and of each sub-web, with the sub-web's time of creation (CreateSite adds one, DeleteSite removes it).
         static readonly string[] rootWeb = { "", "Coach Site", "Team site of the coaches" };
-        static readonly List<string[]> webs = new List<string[]> { new[] { "training", "Training", "Training sessions of the team" } };
+        static readonly List<string[]> webs = new List<string[]> { new[] { "training", "Training", "Training sessions of the team", modified } };
+        // The root web's last change (a write to its lists or sub-webs) and its own permissions.
+        static readonly SpObject web = new SpObject { Title = rootWeb[1] };
 
         // ID, title, name, description, image of each site template, and type, name, title of each list template (language 1033).
         static readonly string[][] siteTemplates = { new[] { "1", "Team Site", "STS#0", "A site for teams", "stsprev.png" }, new[] { "2", "Meeting Workspace", "MPS#0", "A site for meetings", "mwsprev.png" } };
@@ -212,7 +223,7 @@ namespace SharePointServer
         static readonly Dictionary<string, Func<Call, string>> answers = new Dictionary<string, Func<Call, string>>(StringComparer.OrdinalIgnoreCase)
         {
             { "admin.asmx CreateSite", CreateSite },
-            { "admin.asmx DeleteSite", c => webs.Remove(Web(c, c.Arg("Url"))) ? "" : throw new SoapFault("The root web is not a site of its own: " + c.Arg("Url")) },
+            { "admin.asmx DeleteSite", c => webs.Remove(Web(c, c.Arg("Url"))) ? Changed(web) : throw new SoapFault("The root web is not a site of its own: " + c.Arg("Url")) },
             { "admin.asmx GetLanguages", c => c.Result("<Languages><LCID>1033</LCID></Languages>") },
             { "admin.asmx RefreshConfigCache", c => Guid.TryParse(c.Arg("VirtualServerId"), out Guid id) ? "" : throw new SoapFault("Not a virtual server ID: " + c.Arg("VirtualServerId")) },
             { "Alerts.asmx DeleteAlerts", c => c.Result(Join(Args(c, "IDs"), DeleteAlert)) },
@@ -229,7 +240,7 @@ namespace SharePointServer
                 + Named(ws.Documents, d => d[0], c.Arg("id"), "Document")[1]))); } },
             { "DWS.asmx GetDwsData", c => c.Result(SecurityElement.Escape(DwsData(c, Workspace(c)))) },
             { "DWS.asmx GetDwsMetaData", c => { SpWorkspace ws = Workspace(c); return c.Result(SecurityElement.Escape("<Results>" + Elements("SubscribeUrl", c.Host + ws.Url + "_layouts/SubNew.aspx",
-                "WorkspaceType", ws.IsMeeting ? "MWS" : "DWS", "Title", ws.Title, "DocUrl", c.Arg("document"), "Minimal", c.Arg("minimal")) + ((c.Arg("minimal") == "true") ? "" : DwsData(c, ws)) + "</Results>")); } },
+                "WorkspaceType", ws.IsMeeting ? "MWS" : "DWS", "Title", ws.Title, "DocUrl", DwsDocument(c, ws), "Minimal", c.Arg("minimal")) + ((c.Arg("minimal") == "true") ? "" : DwsData(c, ws)) + "</Results>")); } },
             { "DWS.asmx RemoveDwsUser", c => { SpWorkspace ws = Workspace(c); ws.Members.Remove(Named(ws.Members, u => u[0], c.Arg("id"), "User")); return c.Result(dwsDone); } },
             { "DWS.asmx RenameDws", c => { Workspace(c).Title = c.Arg("title"); return c.Result(dwsDone); } },
             { "DWS.asmx UpdateDwsData", UpdateDwsData },
@@ -259,8 +270,8 @@ namespace SharePointServer
             { "Lists.asmx AddAttachment", AddAttachment },
             { "Lists.asmx AddList", AddList },
             { "Lists.asmx DeleteAttachment", c => c.List("listName").Attachments.Remove(Item(c.List("listName"), c.Arg("listItemID"))["ID"] + "/" + c.Arg("url").Split('/').Last())
-                ? "" : throw new SoapFault("Attachment does not exist: " + c.Arg("url")) },
-            { "Lists.asmx DeleteList", c => { lists.Remove(c.List("listName")); return ""; } },
+                ? Changed(c.List("listName")) : throw new SoapFault("Attachment does not exist: " + c.Arg("url")) },
+            { "Lists.asmx DeleteList", c => { lists.Remove(c.List("listName")); return Changed(web); } },
             { "Lists.asmx GetAttachmentCollection", c => c.Result("<Attachments>" + Join(AttachmentUrls(c, c.List("listName"), c.Arg("listItemID")), u => Elements("Attachment", u)) + "</Attachments>") },
             { "Lists.asmx GetList", c => c.Result(ListXml(c.List("listName"), true)) },
             { "Lists.asmx GetListAndView", c => c.Result("<ListAndView>" + ListXml(c.List("listName"), true) + ViewXml(c.List("listName"), View(c.List("listName"), c), viewParts) + "</ListAndView>") },
@@ -273,7 +284,7 @@ namespace SharePointServer
             { "Lists.asmx UpdateListItems", UpdateListItems },
             { "Meetings.asmx AddMeeting", AddMeeting },
             { "Meetings.asmx AddMeetingFromICal", AddMeeting },
-            { "Meetings.asmx CreateWorkspace", c => c.Result("<CreateWorkspace" + Attr("Url", c.Host + NewWorkspace(c, c.Arg("title").Replace(" ", ""), c.Arg("title"), true).Url.TrimEnd('/')) + "/>") },
+            { "Meetings.asmx CreateWorkspace", CreateWorkspace },
             { "Meetings.asmx DeleteWorkspace", c => { workspaces.Remove(MeetingWorkspace(c)); return ""; } },
             { "Meetings.asmx GetMeetingWorkspaces", c => c.Result("<MeetingWorkspaces>" + Join(workspaces.Where(w => w.IsMeeting && w.Url.StartsWith(c.Web, StringComparison.OrdinalIgnoreCase) && w.Url != c.Web),
                 w => "<Workspace" + Attr("Url", c.Host + w.Url.TrimEnd('/')) + Attr("Title", w.Title) + "/>") + "</MeetingWorkspaces>") },
@@ -287,7 +298,7 @@ namespace SharePointServer
             { "Permissions.asmx AddPermission", c => ChangePermission(c, "Add", c.Arg("permissionType"), c.Arg("permissionIdentifier"), c.Arg("permissionMask")) },
             { "Permissions.asmx AddPermissionCollection", c => Join(Entries(c, "permissionsInfoXml", "PermissionMask"), e => ChangePermission(c, "Add", e.LocalName,
                 e.GetAttribute((e.LocalName == "User") ? "LoginName" : e.LocalName + "Name"), e.GetAttribute("PermissionMask"))) },
-            { "Permissions.asmx GetPermissionCollection", c => { SpList list = PermissionList(c); return Wrap(c, "<Permissions>" + Join(list.Permissions, p => PermissionXml(list, p)) + "</Permissions>"); } },
+            { "Permissions.asmx GetPermissionCollection", c => { SpObject target = PermissionTarget(c); return Wrap(c, "<Permissions>" + Join(target.Permissions, p => PermissionXml(target, p)) + "</Permissions>"); } },
             { "Permissions.asmx RemovePermission", c => ChangePermission(c, "Remove", c.Arg("permissionType"), c.Arg("permissionIdentifier"), "") },
             { "Permissions.asmx RemovePermissionCollection", c => Join(Listed(c, "memberIdsXml", "ID"), id => ChangePermission(c, "Remove", null, id, "")) },
             { "Permissions.asmx UpdatePermission", c => ChangePermission(c, "Update", c.Arg("permissionType"), c.Arg("permissionIdentifier"), c.Arg("permissionMask")) },
@@ -303,17 +314,17 @@ namespace SharePointServer
             { "SiteData.asmx GetListCollection", c => Elements("GetListCollectionResult", "0") + "<vLists>"
                 + Join(lists, l => "<_sList>" + Elements("InternalName", l.Id) + ListMetadata(l, "PermId", l.Id) + "</_sList>") + "</vLists>" },
             { "SiteData.asmx GetListItems", c => Elements("GetListItemsResult", "<xml>" + Data(Where(c.List("strListName").Items, Xml(c.Arg("strQuery"))), Xml(c.Arg("strViewFields")), c.Arg("uRowLimit")) + "</xml>") },
-            { "SiteData.asmx GetSite", c => Elements("GetSiteResult", "0") + "<sSiteMetadata>" + Elements("LastModified", modified, "LastModifiedForceRecrawl", modified, "SmallSite", "true",
+            { "SiteData.asmx GetSite", c => Elements("GetSiteResult", "0") + "<sSiteMetadata>" + Elements("LastModified", web.Modified, "LastModifiedForceRecrawl", web.Modified, "SmallSite", "true",
                 "PortalUrl", "", "UserProfileGUID", "", "ValidSecurityInfo", "true") + "</sSiteMetadata><vWebs>" + WebsWithTime(c) + "</vWebs>"
                 + Elements("strUsers", Join(users, u => "<User" + Attr("ID", u[0]) + Attr("LoginName", u[2]) + "/>"), "strGroups", Join(groups, g => "<Group" + Attr("ID", g.Id) + Attr("Name", g.Name) + "/>"))
                 + "<vGroups>" + Join(groups, g => Elements("string", "<Group" + Attr("ID", g.Id) + ">" + Join(g.Users, u => "<Member" + Attr("ID", u[0]) + "/>") + "</Group>")) + "</vGroups>" },
             { "SiteData.asmx GetSiteAndWeb", c => Elements("GetSiteAndWebResult", "0", "strSite", c.Host, "strWeb", c.Host + WebOf(c, c.Arg("strUrl"))[0]) },
             { "SiteData.asmx GetWeb", c => Elements("GetWebResult", "0") + "<sWebMetadata>" + Elements("WebID", webId, "Title", "Coach Site", "Description", "Team site of the coaches",
-                "Author", users[0][2], "Language", "1033", "LastModified", modified, "LastModifiedForceRecrawl", modified, "NoIndex", "False", "ValidSecurityInfo", "true",
+                "Author", users[0][2], "Language", "1033", "LastModified", web.Modified, "LastModifiedForceRecrawl", web.Modified, "NoIndex", "False", "ValidSecurityInfo", "true",
                 "InheritedSecurity", "false", "AllowAnonymousAccess", "false", "AnonymousViewListItems", "false", "Permissions", "") + "</sWebMetadata>"
                 + "<vWebs>" + WebsWithTime(c) + "</vWebs>"
-                + "<vLists>" + Join(lists, l => "<_sListWithTime>" + Elements("InternalName", l.Id, "LastModified", modified, "IsEmpty", (l.Items.Count == 0) ? "true" : "false") + "</_sListWithTime>") + "</vLists>"
-                + "<vFPUrls>" + Join(lists.Where(l => l.Template != "100"), l => "<_sFPUrl>" + Elements("Url", c.Host + l.Title, "LastModified", modified, "IsFolder", "true") + "</_sFPUrl>") + "</vFPUrls>"
+                + "<vLists>" + Join(lists, l => "<_sListWithTime>" + Elements("InternalName", l.Id, "LastModified", l.Modified, "IsEmpty", (l.Items.Count == 0) ? "true" : "false") + "</_sListWithTime>") + "</vLists>"
+                + "<vFPUrls>" + Join(lists.Where(l => l.Template != "100"), l => "<_sFPUrl>" + Elements("Url", c.Host + l.Title, "LastModified", l.Modified, "IsFolder", "true") + "</_sFPUrl>") + "</vFPUrls>"
                 + Elements("strRoles", "<Roles>" + Join(roles, r => "<Role" + Attr("ID", r.Id) + Attr("Name", r.Name) + "/>") + "</Roles>")
                 + "<vRolesUsers>" + Join(roles.SelectMany(r => r.Users.Select(u => "<User" + Attr("ID", u[0]) + Attr("Role", r.Name) + "/>")), a => Elements("string", a)) + "</vRolesUsers>"
                 + "<vRolesGroups>" + Join(WebGroups(), g => Elements("string", "<Group" + Attr("ID", g.Id) + Attr("Name", g.Name) + "/>")) + "</vRolesGroups>" },
@@ -499,6 +510,7 @@ namespace SharePointServer
                             item[field.Key] = field.Value;
                     else if (cmd == "Delete")
                         list.Items.Remove(item);
+                    Changed(list);
                     results.Append("<ErrorCode>0x00000000</ErrorCode>" + Row(item));
                 }
                 results.Append("</Result>");
@@ -551,7 +563,8 @@ namespace SharePointServer
                 throw new SoapFault("A site exists at " + c.Arg("Url"));
             if (!siteTemplates.Any(t => t[2] == c.Arg("WebTemplate")))
                 throw new SoapFault("Site template does not exist: " + c.Arg("WebTemplate"));
-            webs.Add(new[] { url, c.Arg("Title"), c.Arg("Description") });
+            Changed(web);
+            webs.Add(new[] { url, c.Arg("Title"), c.Arg("Description"), web.Modified });
             return c.Result(SecurityElement.Escape(c.Host + url));
         }
 
@@ -601,7 +614,7 @@ namespace SharePointServer
 
         static string WebsWithTime(Call c)
         {
-            return Join(webs, w => "<_sWebWithTime>" + Elements("Url", c.Host + w[0], "LastModified", modified) + "</_sWebWithTime>");
+            return Join(webs, w => "<_sWebWithTime>" + Elements("Url", c.Host + w[0], "LastModified", w[3]) + "</_sWebWithTime>");
         }
 
         /// <summary>Type and URL of the display, edit and new form of the list.</summary>
@@ -693,7 +706,17 @@ namespace SharePointServer
             list.Items.Add(item);
             if (bytes != null)
                 list.Versions[item["ID"]] = new SortedDictionary<int, byte[]> { { 1, bytes } };
+            FileChanged(list, item);
             return item;
+        }
+
+        /// <summary>Marks the list, and the file or folder with a file's newest version, as written now.</summary>
+        static void FileChanged(SpList list, Dictionary<string, string> item)
+        {
+            Changed(list);
+            item["Modified"] = list.Modified;
+            if (list.Versions.ContainsKey(item["ID"]))
+                list.Uploaded[item["ID"] + "/" + list.Versions[item["ID"]].Keys.Last()] = list.Modified;
         }
 
         /// <summary>Adds a folder "New Folder" (numbered when the name is taken) to the parent folder, as the picture library does.</summary>
@@ -716,6 +739,7 @@ namespace SharePointServer
             {
                 string path = FilePath(FileItem(list, folder, name));
                 list.Items.RemoveAll(i => FilePath(i) == path || (Field(i, "FileDirRef") + "/").StartsWith(path + "/"));
+                Changed(list);
             }
             return c.Result("<results>" + Join(Args(c, "itemFileNames"), n => "<result" + Attr("name", n) + Attr("deleted", "true") + "/>") + "</results>");
         }
@@ -738,6 +762,7 @@ namespace SharePointServer
                 item["FileLeafRef"] = name;
                 foreach (Dictionary<string, string> inside in list.Items.Where(i => (Field(i, "FileDirRef") + "/").StartsWith(oldPath + "/")))
                     inside["FileDirRef"] = FilePath(item) + Field(inside, "FileDirRef").Substring(oldPath.Length);
+                Changed(list);
                 results.Append("<result" + Attr("oldFileName", file.GetAttribute("oldFileName")) + Attr("newFileName", name) + "/>");
             }
             return c.Result(results.Append("</results>").ToString());
@@ -756,6 +781,7 @@ namespace SharePointServer
                 FileVersions(list, item).Add(FileVersions(list, item).Keys.Last() + 1, bytes);
             else
                 throw new SoapFault("A file of this name exists: " + name);
+            FileChanged(list, item);
             return c.Result("<Upload" + Attr("url", c.Host + list.Title + "/" + FilePath(item)) + Attr("version", FileVersions(list, item).Keys.Last() + ".0") + "/>");
         }
 
@@ -767,6 +793,7 @@ namespace SharePointServer
             if (list.Attachments.ContainsKey(key))
                 throw new SoapFault("The item has an attachment of this name: " + key);
             list.Attachments[key] = Convert.FromBase64String(c.Arg("attachment"));
+            Changed(list);
             return c.Result(SecurityElement.Escape(AttachmentUrl(c, list, key)));
         }
 
@@ -790,6 +817,7 @@ namespace SharePointServer
                 throw new SoapFault("List template does not exist: " + c.Arg("templateID"));
             SpList list = new SpList { Id = Guid.NewGuid().ToString("B"), Title = c.Arg("listName"), Template = c.Arg("templateID"), Description = c.Arg("description") };
             lists.Add(list);
+            Changed(list);
             return c.Result(ListXml(list, true));
         }
 
@@ -816,6 +844,7 @@ namespace SharePointServer
                         list.Fields[name] = field.GetAttribute("Type");
                 }
             }
+            Changed(list);
             return c.Result("<Results>" + ListXml(list, true) + "</Results>");
         }
 
@@ -839,7 +868,7 @@ namespace SharePointServer
         static string ListMetadata(SpList l, string permissionName, string permission)
         {
             return Elements("Title", l.Title, "Description", l.Description, "BaseType", BaseType(l.Template), "BaseTemplate", l.Template, "DefaultViewUrl", "/Lists/" + l.Title + "/AllItems.aspx",
-                "LastModified", modified, permissionName, permission, "InheritedSecurity", "true", "AllowAnonymousAccess", "false", "AnonymousViewListItems", "false", "ReadSecurity", "1");
+                "LastModified", l.Modified, permissionName, permission, "InheritedSecurity", "true", "AllowAnonymousAccess", "false", "AnonymousViewListItems", "false", "ReadSecurity", "1");
         }
 
         /// <summary>The rows whose field equals (Eq) or holds (Contains) the value when the CAML holds either, else all rows.</summary>
@@ -876,6 +905,13 @@ namespace SharePointServer
             return DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
         }
 
+        /// <summary>Marks the list (or the web) and the web it is in as written now; answers "", as a write without result does.</summary>
+        static string Changed(SpObject changed)
+        {
+            changed.Modified = web.Modified = Now();
+            return "";
+        }
+
         /// <summary>When the item was last changed (the seeded ones at the site's time).</summary>
         static string Modified(Dictionary<string, string> item)
         {
@@ -888,18 +924,22 @@ namespace SharePointServer
         }
 
         /// <summary>
-        /// Makes the change to the versions of the file that fileName names (the last version is the current one) and answers with
-        /// the versions as they now stand, the current one first and marked "@".
+        /// Makes the change to the versions of the file that fileName names (the last version is the current one; a new one is uploaded now)
+        /// and answers with the versions as they now stand, the current one first and marked "@".
         /// </summary>
         static string Versions(Call c, Action<SortedDictionary<int, byte[]>> change)
         {
             string path;
             SpList list = Locate(c, c.Arg("fileName"), out path);
-            SortedDictionary<int, byte[]> versions = FileVersions(list, FileItem(list, path));
+            Dictionary<string, string> item = FileItem(list, path);
+            SortedDictionary<int, byte[]> versions = FileVersions(list, item);
+            int last = versions.Keys.Last();
             change(versions);
+            if (versions.Keys.Last() != last)
+                FileChanged(list, item);
             return c.Result("<results><list" + Attr("id", list.Id) + "/><versioning enabled=\"1\"/>" + Join(versions.Reverse(), v => "<result"
                 + Attr("version", ((v.Key == versions.Keys.Last()) ? "@" : "") + v.Key + ".0") + Attr("url", c.Host + ((v.Key == versions.Keys.Last()) ? "" : "_vti_history/" + (512 * v.Key) + "/") + list.Title + "/" + path)
-                + Attr("created", modified) + Attr("createdBy", users[0][2]) + Attr("size", v.Value.Length.ToString()) + Attr("comments", "") + "/>") + "</results>");
+                + Attr("created", list.Uploaded.TryGetValue(item["ID"] + "/" + v.Key, out string time) ? time : modified) + Attr("createdBy", users[0][2]) + Attr("size", v.Value.Length.ToString()) + Attr("comments", "") + "/>") + "</results>");
         }
 
         /// <summary>The version that fileVersion names ("2.0" or "@2.0"); a fault when the file lacks it, or when it is the current one and current is false.</summary>
@@ -1084,38 +1124,40 @@ namespace SharePointServer
             return "";
         }
 
-        /// <summary>The list whose permissions the call names (objectName); the stand-in keeps permissions of lists only.</summary>
-        static SpList PermissionList(Call c)
+        /// <summary>What the call's permissions are on: the list that objectName names, or for objectType "Web" the web; the stand-in keeps no others.</summary>
+        static SpObject PermissionTarget(Call c)
         {
+            if (String.Equals(c.Arg("objectType"), "Web", StringComparison.OrdinalIgnoreCase))
+                return web;
             if (!String.Equals(c.Arg("objectType"), "List", StringComparison.OrdinalIgnoreCase))
-                throw new SoapFault("The stand-in keeps permissions of lists only, not of a " + c.Arg("objectType"));
+                throw new SoapFault("The stand-in keeps permissions of lists and the web only, not of a " + c.Arg("objectType"));
             return c.List("objectName");
         }
 
         /// <summary>
-        /// Adds, updates or removes (cmd) the permission of a member on the list the call names: a user
+        /// Adds, updates or removes (cmd) the permission of a member on the list or web the call names: a user
         /// by login, a group or a role by name, or, when type is null, any member by ID. A fault if the
         /// member is unknown, or its permission exists (Add) or is missing (Update, Remove).
         /// </summary>
         static string ChangePermission(Call c, string cmd, string type, string member, string mask)
         {
-            SpList list = PermissionList(c);
+            SpObject target = PermissionTarget(c);
             type = (type == null) ? null : type.ToLowerInvariant();
             string id = (type == null) ? member : (type == "user") ? User(member)[0] : (type == "group") ? Group(member).Id : Role(member).Id;
-            Permission permission = list.Permissions.FirstOrDefault(p => (type == null || p.Type == type) && p.MemberId == id);
+            Permission permission = target.Permissions.FirstOrDefault(p => (type == null || p.Type == type) && p.MemberId == id);
             if ((permission == null) != (cmd == "Add"))
-                throw new SoapFault(((cmd == "Add") ? "Permission exists already: " : "Permission cannot be found: ") + member + " on " + list.Title);
+                throw new SoapFault(((cmd == "Add") ? "Permission exists already: " : "Permission cannot be found: ") + member + " on " + target.Title);
             if (cmd == "Add")
-                list.Permissions.Add(new Permission { Type = type, MemberId = id, Mask = mask });
+                target.Permissions.Add(new Permission { Type = type, MemberId = id, Mask = mask });
             else if (cmd == "Update")
                 permission.Mask = mask;
             else
-                list.Permissions.Remove(permission);
+                target.Permissions.Remove(permission);
             return "";
         }
 
         /// <summary>A permission as the service lists it, named by its member's login, group or role name; "" once the member is gone.</summary>
-        static string PermissionXml(SpList list, Permission p)
+        static string PermissionXml(SpObject target, Permission p)
         {
             string[] user = users.FirstOrDefault(u => p.Type == "user" && u[0] == p.MemberId);
             SpGroup group = groups.FirstOrDefault(g => p.Type == "group" && g.Id == p.MemberId);
@@ -1123,7 +1165,7 @@ namespace SharePointServer
             if (user == null && group == null && role == null)
                 return "";
             return "<Permission" + Attr("MemberID", p.MemberId) + Attr("Mask", p.Mask) + Attr("MemberIsUser", (user != null) ? "True" : "False") + Attr("MemberGlobal", (group != null) ? "True" : "False")
-                + ((user != null) ? Attr("UserLogin", user[2]) : (group != null) ? Attr("GroupName", group.Name) : Attr("RoleName", role.Name)) + Attr("ObjectName", list.Title) + "/>";
+                + ((user != null) ? Attr("UserLogin", user[2]) : (group != null) ? Attr("GroupName", group.Name) : Attr("RoleName", role.Name)) + Attr("ObjectName", target.Title) + "/>";
         }
 
         static SpView NewView(string displayName, string type, bool isDefault)
@@ -1351,9 +1393,7 @@ namespace SharePointServer
         /// </summary>
         static string DwsData(Call c, SpWorkspace ws)
         {
-            string document = c.Arg("document");
-            if (document != "" && !ws.Documents.Any(d => "Shared Documents/" + d[1] == document))
-                throw new SoapFault("Document cannot be found: " + document);
+            DwsDocument(c, ws);
             return "<Results>" + Elements("Title", ws.Title, "LastUpdate", modified)
                 + "<Members>" + Join(ws.Members, u => "<Member>" + Elements("ID", u[0], "Name", u[1], "LoginName", u[2], "Email", u[3]) + "</Member>") + "</Members>"
                 + Join(ws.Data, l => "<List" + Attr("Name", l.Key) + ">" + Join(l.Value, Row) + "</List>")
@@ -1361,6 +1401,13 @@ namespace SharePointServer
                 + "<Documents>" + Join(ws.Documents, d => "<Document" + Attr("ID", d[0]) + Attr("Url", "Shared Documents/" + d[1]) + "/>") + "</Documents>"
                 + "<Meetings>" + Join(ws.Meetings.Where(m => !m.Removed), m => "<Meeting" + String.Concat(m.Fields.Select(f => Attr(f.Key, f.Value))) + ">"
                     + Join(m.Responses, r => "<Attendee" + Attr("Email", r.Key) + Attr("Response", r.Value) + "/>") + "</Meeting>") + "</Meetings></Results>";
+        }
+
+        /// <summary>The document the call names ("Shared Documents/" and its name, or ""); a fault if the workspace lacks it.</summary>
+        static string DwsDocument(Call c, SpWorkspace ws)
+        {
+            string document = c.Arg("document");
+            return (document == "") ? "" : "Shared Documents/" + Named(ws.Documents, d => "Shared Documents/" + d[1], document, "Document")[1];
         }
 
         /// <summary>
@@ -1463,12 +1510,21 @@ namespace SharePointServer
             return (c.Operation == "UpdateMeeting") ? "" : c.Result("<UpdateMeetingFromICal><AttendeeUpdateStatus" + Attr("Code", "0") + Attr("Detail", "") + Attr("ManageUserPage", "") + "/></UpdateMeetingFromICal>");
         }
 
-        /// <summary>What requestFlags asks for: 1 whether workspaces can be made, 2 the languages, 4 the templates, 8 the status of the meeting workspace.</summary>
+        /// <summary>Adds a meeting workspace named after its title from a template of the site in its language; answers with its address.</summary>
+        static string CreateWorkspace(Call c)
+        {
+            Named(siteTemplates, t => t[2], c.Arg("templateName"), "Site template");
+            if (c.Arg("lcid") != "1033")
+                throw new SoapFault("No site templates in language " + c.Arg("lcid"));
+            return c.Result("<CreateWorkspace" + Attr("Url", c.Host + NewWorkspace(c, c.Arg("title").Replace(" ", ""), c.Arg("title"), true).Url.TrimEnd('/')) + "/>");
+        }
+
+        /// <summary>What requestFlags asks for: 1 whether workspaces can be made, 2 the site's languages, 4 the templates, 8 the status of the meeting workspace.</summary>
         static string MeetingsInformation(Call c)
         {
             uint flags = UInt32.Parse(c.Arg("requestFlags"));
             return c.Result("<MeetingsInformation>" + (((flags & 1) != 0) ? Elements("AllowCreate", "True") : "")
-                + (((flags & 2) != 0) ? "<ListTemplateLanguages>" + Elements("LCID", c.Arg("lcid")) + "</ListTemplateLanguages>" : "")
+                + (((flags & 2) != 0) ? "<ListTemplateLanguages>" + Elements("LCID", "1033") + "</ListTemplateLanguages>" : "")
                 + (((flags & 4) != 0) ? "<ListTemplates><Template" + Attr("Name", "MPS#0") + Attr("Title", "Meeting Workspace") + Attr("Id", "2") + "/></ListTemplates>" : "")
                 + (((flags & 8) != 0) ? "<WorkspaceStatus" + Attr("UniquePermissions", "False") + Attr("MeetingCount", MeetingWorkspace(c).Meetings.Count(m => !m.Removed).ToString())
                     + Attr("AnonymousAccess", "False") + Attr("AllowAuthenticatedUsers", "False") + "/>" : "") + "</MeetingsInformation>");

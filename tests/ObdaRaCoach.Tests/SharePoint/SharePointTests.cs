@@ -170,6 +170,7 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         [Fact]
         public void S5_SiteDataShowsWhatWasWritten()
         {
+            DateTime start = DateTime.Now.AddSeconds(-1);
             SharePoint.ListsAddList("Scouting", "Players to watch", 101);
             Upload("Scouting", "", "lena.txt", Encoding.UTF8.GetBytes("Keeper, strong in the air."));
             SharePoint.ListsUpdateList("Scouting", null, Caml("<Fields><Method ID=\"1\"><Field Type=\"Text\" DisplayName=\"Position\"/></Method></Fields>"), null, null, "");
@@ -189,6 +190,8 @@ namespace ObdaRa.Coach.Tests.SharePointServices
             XmlNode web = SharePoint.SiteDataGetWeb();
             Assert.Equal("Coach Site", Values(web, "/SharePoint/*[1]/@Title").Single());
             Assert.Contains(id, Values(web, "/SharePoint/Lists/*/@InternalName"));
+            Assert.True(DateTime.Parse(Values(web, "/SharePoint/Lists/*[@InternalName='" + id + "']/@LastModified").Single()) >= start);
+            Assert.True(DateTime.Parse(Values(web, "/SharePoint/*[1]/@LastModified").Single()) >= start);
             Assert.Equal("Coaches", Values(web, "/SharePoint/GroupsPerSite/Group/@Name").Single());
         }
 
@@ -224,6 +227,9 @@ namespace ObdaRa.Coach.Tests.SharePointServices
             XmlNode permissions = SharePoint.PermissionsGetPermissionCollection("Team Pictures", "List");
             Assert.Equal("Coaches", Values(permissions, "//d:Permission[@ObjectName='Team Pictures']/@GroupName").Single());
             Assert.Empty(Values(permissions, "//d:Permission/@UserLogin"));
+
+            SharePoint.PermissionsAddPermission("Coach Site", "Web", @"COACH\aberg", "user", 1011028719);
+            Assert.Equal("1011028719", Values(SharePoint.PermissionsGetPermissionCollection("Coach Site", "Web"), "//d:Permission[@UserLogin='COACH\\aberg']/@Mask").Single());
         }
 
         [Fact]
@@ -231,11 +237,13 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         {
             const string file = "Coach Documents/Season plan.uca";
             Assert.Equal(new[] { "@2.0", "1.0" }, Values(SharePoint.VersionsGetVersions(file), "//sp:result/@version"));
+            DateTime start = DateTime.Now.AddSeconds(-1);
 
             SharePoint.VersionsRestoreVersion(file, "1.0");
             SharePoint.VersionsDeleteVersion(file, "2.0");
 
             Assert.Equal(new[] { "@3.0", "1.0" }, Values(SharePoint.VersionsGetVersions(file), "//sp:result/@version"));
+            Assert.True(DateTime.Parse(Values(SharePoint.VersionsGetVersions(file), "//sp:result[@version='@3.0']/@created").Single()) >= start);
             XmlNode download = SharePoint.ImagingDownload("Coach Documents", "", new[] { "Season plan.uca" }, 0, true);
             Assert.Equal("Season plan, first draft", Encoding.UTF8.GetString(Convert.FromBase64String(Values(download, "//y:File").Single())));
             SharePoint.VersionsDeleteAllVersions(file);
@@ -267,10 +275,13 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         [Fact]
         public void S11_DocumentWorkspaceHoldsItsMembersAndFolders()
         {
-            XmlNode dws = Xml(SharePoint.DwsCreateDws("MatchAnalysis", "<UserInfo><item Email=\"tlind@example.org\" Name=\"Tom Lind\"/></UserInfo>", "Match analysis", ""));
+            XmlNode dws = Xml(SharePoint.DwsCreateDws("MatchAnalysis", "<UserInfo><item Email=\"tlind@example.org\" Name=\"Tom Lind\"/></UserInfo>", "Match analysis",
+                "<Documents><item ID=\"1\" Name=\"Corners.uca\"/></Documents>"));
             Assert.Equal(site + "MatchAnalysis", dws.SelectSingleNode("/Results/Url").InnerText);
 
             SharePoint.WebServiceSharePointHost = site + "MatchAnalysis/";
+            Assert.Equal("Shared Documents/Corners.uca", Xml(SharePoint.DwsGetDwsMetaData("Shared Documents/Corners.uca", "1", true)).SelectSingleNode("/Results/DocUrl").InnerText);
+            Assert.Contains("Document cannot be found", Record.Exception(() => SharePoint.DwsGetDwsMetaData("Shared Documents/Penalties.uca", "2", true))?.Message);
             SharePoint.DwsCreateFolder("Shared Documents/Set pieces");
             XmlNode data = Xml(SharePoint.DwsGetDwsData("", ""));
             Assert.Equal(@"COACH\tlind", data.SelectSingleNode("/Results/Members/Member/LoginName").InnerText);
@@ -287,6 +298,9 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         public void S12_MeetingWorkspaceHoldsItsMeetingsAndResponses()
         {
             Assert.Equal(site + "Teammeeting", SharePoint.MeetingsCreateWorkspace("Team meeting", "MPS#0", 1033).Attributes["Url"].Value);
+            Assert.Contains("Site template cannot be found: NOPE#9", Record.Exception(() => SharePoint.MeetingsCreateWorkspace("Board meeting", "NOPE#9", 1033))?.Message);
+            Assert.Contains("language 9999", Record.Exception(() => SharePoint.MeetingsCreateWorkspace("Board meeting", "MPS#0", 9999))?.Message);
+            Assert.Equal("1033", SharePoint.MeetingsGetMeetingsInformation(2, 9999).SelectSingleNode("//*[local-name()='LCID']").InnerText);
 
             SharePoint.WebServiceSharePointHost = site + "Teammeeting/";
             DateTime start = new DateTime(2025, 3, 1, 18, 0, 0, DateTimeKind.Utc);
