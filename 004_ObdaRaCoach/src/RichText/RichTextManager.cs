@@ -1011,6 +1011,7 @@ namespace ObdaRa.Coach.RichText
           // The dialog's own toolbar is attached only for the dialog's lifetime and detached
           // before the dialog is disposed.
           InitRichTextToolbar(dlg.RtfToolBar);
+          RichTextToolsRefresh();   // show the loaded text's format at once (Mono raises no SelectionChanged on loading)
           result = dlg.ShowDialog(AppData.MainForm);
           DetachRichTextToolbar();
         }

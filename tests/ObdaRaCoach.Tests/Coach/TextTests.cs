@@ -146,37 +146,40 @@ namespace ObdaRa.Coach.Tests.Coach
             };
         }
 
-        const string Formatted = @"{\rtf1\ansi\deff0{\fonttbl{\f0 DejaVu Serif;}}\pard\qc\f0\fs40 Pass and \b move\b0\par\pard\qr Shoot\par}";
+        const string Formatted = @"{\rtf1\ansi\deff0{\fonttbl{\f0 DejaVu Serif;}}\pard\qc\f0\fs40 Pass and \b move\b0\par\pard\qr\b Shoot}";
 
-        /// <summary>A stored text in DejaVu Serif 20, one paragraph centred and one right aligned, with a bold word.</summary>
+        /// <summary>A stored text in DejaVu Serif 20, one paragraph centred and one right aligned, each ending in a bold word.</summary>
         GraphItemRichText FormattedText()
         {
             GraphItemRichText text = null;
             Assert.Empty(Dialogs.Answer(() => text = (GraphItemRichText)BoardHelper.Draw(CmdId.IDTool_RichText, new Point(50, 50), new Point(350, 150)),
                 Write("x")));
-            text.SetRichText(Formatted, "Pass and move\nShoot\n");
+            text.SetRichText(Formatted, "Pass and move\nShoot");
             return text;
         }
 
         // F2: a stored formatted text opened again in the dialog shows its face, size and bold
-        // word, and keeps them, its alignments and its paragraphs when a character is typed and
-        // OK pressed.
+        // word, on the toolbar from the start (at the caret), and keeps them, its alignments and
+        // its paragraphs when a character is typed and OK pressed.
         [Fact]
         public void ReopenedTextKeepsItsFormat()
         {
             GraphItemRichText text = FormattedText();
             var errors = new System.Collections.Generic.List<string>();
-            string shown = null;
+            string opened = null, shown = null;
             Assert.Empty(Dialogs.Answer(() => DrawToolManager.Tool.OnLeftButtonDblClk(view, new Point(100, 80)), Edit(errors, box =>
             {
+                RichTextToolStrip tools = BoardHelper.AllControls(box.FindForm()).OfType<RichTextToolStrip>().First();
+                opened = tools.SelectedFontName + " " + tools.SelectedFontSize + " " + ((ToolStripButton)tools.Items.Cast<ToolStripItem>().First(t => (t.Tag as string) == "RichTextFontBold")).Checked;
                 box.Select(9, 4);
                 shown = box.SelectedText + " " + box.SelectionFace + " " + box.SelectionSize + " " + box.SelectionBold;
                 box.Select(0, 0);
                 box.SelectedText = "A";
             }, "buttonOK")));
             Assert.Empty(errors);
+            Assert.Equal("DejaVu Serif 20 True", opened);
             Assert.Equal("move DejaVu Serif 20 True", shown);
-            Assert.Equal("APass and move\nShoot\n", text.PlainText);
+            Assert.Equal("APass and move\nShoot", text.PlainText);
             foreach (string format in new[] { "DejaVu Serif;", "\\fs40", "\\b ", "\\qc", "\\qr" })
                 Assert.Contains(format, text.RichText);
             Assert.DoesNotContain("DejaVu Sans", text.RichText);
