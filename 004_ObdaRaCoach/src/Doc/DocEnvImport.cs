@@ -34,6 +34,10 @@ namespace ObdaRa.Coach.Doc
 
         public Symbol TranslateSymbol(Symbol symbol)
         {
+            // A symbol of the program's own collections (placed after the file was opened) is
+            // kept; a key of the file may stand for another symbol.
+            if (SymbolManager.Instance.DbSymCollPool.FindSymbol(symbol.SymCollId, symbol.Id) == symbol)
+                return symbol;
             return m_transferData.GetTargetSymbol(symbol);
         }
 

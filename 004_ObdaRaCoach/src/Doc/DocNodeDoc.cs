@@ -461,12 +461,30 @@ namespace ObdaRa.Coach.Doc
 		public override bool GetOverwritePrompt(DocNode parent, out string prompt)
 		{
 			prompt = string.Empty;
-			DocNode nodeDup = parent.FindDocByName(NodeType, Name);
+			DocNode nodeDup = parent.FindDocByName(GetCopyType(parent.GetDS()), Name);
 			if (nodeDup != null && nodeDup != this)
 			{
 				prompt = ResMgr.GetString("Messages_DocNode_PromptOverwriteDoc", parent.Name, Name);
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// The type of a copy in the target store: external in a plugin store, and an external
+		/// document copied elsewhere becomes an exercise.
+		/// </summary>
+		private DocNodeType GetCopyType(IDocDS docDSTarget)
+		{
+			DocNodeType copyType = NodeType;
+			if (docDSTarget is DocDSPlugin)
+			{
+				copyType = DocNodeType.DocExtern;
+			}
+			else if (copyType == DocNodeType.DocExtern)
+			{
+				copyType = DocNodeType.DocExercise;
+			}
+			return copyType;
 		}
 
 		public override void MoveTo(DocNode parent)
@@ -532,15 +550,7 @@ namespace ObdaRa.Coach.Doc
 				}
 			}
 
-			DocNodeType copyType = NodeType;
-			if (docDSTarget is DocDSPlugin)
-			{
-				copyType = DocNodeType.DocExtern;
-			}
-			else if (copyType == DocNodeType.DocExtern)
-			{
-				copyType = DocNodeType.DocExercise;
-			}
+			DocNodeType copyType = GetCopyType(docDSTarget);
 
 			// A copy beside itself gets a new name; another document of the same name is replaced
 			// by the copy.

@@ -111,11 +111,13 @@ namespace ObdaRa.Coach.Tests.Coach
             }
         }
 
-        /// <summary>Clicks the first button of the shipped symbol toolbar, then the board.</summary>
-        public static GraphItemSymbol PlaceSymbol(Point point)
+        /// <summary>
+        /// Clicks the first button (or the named symbol's) of the shipped symbol toolbar, then the board.
+        /// </summary>
+        public static GraphItemSymbol PlaceSymbol(Point point, string name = null)
         {
             SymToolStrip strip = AllControls(AppData.MainForm).OfType<SymToolStrip>().First();
-            strip.Items.OfType<ToolStripButton>().First(b => b.Tag is Symbol).PerformClick();
+            strip.Items.OfType<ToolStripButton>().First(b => b.Tag is Symbol && (name == null || ((Symbol)b.Tag).Name == name)).PerformClick();
             Click(point);
             return (GraphItemSymbol)AppData.ViewAct.GetSelection;
         }

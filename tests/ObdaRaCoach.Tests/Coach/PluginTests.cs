@@ -68,7 +68,8 @@ namespace ObdaRa.Coach.Tests.Coach
         // there through the save dialog, as for every external document, and leaves the board
         // unmodified; a document of the database copied into the store keeps its frames, in its
         // PDF too; both open again from the store; a document of the store copied into the
-        // database keeps its frames and symbols.
+        // database keeps its frames and symbols. A symbol placed on a board opened from the store
+        // is kept by File > Save; copying into the database over a document of the same name asks.
         [Fact]
         public void BoardSavedInThePluginStoreOpensAgainFromIt()
         {
@@ -112,14 +113,37 @@ namespace ObdaRa.Coach.Tests.Coach
                 Assert.True(File.Exists(Path.Combine(folder, id + ".uca")));
                 Assert.True(File.Exists(Path.Combine(folder, id + ".png")));
                 Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(folder, id + ".pdf")));
+                Func<string[]> symbols = () => AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemSymbol>().Select(s => s.Symbol?.Name).ToArray();
+                Func<int> frames = () => AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemFrame>().Count();
                 OpenFromStore("H9 drill");
-                Assert.Equal(new[] { "Player", "Player" }, AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemSymbol>().Select(s => s.Symbol.Name));
+                Assert.Equal(new[] { "Player", "Player" }, symbols());
+                // A symbol placed on the board opened from the store stays through File > Save.
+                BoardHelper.PlaceSymbol(new Point(260, 60), "Opponent");
+                Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileSave),
+                    form => form.BeginInvoke((Action)(() => ((Button)BoardHelper.Field(form, "m_btnOK")).PerformClick())),
+                    Dialogs.Close(DialogResult.Yes), Dialogs.Close(DialogResult.No)));
+                Assert.Equal(new[] { "Player", "Player", "Opponent" }, symbols());
+                BoardHelper.CloseBoard();
+                OpenFromStore("H9 drill");
+                Assert.Equal(new[] { "Player", "Player", "Opponent" }, symbols());
                 BoardHelper.CloseBoard();
 
                 Assert.Empty(CopyInExplorer("H9 drill", DocNodeType.FolderExtDS, DocNodeType.FolderContents));
                 OpenFromStore("H9 drill", DocTree.Tree.FolderContents);
-                Assert.Equal(2, AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemFrame>().Count());
-                Assert.Equal(new[] { "Player", "Player" }, AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemSymbol>().Select(s => s.Symbol.Name));
+                Assert.Equal(2, frames());
+                Assert.Equal(new[] { "Player", "Player", "Opponent" }, symbols());
+                // A second copy asks before it replaces the copy changed in the database: No keeps
+                // it, Yes replaces it.
+                BoardHelper.Draw(CmdId.IDTool_Frame, new Point(200, 260), new Point(260, 310));
+                Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileSave)));
+                BoardHelper.CloseBoard();
+                Assert.Empty(CopyInExplorer("H9 drill", DocNodeType.FolderExtDS, DocNodeType.FolderContents, Dialogs.Close(DialogResult.No)));
+                OpenFromStore("H9 drill", DocTree.Tree.FolderContents);
+                Assert.Equal(3, frames());
+                BoardHelper.CloseBoard();
+                Assert.Empty(CopyInExplorer("H9 drill", DocNodeType.FolderExtDS, DocNodeType.FolderContents, Dialogs.Close(DialogResult.Yes)));
+                OpenFromStore("H9 drill", DocTree.Tree.FolderContents);
+                Assert.Equal(2, frames());
                 Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileClose)));
 
                 BoardHelper.StoreDoc(DocTree.Tree.FolderContents, "H9 copied", DocNodeType.DocExercise, 2);

@@ -50,7 +50,8 @@ namespace ObdaRa.Coach.Tests.Coach
             Dialogs.Answer(() => Invoke(CmdId.WindowCloseAll), Enumerable.Repeat(Dialogs.Close(DialogResult.No), AppData.DocMgr.Documents.Count()).ToArray());
         }
 
-        // A1: a file handed over by a second start (WM_COPYDATA) opens the documents it holds.
+        // A1: a file handed over by a second start (WM_COPYDATA) opens the documents it holds; a
+        // symbol placed on it is kept by Save As into the database.
         [Fact]
         public void FileHandedOverByASecondStartOpensItsDocument()
         {
@@ -77,7 +78,14 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal("A1 drill", doc.Title);
             Assert.Equal(2, doc.RootItem.Children.Count);
             Assert.True(doc.IsExternal);
-            CloseAllWithoutSaving();
+            // A symbol placed on it stays through Save As into the database (replace Yes).
+            PlaceSymbol(new Point(60, 60));
+            Assert.Empty(Dialogs.Answer(() => Invoke(CmdId.FileSaveAs), form => form.BeginInvoke(new Action(Field<Button>(form, "m_btnOK").PerformClick)), Dialogs.Close(DialogResult.Yes)));
+            Assert.Equal("Player", doc.RootItem.Children.OfType<GraphItemSymbol>().Single().Symbol?.Name);
+            CloseBoard();
+            AppData.DocMgr.OpenDoc(StoredNodes().Single(n => n.Name == "A1 drill"));
+            Assert.Equal("Player", AppData.DocMgr.ActiveDocument.RootItem.Children.OfType<GraphItemSymbol>().Single().Symbol?.Name);
+            CloseBoard();
         }
 
         // A1: a file argument that holds no document opens nothing and says so.
