@@ -304,7 +304,7 @@ namespace ObdaRa.Coach.Animation
 			}
 			foreach (GraphItem.ItemHandle handle in viewport_handles)
 			{
-                g.FillRectangle(new SolidBrush(System.Drawing.Color.Black), handle.Rectangle);
+                g.FillRectangle(Brushes.Black, handle.Rectangle);
 			}
 		}
 
@@ -414,6 +414,7 @@ namespace ObdaRa.Coach.Animation
 			FixViewPortSize();
 			// Sizes are made even first, so the handles are rebuilt around the final rectangle.
 			this.viewport_handles = GraphItem.GetSizeHandles(new Size(6,6), viewport, false);
+			this.Modified = true;
 		}
 
 

@@ -104,6 +104,19 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.True(view.Doc.Animation.ViewPort.Width < viewport.Width);
         }
 
+        // G3: a viewport resized by its handle marks the saved animation as changed.
+        [Fact]
+        public void ResizingTheViewportMarksTheAnimationModified()
+        {
+            ((ToolStripButton)TimelineButton("tspViewPort")).PerformClick();
+            Application.DoEvents();
+            view.Doc.Animation.Modified = false;
+            Rectangle viewport = view.Doc.Animation.ViewPort;
+            Point corner = DrawMetrics.FromView(view).World2Device(new Point(viewport.Right, viewport.Bottom));
+            BoardHelper.Drag(corner, corner - new Size(100, 80));
+            Assert.True(view.Doc.Animation.Modified);
+        }
+
         // G4: the preview window plays the animation; Next steps one frame, and the symbol is
         // drawn elsewhere at the end of its path.
         [Fact]
