@@ -122,7 +122,7 @@ namespace ObdaRa.Coach.Animation
 			{
 				// Copy attributes from the last sequence having an animation path
 				AnimationSequence copyPath = seq.PrevSeq;
-				while (copyPath != null && !copyPath.HasPath)
+				while (copyPath != null && copyPath.AnimationPath == null)
 				{
 					copyPath = copyPath.PrevSeq;
 				}

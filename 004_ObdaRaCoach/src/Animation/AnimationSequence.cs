@@ -177,11 +177,10 @@ namespace ObdaRa.Coach.Animation {
         return this.animationPath;
       }
       set {
-        // The early return means animationPath is never null on the next line: if value is null,
-        // the old path must have been non-null.
+        // The early return skips the work when the same path is assigned again.
         if (animationPath == value) return;
         // Unlinks the old path's back reference before dropping it.
-        if (value == null) animationPath.AnimationSequence = null;
+        if (animationPath != null) animationPath.AnimationSequence = null;
         animationPath = value;
         if (animationPath != null) animationPath.AnimationSequence = this;
         // A DocItemID of 0 is stored as no id, so the id is left null and read again later by
@@ -555,9 +554,9 @@ namespace ObdaRa.Coach.Animation {
       XmlElement elt = doc.CreateElement("aniseq");
       elt.SetAttribute("startframe", startframe.ToString());
       elt.SetAttribute("stopframe", stopframe.ToString());
-      // The condition tests the stored id, but the written value comes from IdPath, which prefers
-      // the linked path's DocItemID.
-      if (id_path.HasValue) elt.SetAttribute("id_path", IdPath.ToString());
+      // The condition and the written value both come from IdPath, which prefers the linked
+      // path's DocItemID.
+      if (IdPath.HasValue) elt.SetAttribute("id_path", IdPath.ToString());
       if (item_visible_before.HasValue) elt.SetAttribute("item_visible_before", item_visible_before.Value.ToString());
       if (item_visible.HasValue) elt.SetAttribute("item_visible", item_visible.Value.ToString());
       if (item_visible_after.HasValue) elt.SetAttribute("item_visible_after", item_visible_after.Value.ToString());
@@ -740,7 +739,7 @@ namespace ObdaRa.Coach.Animation {
       // Skips earlier sequences that have no path. Example: with A (path), B (no path) and C
       // (path), moving C's first point moves A's last point.
       AnimationSequence prev = prevSeq;
-      while (prev != null && !prev.HasPath) {
+      while (prev != null && prev.AnimationPath == null) {
         prev = prev.PrevSeq;
       }
       if (prev != null) {
@@ -757,7 +756,7 @@ namespace ObdaRa.Coach.Animation {
       AnimationSequence next = nextSeq;
       // Skips later sequences without a path; unlike the first-point case, nothing happens when no
       // later path exists.
-      while (next != null && !next.HasPath) {
+      while (next != null && next.AnimationPath == null) {
         next = next.NextSeq;
       }
       if (next != null) {
