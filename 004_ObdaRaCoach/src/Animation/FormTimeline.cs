@@ -136,6 +136,8 @@ namespace ObdaRa.Coach.Animation
             if (DrawToolManager.Tool.IsCurrentCmd(CmdId.IDTool_ViewPort) || DrawToolManager.Tool.IsCurrentCmd(CmdId.IDTool_Animation))	// viewport or animation ?
                 DrawToolManager.SetSelectTool();
             AppData.DocMgr.ActiveViewChanged -= new System.EventHandler(DocMgr_ActiveViewChanged);
+            UnhookSequences();
+            curDoc = null;
             if (AppData.DocMgr.ActiveView != null)
                 AppData.DocMgr.ActiveView.ShowTimeline = false;
             previewWasVisibleBeforeClose = AnimationPreview.HasInstance;
@@ -180,7 +182,7 @@ namespace ObdaRa.Coach.Animation
                     if (AppData.DocMgr.ActiveView != null)
                         AppData.DocMgr.ActiveView.ShowTimeline = true;
                     if (previewWasVisibleBeforeClose)
-                        AnimationPreview.GetInstance(AppData.DocMgr.ActiveDocument);
+                        tsbPreview_Click(this, EventArgs.Empty);
                 }
                 else
                 {
@@ -271,6 +273,7 @@ namespace ObdaRa.Coach.Animation
             {
                 if (sender != null)
                     DrawToolManager.SetSelectTool();
+                UnhookSequences();
                 curDoc = Frame.AppData.DocMgr.ActiveDocument;
                 UpdateTimeLine();
             }
@@ -348,6 +351,15 @@ namespace ObdaRa.Coach.Animation
                 if (AnimationPreview.HasInstance)
                     AnimationPreview.GetInstance(null).Redraw();
             }
+        }
+
+        private void UnhookSequences()
+        {
+            if (curDoc == null || curDoc.Animation == null)
+                return;
+            foreach (AnimationItem ai in curDoc.Animation.AnimationItems)
+                foreach (AnimationSequence seq in ai.Sequences)
+                    seq.Deleting -= new EventHandler(seq_Deleting);
         }
 
         /// <summary>

@@ -134,6 +134,17 @@ namespace ObdaRa.Coach.Tests.Coach
                 Assert.NotEqual(Pixels(first), Pixels(last));
         }
 
+        // G4: closing the timeline closes the preview, and opening the timeline again shows it.
+        [Fact]
+        public void ReopeningTheTimelineShowsThePreviewAgain()
+        {
+            TimelineButton("tsbPreview").PerformClick();
+            FormTimeline.Instance.ShowForm(false);
+            Assert.False(AnimationPreview.HasInstance);
+            FormTimeline.Instance.ShowForm(true);
+            Assert.True(AnimationPreview.HasInstance && AnimationPreview.GetInstance(null).Visible);
+        }
+
         // G4: with a second animated document open, activating the first one's window turns the
         // timeline and the preview back to its animation.
         [Fact]
