@@ -85,11 +85,11 @@ namespace ObdaRa.Coach.Animation
 			get
             {
                 // No times specified means empty; only one specified means not empty.
-                if (startTime == null && stopTime == null)
+                if ((startTime == null || startTime == DBNull.Value) && (stopTime == null || stopTime == DBNull.Value))
                     return true;
                 // Exactly one time set counts as not empty. With both set, a start of 10:00 and a
                 // stop of 09:00, or equal times, give an empty range.
-                if (startTime == null || stopTime == null)
+                if (startTime == null || startTime == DBNull.Value || stopTime == null || stopTime == DBNull.Value)
                     return false;
                 return ((DateTime)startTime) >= ((DateTime)stopTime);
             }
