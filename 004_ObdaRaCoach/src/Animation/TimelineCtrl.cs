@@ -438,6 +438,10 @@ namespace ObdaRa.Coach.Animation
 				{
 					components.Dispose();
 				}
+				if (fontBold != null && fontBold != font)
+					fontBold.Dispose();
+				if (fontSmall != null && fontSmall != font)
+					fontSmall.Dispose();
 			}
 			base.Dispose(disposing);
 		}
@@ -965,7 +969,7 @@ namespace ObdaRa.Coach.Animation
 			// prüfen, welches Datum dargestellt wird
 			if (GetScrollPos().X == 0)
 				return -1; // linkes Ende
-			if (GetScrollPos().X >= AutoScrollMinSize.Width)
+			if (GetScrollPos().X >= pnlTracks.AutoScrollMinSize.Width - pnlTracks.ClientSize.Width)
 				return 1; // rechtes Ende
 			return 0; // kein Ende		
 		}
@@ -983,7 +987,7 @@ namespace ObdaRa.Coach.Animation
 
 			if (item.FromEmpty)
 			{
-				if (item.ToEmpty || dtLeft < item.To)
+				if (item.ToEmpty || dtLeft >= item.To)
 					return false;
 				return true;
 			}
@@ -1647,9 +1651,9 @@ namespace ObdaRa.Coach.Animation
 					case Keys.Up:
 					case Keys.Down:
 						Rectangle rectTracks = pnlTracks.ClientRectangle;
-						// Date at the logical x equal to the panel width plus the scroll offset,
-						// i.e. at the panel's right edge.
-						DateTime dtMiddle = LogToDate(rectTracks.Right - rectTracks.Left + GetScrollPos().X);
+						// Date at the middle of the visible area: half the panel width plus the
+						// scroll offset.
+						DateTime dtMiddle = LogToDate((rectTracks.Left + rectTracks.Right) / 2 + GetScrollPos().X);
 						itemSel = timeline[0].FindNearestItem(dtMiddle);
 						if (itemSel != null)
 						{
@@ -2098,7 +2102,7 @@ namespace ObdaRa.Coach.Animation
 		private void SetScrollPosHorz(int pos)
 		{
 			// The setter takes a positive offset, the opposite sign of what the getter returns.
-			pnlTracks.AutoScrollPosition = new Point(pos, pnlTracks.AutoScrollPosition.Y);
+			pnlTracks.AutoScrollPosition = new Point(pos, -pnlTracks.AutoScrollPosition.Y);
 		}
 
 		/// <summary>
@@ -2107,7 +2111,7 @@ namespace ObdaRa.Coach.Animation
 		/// <param name="pos">vertikale Pixel-Position</param>
 		private void SetScrollPosVert(int pos)
 		{
-			pnlTracks.AutoScrollPosition = new Point(-pnlTracks.AutoScrollPosition.X, -pos);
+			pnlTracks.AutoScrollPosition = new Point(-pnlTracks.AutoScrollPosition.X, pos);
 		}
 
 		/// <summary>
@@ -2201,11 +2205,10 @@ namespace ObdaRa.Coach.Animation
 			// Falls das selektierte Element nicht mehr im Timeline ist, wird die Selektion ersetzt
 			if (itemSel != null && timeline != null && !timeline.HasItem(itemSel))
 			{
-				// A selected item that is no longer in the timeline is replaced by a new
-				// TimelineItem rather than null, so itemSel stays non-null and IsSelected returns
-				// false for every item of the timeline.
+				// A selected item that is no longer in the timeline is cleared, so nothing is
+				// selected afterwards.
 				InvalidateSelection();
-				itemSel = new TimelineItem();
+				itemSel = null;
 			}
 
 			// Timeline in eine andere Position platzieren, damit wir den ersten tage sehen
@@ -2238,6 +2241,10 @@ namespace ObdaRa.Coach.Animation
 			DateTime dtStartNew, dtFinishNew;
 			// Current local time stands in for a missing start or stop.
 			DateTime dtNow = DateTime.Now;
+
+			// Without a timeline the current range is kept.
+			if (timeline == null)
+				return false;
 
 			// Anfang vom Timelineelement
 			object oStart = timeline.StartTime;
@@ -2640,7 +2647,7 @@ namespace ObdaRa.Coach.Animation
 			Rectangle rectDate = new Rectangle(rectRuler.Location, rectRuler.Size);
 
 			// Farben und Pen definieren
-			SolidBrush brushDate = new SolidBrush(defColorRulerDate);
+			SolidBrush brushDate = null;
 			Pen pen = new Pen(Color.Black);
 
 			// Rechteck des Auswahlbereiches
@@ -3072,6 +3079,11 @@ namespace ObdaRa.Coach.Animation
 			rasterBrush.Add(new SolidBrush(Color.Black));
 			rasterBrush.Add(new SolidBrush(Color.DarkRed));
 
+			// Without ruler ticks (for example with the ruler hidden) the visible area is filled
+			// as a single band starting at the panel's left edge.
+			List<int> rasterCoord = this.rasterCoord.Count > 0 ? this.rasterCoord
+				: new List<int>(new int[] { DevToLog(pnlTracks.ClientRectangle.Left) });
+
 			// Selektion bearbeiten falls vorhanden
 			int leftRaster = rulerSelectionStart == DateTime.MinValue ? -1 : DateToLog(rulerSelectionStart);
 			int rightRaster = rulerSelectionEnd == DateTime.MinValue ? -1 : DateToLog(rulerSelectionEnd);
@@ -3229,6 +3241,8 @@ namespace ObdaRa.Coach.Animation
 				brushBackgr.Dispose();
 			if (brush != null)
 				brush.Dispose();
+			foreach (SolidBrush rb in rasterBrush)
+				rb.Dispose();
 			#endregion
 
 		}
@@ -3574,9 +3588,9 @@ namespace ObdaRa.Coach.Animation
 				return false;
 			
 			Rectangle rectTracks = pnlTracks.ClientRectangle;
-			// Date at the logical x equal to the panel width plus the scroll offset, as in
-			// ProcessCmdKey.
-			DateTime dtMiddle = LogToDate(rectTracks.Right - rectTracks.Left + GetScrollPos().X);
+			// Date at the middle of the visible area: half the panel width plus the scroll
+			// offset.
+			DateTime dtMiddle = LogToDate((rectTracks.Left + rectTracks.Right) / 2 + GetScrollPos().X);
 			itemSel = timeline[ixTrack].FindNearestItem(dtMiddle);
 			if (itemSel != null)
 			{
