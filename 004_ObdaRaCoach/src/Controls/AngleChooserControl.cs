@@ -391,6 +391,7 @@ namespace ObdaRa.Coach.Controls
 			{
 				++this.lockUpdateValue;
 				this.numericUpDownAngle.Value = a;
+				this.oldEditAngle = a;
 				--this.lockUpdateValue;
 				this.panelRotate.Refresh();
 				if (notify)
