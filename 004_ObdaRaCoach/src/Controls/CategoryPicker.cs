@@ -200,6 +200,8 @@ namespace ObdaRa.Coach.Controls
             // Raising the lock keeps the rebuild of nodes below from raising
             // CategorySelectionChanged.
             lockCatChange++;
+            try
+            {
             CategoryTree tree = CategoryTree.DbTree;
             tree.Load();
 
@@ -237,7 +239,11 @@ namespace ObdaRa.Coach.Controls
                 }
             }
 
-            lockCatChange--;
+            }
+            finally
+            {
+                lockCatChange--;
+            }
         }
 
         /// <summary>
