@@ -909,7 +909,10 @@ namespace ObdaRa.Coach.Controls
 					modified = true;
 			}
 			if (modified)
+			{
 				ShowSubstitution();
+				RaiseModified();
+			}
 		}
 
 		private bool ModifyItemReplaceType(ListViewItem item)
@@ -1066,7 +1069,7 @@ namespace ObdaRa.Coach.Controls
 			listViewSubst.SelectedItems.CopyTo(selectedItems, 0);
 
 			// Notice the item index to keep the selection after deletion
-			int selectedIndex = selectedItems[count-1].Index;
+			int selectedIndex = selectedItems[count-1].Index - (count-1);
 
 			// Update the color substitution
 			for (int i = count-1; i >= 0; i--)	// delete in reverse order
