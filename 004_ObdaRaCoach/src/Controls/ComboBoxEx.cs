@@ -19,6 +19,7 @@ namespace ObdaRa.Coach.Controls
 
 		private void InitializeComponent()
 		{
+			this.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
 			this.IntegralHeight = false;
 			this.ItemHeight = 18;
 			this.MaxDropDownItems = 10;
@@ -59,8 +60,10 @@ namespace ObdaRa.Coach.Controls
 				// normal item we generate: select color, background color, focus rectangle, and then text
 				e.DrawBackground();
 				e.DrawFocusRectangle();
-				Brush text = new SolidBrush(e.ForeColor);
-				e.Graphics.DrawString(item.ToString(), e.Font, text, e.Bounds);
+				using (Brush text = new SolidBrush(e.ForeColor))
+				{
+					e.Graphics.DrawString(item.ToString(), e.Font, text, e.Bounds);
+				}
 			}
 	    } // DrawItem
 
