@@ -21,6 +21,7 @@ namespace ObdaRa.Coach.Controls
 		private int m_image;
 		private int m_imageSel;
 		private int m_indent;
+		private bool m_imageSelSet;
 
 		/// <summary>
 		/// default constructor
@@ -107,7 +108,7 @@ namespace ObdaRa.Coach.Controls
 				// While no selected image has been set, the normal image is copied into it, so a
 				// single assignment serves both states. Once SelectedImage has been set, later
 				// Image changes leave it alone.
-				if (m_imageSel < 0)
+				if (!m_imageSelSet)
 				{
 					m_imageSel = m_image;
 				} // if
@@ -123,6 +124,7 @@ namespace ObdaRa.Coach.Controls
 			set 
 			{
 				m_imageSel = value;
+				m_imageSelSet = value >= 0;
 				// A negative value reverts to the normal image: with Image 2, setting
 				// SelectedImage to -1 stores 2.
 				if (m_imageSel < 0)
@@ -195,7 +197,7 @@ namespace ObdaRa.Coach.Controls
 					int  w = i.Width + 2;
 
 					// draw a background to get rid of any mask or transparency effects
-					Brush b = new SolidBrush(SystemColors.Window);
+					Brush b = SystemBrushes.Window;
 					// Window colour under the icon hides whatever was drawn there before, such as
 					// a selection highlight.
 					e.Graphics.FillRectangle(b, i);
@@ -243,8 +245,8 @@ namespace ObdaRa.Coach.Controls
 			drawBounds.Height = (int)(e2.Graphics.MeasureString(str, e2.Font).Height);
 			drawBounds.Y += (e2.Bounds.Height - drawBounds.Height)/2;
 
-			Brush text = new SolidBrush(e2.ForeColor);
-			e2.Graphics.DrawString(str, e2.Font, text, drawBounds);
+			using (Brush text = new SolidBrush(e2.ForeColor))
+				e2.Graphics.DrawString(str, e2.Font, text, drawBounds);
 		} // Draw
 	} // class
 } // namespace ObdaRa.Coach.Controls
