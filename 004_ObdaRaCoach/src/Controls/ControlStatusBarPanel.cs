@@ -14,8 +14,13 @@ namespace ObdaRa.Coach.Controls
 			get { return _control; }
 			set
 			{
-				_control = value;
 				StatusBar sb = this.Parent;
+				if (sb != null && _control != null)
+				{
+					sb.Controls.Remove(_control);
+					sb.DrawItem -= new StatusBarDrawItemEventHandler(sb_DrawItem);
+				}
+				_control = value;
 				if (sb != null)
 				{
 					sb.Controls.Add(_control);
@@ -49,7 +54,9 @@ namespace ObdaRa.Coach.Controls
 		{
 			Style = StatusBarPanelStyle.OwnerDraw;
 			BorderStyle = StatusBarPanelBorderStyle.None;
-			Control = ctr;
+			_control = ctr;
+			sb.Controls.Add(_control);
+			sb.DrawItem += new StatusBarDrawItemEventHandler(sb_DrawItem);
 		}
 
 		private void sb_DrawItem(object sender, StatusBarDrawItemEventArgs sbdevent)
