@@ -91,17 +91,21 @@ namespace  ObdaRa.Coach.Controls
 			Graphics g = Graphics.FromImage(_Bitmap);
 			
 
-			g.FillRectangle(new SolidBrush(BackgroundColor), 0, 0, _nBitmapWidth, _nBitmapHeight);
+			using (SolidBrush brush = new SolidBrush(BackgroundColor))
+				g.FillRectangle(brush, 0, 0, _nBitmapWidth, _nBitmapHeight);
 
 			int i;
 			for(i=0; i<_nColumns; i++)			
-				g.DrawLine(new Pen(VLinesColor), i*_nItemWidth, 0, i*_nItemWidth, _nBitmapHeight-1);
+				using (Pen pen = new Pen(VLinesColor))
+					g.DrawLine(pen, i*_nItemWidth, 0, i*_nItemWidth, _nBitmapHeight-1);
 
 			int j;
 			for(j=0; j<_nRows; j++)			
-				g.DrawLine(new Pen(HLinesColor), 0, j*_nItemHeight, _nBitmapWidth-1, j*_nItemHeight);
+				using (Pen pen = new Pen(HLinesColor))
+					g.DrawLine(pen, 0, j*_nItemHeight, _nBitmapWidth-1, j*_nItemHeight);
 				
-			g.DrawRectangle(new Pen(BorderColor), 0, 0, _nBitmapWidth-1, _nBitmapHeight-1);
+			using (Pen pen = new Pen(BorderColor))
+				g.DrawRectangle(pen, 0, 0, _nBitmapWidth-1, _nBitmapHeight-1);
 
 			int r, c;			
 			for(c=0; c<_nColumns; c++)
@@ -116,6 +120,7 @@ namespace  ObdaRa.Coach.Controls
 				}
 			}			
 
+			g.Dispose();
 			return true;
 		}
 		
@@ -223,7 +228,7 @@ namespace  ObdaRa.Coach.Controls
 			
 			if (this.ClientRectangle.Contains(new Point(mea.X, mea.Y)))
 			{
-				if (EnableDragDrop && _bIsMouseDown)
+				if (EnableDragDrop && _bIsMouseDown && (_nCoordY*_nColumns) + _nCoordX >= 0 && (_nCoordY*_nColumns) + _nCoordX < _imageList.Images.Count)
 				{
 					// The drag carries the cell highlighted before this move, both as its index
 					// text and as its bitmap.
@@ -238,13 +243,13 @@ namespace  ObdaRa.Coach.Controls
 			
 				// The cell comes from integer division: at X=45 with 20-pixel cells the column is
 				// 2.
-				if ((mea.X / _nItemWidth) != _nCoordX
-					|| (mea.Y / _nItemHeight) != _nCoordY)
+				if (Math.Min(mea.X / _nItemWidth, _nColumns-1) != _nCoordX
+					|| Math.Min(mea.Y / _nItemHeight, _nRows-1) != _nCoordY)
 				{
 					// Redraw the rectangle
 
-					_nCoordX = mea.X / _nItemWidth;
-					_nCoordY = mea.Y / _nItemHeight;
+					_nCoordX = Math.Min(mea.X / _nItemWidth, _nColumns-1);
+					_nCoordY = Math.Min(mea.Y / _nItemHeight, _nRows-1);
 						
 					this.Invalidate();
 				 }
@@ -302,7 +307,8 @@ namespace  ObdaRa.Coach.Controls
 		
 			if (_nCoordX != -1 && _nCoordY != -1 && ((_nCoordY*_nColumns)+_nCoordX) < _imageList.Images.Count)
 			{															
-				gdev.FillRectangle(new SolidBrush(BackgroundOverColor), _nCoordX*_nItemWidth+1, _nCoordY*_nItemHeight+1, _nItemWidth-1, _nItemHeight-1);
+				using (SolidBrush brush = new SolidBrush(BackgroundOverColor))
+					gdev.FillRectangle(brush, _nCoordX*_nItemWidth+1, _nCoordY*_nItemHeight+1, _nItemWidth-1, _nItemHeight-1);
 				
 				if (_bIsMouseDown)
 				{
@@ -314,9 +320,12 @@ namespace  ObdaRa.Coach.Controls
 				{
 					_imageList.Draw(gdev, (_nCoordX*_nItemWidth)+_nHSpace/2, (_nCoordY*_nItemHeight)+_nVSpace/2, _imageList.ImageSize.Width, _imageList.ImageSize.Height, (_nCoordY*_nColumns)+_nCoordX);					
 				}						
-				gdev.DrawRectangle(new Pen(BorderColor), _nCoordX*_nItemWidth, _nCoordY*_nItemHeight, _nItemWidth, _nItemHeight);					
+				using (Pen pen = new Pen(BorderColor))
+					gdev.DrawRectangle(pen, _nCoordX*_nItemWidth, _nCoordY*_nItemHeight, _nItemWidth, _nItemHeight);
 			}		
 			 g.DrawImage(bmp, 0, 0);
+			gdev.Dispose();
+			bmp.Dispose();
 		}
 
 	}
