@@ -40,5 +40,12 @@ namespace ObdaRa.Coach.Controls
 		{
 			return string.Empty;
 		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				toolTipTreeView.Dispose();
+			base.Dispose(disposing);
+		}
 	}
 }
