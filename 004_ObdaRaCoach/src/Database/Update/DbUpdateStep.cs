@@ -69,7 +69,7 @@ namespace ObdaRa.Coach.Database.Update
                     StringBuilder sb = new StringBuilder();
                     string line;
                     // Text still buffered when the stream ends, with no semicolon, blank line or
-                    // comment line after it, is not executed.
+                    // comment line after it, is executed after the loop.
                     while ((line = reader.ReadLine()) != null)
                     {
                         // remove comments and empty lines
@@ -119,6 +119,10 @@ namespace ObdaRa.Coach.Database.Update
                             sb.Remove(0, sb.Length);
                         }
                     }
+
+                    string lastSql = sb.ToString().TrimStart();
+                    if (lastSql.Length > 0)
+                        ExecuteSQL(lastSql);
                 }
             }
         }
