@@ -1,7 +1,7 @@
 /*
  * ArrayList of integer category ids that compares by content. Equals treats two lists as equal
- * when they have the same type and count and every id of one appears in the other, regardless of
- * order. The filtering constructor and TranslateCategories run each id through an IDocEnv and drop
+ * when they have the same type and count and every id of one occurs as often in the other, regardless
+ * of order. The filtering constructor and TranslateCategories run each id through an IDocEnv and drop
  * ids that become 0.
  */
 using ObdaRa.Coach.Graph;
@@ -76,8 +76,8 @@ namespace ObdaRa.Coach.Doc
                 return false;
             }
             CategoryList list = (CategoryList)obj;
-            // After the count test, containment is checked in one direction only. So {1,2} equals
-            // {2,1}, and because duplicates are not matched one for one, {1,1} equals {1,2}.
+            // After the count test, each id must occur equally often in both lists. So {1,2} equals
+            // {2,1}, and because duplicates are matched one for one, {1,1} does not equal {1,2}.
             if (Count != list.Count)
             {
                 return false;
@@ -85,7 +85,7 @@ namespace ObdaRa.Coach.Doc
             for (int i = 0; i < Count; i++)
             {
                 int id = (int)this[i];
-                if (!list.Contains(id))
+                if (CountOf(id) != list.CountOf(id))
                 {
                     return false;
                 }
@@ -94,7 +94,25 @@ namespace ObdaRa.Coach.Doc
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            int hash = Count;
+            foreach (object o in this)
+            {
+                hash = unchecked(hash + (o == null ? 0 : o.GetHashCode()));
+            }
+            return hash;
+        }
+
+        private int CountOf(int id)
+        {
+            int n = 0;
+            foreach (object o in this)
+            {
+                if (o is int && (int)o == id)
+                {
+                    n++;
+                }
+            }
+            return n;
         }
 
         /// <summary>
