@@ -98,7 +98,7 @@ namespace ObdaRa.Coach.Doc
                 serialize.SerializeItem(m_rowDoc, serializeItem, nItemID);
             }
 
-            foreach (DataRow rowGraphItemX in tableGraphItems.Rows)
+            foreach (DataRow rowGraphItemX in tableGraphItems.Select())
             {
                 if (rowGraphItemX[colSerialized] == DBNull.Value ||
                     !(bool)rowGraphItemX[colSerialized])
