@@ -300,19 +300,7 @@ public class DocDSDb : IDocDS, IDocDSSerialize
 		if (rowCategory != null)
 		{
 			// Before a category row is deleted, its link rows in graphitem_cat and doc_cat are
-			// removed. The second delete reuses the same command and its id_cat parameter with
-			// only the text changed.
-			if (rowCategory.RowState == DataRowState.Deleted)
-			{
-				// A deleted row has no Current version, so the key is read from Original.
-				int id = Convert.ToInt32(rowCategory["id_cat",DataRowVersion.Original]);
-				DbCommand command = AppDatabase.Db.CreateCommand();
-				command.CommandText = "DELETE FROM graphitem_cat WHERE id_cat=?";
-				AppDatabase.CreateAndAppendParam(command, "id_cat", id);
-				command.ExecuteNonQuery();
-				command.CommandText = "DELETE FROM doc_cat WHERE id_cat=?";
-				command.ExecuteNonQuery();
-			}
+			// removed by SaveDataSet, inside the same transaction as the category delete.
 			SaveDataSet(ds, "category");
 		}
 	}
@@ -451,7 +439,8 @@ public class DocDSDb : IDocDS, IDocDSSerialize
 		int maxKey = 0;
 		foreach (DataRow row in dataTable.Rows)
 		{
-			int k = Convert.ToInt32(row[keyCol]);
+			DataRowVersion version = row.RowState == DataRowState.Deleted ? DataRowVersion.Original : DataRowVersion.Current;
+			int k = Convert.ToInt32(row[keyCol, version]);
 			if (k > maxKey)
 				maxKey = k;
 		}
@@ -474,6 +463,8 @@ public class DocDSDb : IDocDS, IDocDSSerialize
 			if (dsChgDeleted != null)
 			{
 				DataTable table = dsChgDeleted.Tables[tableName];
+				if (tableName == "category")
+					DeleteCategoryLinks(transact, table);
 				SaveDataTableDelete(transact, table);
 			}
 			DataSet dsChgAddedModified = ds.GetChanges(DataRowState.Added | DataRowState.Modified);
@@ -491,6 +482,25 @@ public class DocDSDb : IDocDS, IDocDSSerialize
 		}
 		transact.Commit();
 		ds.AcceptChanges();
+	}
+
+	/// <summary>
+	/// Removes the graphitem_cat and doc_cat link rows of each deleted category row. The second
+	/// delete reuses the same command and its id_cat parameter with only the text changed.
+	/// </summary>
+	private void DeleteCategoryLinks(DbTransaction transact, DataTable table)
+	{
+		foreach (DataRow row in table.Rows)
+		{
+			// A deleted row has no Current version, so the key is read from Original.
+			int id = Convert.ToInt32(row["id_cat",DataRowVersion.Original]);
+			DbCommand command = transact.Connection.CreateCommand(); command.Transaction = transact;
+			command.CommandText = "DELETE FROM graphitem_cat WHERE id_cat=?";
+			AppDatabase.CreateAndAppendParam(command, "id_cat", id);
+			command.ExecuteNonQuery();
+			command.CommandText = "DELETE FROM doc_cat WHERE id_cat=?";
+			command.ExecuteNonQuery();
+		}
 	}
 
 	/// <summary>
