@@ -331,6 +331,8 @@ namespace ObdaRa.Coach.Doc
 
                 Document doc = new Document(transItem as DocNode);
                 Bitmap image = null;
+                try
+                {
                 // A preview is rendered only when the document has a size and the add-in asks for
                 // one, with the bitmap sized one pixel per document unit.
                 if (!doc.DocumentSize.IsEmpty && plugin.CreatePreviewImage)
@@ -380,9 +382,12 @@ namespace ObdaRa.Coach.Doc
                 newItem.Description = row["note_doc"].ToString();
 
                 row["id_doc"] = newItem.ID;
-
+                }
+                finally
+                {
                 if (image != null)
                     image.Dispose();
+                }
 
             }
             else if (row.RowState == DataRowState.Deleted)
