@@ -93,10 +93,11 @@ namespace ObdaRa.Coach.Doc
 			}
 			else
 			{
-				xmlDoc = new XmlDocument();
-				// xmlDoc already points at the new object when Load runs, so a load error leaves
-				// it holding that unloaded document rather than the previous one.
-				xmlDoc.Load(fileName);
+				XmlDocument newDoc = new XmlDocument();
+				// The file is loaded into a separate object first, so a load error leaves
+				// xmlDoc holding the previous document.
+				newDoc.Load(fileName);
+				xmlDoc = newDoc;
 			}
 		}
 
