@@ -91,7 +91,8 @@ namespace ObdaRa.Coach.Doc
             string symFolder = Path.Combine(directory, symbolsFolder);
             string pattern = Path.GetFileNameWithoutExtension(m_exportSymCollName) + '*' + Path.GetExtension(m_exportSymCollName);
 
-            m_symCollPool.LoadExternal(Directory.GetFiles(symFolder, pattern));
+            if (Directory.Exists(symFolder))
+              m_symCollPool.LoadExternal(Directory.GetFiles(symFolder, pattern));
           }
         }
         return m_symCollPool;
