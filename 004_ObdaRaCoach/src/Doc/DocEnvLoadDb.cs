@@ -41,7 +41,7 @@ namespace ObdaRa.Coach.Doc
                 installDir = installDir.Substring(0, installDir.Length - 1);
             }
 
-            if (installDir.EndsWith("bin", StringComparison.OrdinalIgnoreCase)) {
+            if (string.Equals(Path.GetFileName(installDir), "bin", StringComparison.OrdinalIgnoreCase)) {
                 installDir = Path.GetDirectoryName(installDir);
             }
 
