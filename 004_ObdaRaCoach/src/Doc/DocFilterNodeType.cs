@@ -167,17 +167,17 @@ namespace ObdaRa.Coach.Doc
                 {
                     if (nodeType == DocNodeType.DocExercise)
                     {
-                        // Alternatives are joined with OR in a single Where entry, for example
-                        // "not(@type_doc) OR @type_doc = '0' OR @type_doc = '1'" for exercises and
+                        // Alternatives are joined with or in a single Where entry, for example
+                        // "not(@type_doc) or @type_doc = '0' or @type_doc = '1'" for exercises and
                         // templates.
                         if (sbWhere.Length > 0)
-                            sbWhere.Append(" OR ");
-                        sbWhere.Append("not(@type_doc) OR @type_doc = '0'");
+                            sbWhere.Append(" or ");
+                        sbWhere.Append("not(@type_doc) or @type_doc = '0'");
                     }
                     else if (nodeType == DocNodeType.DocExerciseTemplate)
                     {
                         if (sbWhere.Length > 0)
-                            sbWhere.Append(" OR ");
+                            sbWhere.Append(" or ");
                         sbWhere.Append("@type_doc = '1'");
                     }
                 }
