@@ -262,7 +262,7 @@ namespace ObdaRa.Coach.Doc
 
 		public override bool CanCopyTo(DocNode parent)
 		{
-			return (parent is DocNodeParentFolder) && !(parent == this);
+			return (parent is DocNodeParentFolder) && !(parent == this) && !IsDescendantNode(parent);
 		}
 
 		public override bool GetOverwritePrompt(DocNode parent, out string prompt)

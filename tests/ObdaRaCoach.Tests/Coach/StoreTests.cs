@@ -234,6 +234,28 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal(new[] { "H3 copied", "H3 moved" }, stored.Where(n => n.IsDoc && n.Parent.Name == "H3 target").Select(n => n.Name).OrderBy(n => n));
         }
 
+        // H3: a folder pasted into its own subfolder is not copied there.
+        [Fact]
+        public void FolderIsNotCopiedIntoItsOwnSubfolder()
+        {
+            DocNode outer = StoreFolder(DocTree.Tree.FolderContents, "H3 outer");
+            StoreFolder(outer, "H3 inner");
+
+            Assert.Empty(InExplorer(form =>
+            {
+                Place(form, DocNodeType.FolderContents);
+                Select(form, "H3 outer");
+                Field<MenuItem>(form, "m_mitemLvDocCopy").PerformClick();
+                Enter(form, "H3 outer");
+                Select(form, "H3 inner");
+                Field<MenuItem>(form, "m_mitemLvDocPaste").PerformClick();
+            }));
+
+            List<DocNode> stored = StoredNodes();
+            Assert.Single(stored, n => n.Name == "H3 outer");
+            Assert.Single(stored, n => n.Name == "H3 inner");
+        }
+
         // H4: the folder tree adds a folder, renames one and deletes one in a single save.
         [Fact]
         public void FolderTreeEditsAreSavedTogether()
