@@ -599,6 +599,7 @@ namespace ObdaRa.Coach.Doc
 					canvasTransform.Translate(-d.VideoViewPort.Left, -d.VideoViewPort.Top);
 					canvasTransform.Scale(d.VideoScale, d.VideoScale);
 					d.Graphics.Transform = canvasTransform;
+					canvasTransform.Dispose();
 				}
 			}
 
