@@ -198,6 +198,10 @@ namespace ObdaRa.Coach.Doc
 					{
 						orgAuthor = null;
 					}
+					if (orgNote != docNode.GetInfoString(DocNodeInfo.Note))
+					{
+						orgNote = null;
+					}
 					// MinValue means unset and MaxValue means the nodes differ; either one leaves
 					// the label empty. For example, two nodes with different creation times set
 					// orgTimeCreated to MaxValue, so labelDocCreated shows nothing.
