@@ -467,6 +467,8 @@ namespace ObdaRa.Coach.Doc
 					// save prompt leads here.
 					docTree.Load();
 
+					deletedDocNodes = null;
+
 					DocFilter docFilter;
 
 					if (0 != (formFlags & FormFlags.ShowDocuments) && checkBoxShowDoc.Checked)
@@ -1252,6 +1254,8 @@ namespace ObdaRa.Coach.Doc
 			catch (Exception ex)
 			{
 				ErrorHandler.ReportError(ex);
+
+				return false;
 			}
 			finally
 			{

@@ -285,6 +285,32 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.DoesNotContain(stored, n => n.Name == "H4 old name" || n.Name == "H4 deleted");
         }
 
+        // H4: a folder deleted in the folder tree and brought back with Undo stays stored when
+        // another edit is saved afterwards.
+        [Fact]
+        public void FolderTreeUndoKeepsTheDeletedFolder()
+        {
+            DocNode undone = StoreFolder(DocTree.Tree.FolderContents, "H4 undone");
+            StoreFolder(DocTree.Tree.FolderContents, "H4 before undo");
+
+            Assert.Empty(InExplorer(form => Command(form, "m_tbbCmdOpenFolder"), tree =>
+            {
+                TreeView view = Field<TreeView>(tree, "treeViewFolder");
+                view.SelectedNode = FindTreeNode(view.Nodes, n => n.Tag == undone);
+                tree.BeginInvoke(new Action(() =>
+                {
+                    Field<Button>(tree, "buttonDelete").PerformClick();
+                    Field<Button>(tree, "buttonUndo").PerformClick();
+                    LabelNode(view, FindTreeNode(view.Nodes, n => n.Text == "H4 before undo"), "H4 after undo");
+                    Field<Button>(tree, "buttonOK").PerformClick();
+                }));
+            }, Dialogs.Close(DialogResult.Yes), Dialogs.Close(DialogResult.Yes)));
+
+            List<DocNode> stored = StoredNodes();
+            Assert.Contains(stored, n => n.Name == "H4 after undo");
+            Assert.Contains(stored, n => n.Name == "H4 undone");
+        }
+
         static void LabelNode(TreeView view, TreeNode node, string label)
         {
             NodeLabelEditEventArgs args = new NodeLabelEditEventArgs(node, label);
