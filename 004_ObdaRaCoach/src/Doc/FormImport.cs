@@ -606,6 +606,7 @@ namespace ObdaRa.Coach.Doc
 				if (result == DialogResult.OK)
 				{
 					TargetFolder = dlg.SelectedFolder;
+					UpdateExistingDocuments();
 				}
 			}
 		}
