@@ -396,7 +396,7 @@ namespace ObdaRa.Coach.Doc {
 			this.errorProvider.SetError(this.ctrl_listviewDocuments, resources.GetString("ctrl_listviewDocuments.Error"));
 			this.ctrl_listviewDocuments.Font = ((System.Drawing.Font)(resources.GetObject("ctrl_listviewDocuments.Font")));
 			this.ctrl_listviewDocuments.FullRowSelect = true;
-			this.ctrl_listviewDocuments.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
+			this.ctrl_listviewDocuments.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Clickable;
 			this.ctrl_listviewDocuments.HideSelection = false;
 			this.errorProvider.SetIconAlignment(this.ctrl_listviewDocuments, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("ctrl_listviewDocuments.IconAlignment"))));
 			this.errorProvider.SetIconPadding(this.ctrl_listviewDocuments, ((int)(resources.GetObject("ctrl_listviewDocuments.IconPadding"))));
