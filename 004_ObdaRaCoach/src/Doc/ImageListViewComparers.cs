@@ -97,8 +97,7 @@ namespace ObdaRa.Coach.Doc
         //---------------------------------------------------------------------
         public int Compare(object x, object y)
         {
-            // Items whose Tag is not a TagState sort ahead; x is checked first, so an x without
-            // one returns -1 before y is looked at.
+            // Items whose Tag is not a TagState sort ahead, and two such items compare equal.
             ListViewItem listviewX, listviewY;
             listviewX = (ListViewItem)x;
             FormImportAndExport.TagState tagstateX = listviewX.Tag as FormImportAndExport.TagState;
@@ -107,7 +106,7 @@ namespace ObdaRa.Coach.Doc
             FormImportAndExport.TagState tagstateY = listviewY.Tag as FormImportAndExport.TagState;
 
             if(tagstateX == null)
-                return -1;
+                return tagstateY == null ? 0 : -1;
             else if( tagstateY == null)
                 return 1;
             else 
@@ -187,11 +186,11 @@ namespace ObdaRa.Coach.Doc
         public new int Compare(object x, object y)
         {
             // Declared with new, so it runs only through a NumberCaseInsensitiveComparer
-            // reference, as both comparers here use it; a null or empty x sorts first and is
-            // checked before y.
+            // reference, as both comparers here use it; a null or empty text sorts first, and
+            // two of them compare equal.
             if(x == null || x.ToString() == "")
             {
-                return -1;
+                return (y == null || y.ToString() == "") ? 0 : -1;
             }
             if(y == null || y.ToString() == "")
             {
@@ -202,7 +201,11 @@ namespace ObdaRa.Coach.Doc
             // case-insensitive comparison.
             if( x is String && IsWholeNumber((String)x) && y is String && IsWholeNumber((String)y) )
             {
-                return base.Compare(ConvertToInt(x), ConvertToInt(y));
+                string digitsX = ((String)x).TrimStart('0');
+                string digitsY = ((String)y).TrimStart('0');
+                if (digitsX.Length != digitsY.Length)
+                    return digitsX.Length < digitsY.Length ? -1 : 1;
+                return Math.Sign(String.CompareOrdinal(digitsX, digitsY));
             }
 
             return base.Compare(x, y);
