@@ -118,9 +118,10 @@ namespace ObdaRa.Coach.Doc {
                 extension = Path.GetExtension(name);
                 string actualName = Path.ChangeExtension(name, null);
                 if (actualName == null || actualName.Length == 0) {
-                    return name;
+                    extension = null;
+                } else {
+                    name = actualName;
                 }
-                name = actualName;
             }
 
             int cntDigits = 0;
