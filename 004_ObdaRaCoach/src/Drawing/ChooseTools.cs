@@ -83,7 +83,8 @@ namespace ObdaRa.Coach.Drawing
         /// </summary>
         public virtual bool PreHandler(CmdId id, object data)
         {
-            Tool.ResetInternalStatus();
+            if (Tool != null)
+                Tool.ResetInternalStatus();
             return false; // allow normal processing
         }
     }
@@ -195,6 +196,7 @@ namespace ObdaRa.Coach.Drawing
                 } else {
                     DrawToolManager.SetSelectTool();
                 }
+                dlgFileOpen.Dispose();
             }
 
             return true; // don't continue processing
@@ -231,6 +233,7 @@ namespace ObdaRa.Coach.Drawing
                 } else {
                     DrawToolManager.SetSelectTool();
                 }
+                dlgFileOpen.Dispose();
             }
 
             return true; // don't continue processing
