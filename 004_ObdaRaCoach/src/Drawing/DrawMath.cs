@@ -73,14 +73,14 @@ namespace ObdaRa.Coach.Drawing {
         double longvecvec = Math.Sqrt(Math.Pow(vector1.X, 2) + Math.Pow(vector1.Y, 2)) * Math.Sqrt(Math.Pow(vector2.X, 2) + Math.Pow(vector2.Y, 2));
 
         double div = vecvec / longvecvec;
-        if (div == -1)
+        if (div < -1d || div > 1d)
         {
-            div = div + 0.001d;
+            div = Math.Max(-1d, Math.Min(1d, div));
         }
 
         // The angle is converted from radians to degrees and rounded to a whole number between 0
         // and 180.
-        return Math.Round((Math.Acos((vecvec / longvecvec)) * 180.0) / Math.PI);
+        return Math.Round((Math.Acos(div) * 180.0) / Math.PI);
     }
     #endregion Methods
 }
