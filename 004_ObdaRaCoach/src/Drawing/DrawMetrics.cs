@@ -114,9 +114,9 @@ namespace ObdaRa.Coach.Drawing
       if ( ! bSmallZoomHideDeco)
         return false ;
 
-      // width is the world X of device point (100,0) under m_graphics. The pt below becomes the
+      // width is the device X of world point (100,0) under m_graphics. The pt below becomes the
       // world X of device point (100,100) under the Graphics passed in.
-      float width=this.Device2World(100.0f);//umrechnen
+      float width=this.World2Device(100.0f);//umrechnen
       PointF[] pt =new PointF[1];
       pt[0]=new PointF(100.0f,100.0f);
       // For example, width 30 and a transformed X of 100 give a ratio of 0.3, which returns true
