@@ -95,13 +95,13 @@ namespace ObdaRa.Coach.Drawing {
          if (rect.Width < minSize.Width && rect.Height < minSize.Height) {
             if (rect.Width >= rect.Height) {
                if (rect.Width > 0) {
-                  double aspect = minSize.Width / rect.Width;
+                  double aspect = (double)minSize.Width / rect.Width;
                   rect.Height *= (int)Math.Round(aspect);
                }
                rect.Width   = minSize.Width;
             } else {
                if (rect.Height > 0) {
-                  double aspect = minSize.Height / rect.Height;
+                  double aspect = (double)minSize.Height / rect.Height;
                   rect.Width *= (int)Math.Round(aspect);
                }
                rect.Height  = minSize.Height;
