@@ -178,9 +178,9 @@ namespace ObdaRa.Coach.Drawing
 
         public override void OnRightButtonDown(GraphView view, Point point)
         {
-            // Removal only happens when the held line has two or more coordinates, and the last
-            // undo state is deleted along with it.
-            if (Line.Coord.Count >= 2)
+            // Removal only happens when the held line has two or more coordinates and no new line
+            // has been started, and the last undo state is deleted along with it.
+            if (Line.Coord.Count >= 2 && aktClickcount == 0)
             {
                 if (m_gLine != null && m_gLine.Parent != null)
                 {

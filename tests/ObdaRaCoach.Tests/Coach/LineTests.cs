@@ -91,6 +91,29 @@ namespace ObdaRa.Coach.Tests.Coach
             }
         }
 
+        // E1 with a kept tool: a right click after the next line was started cancels only that
+        // line; the line drawn before stays.
+        [Fact]
+        public void RightClickCancelsOnlyTheStartedLine()
+        {
+            GraphView view = BoardHelper.NewBoard();
+            try
+            {
+                ToolStripButton tool = (ToolStripButton)BoardHelper.Field(fixture.Main, "tbButtonDrawLine");
+                GraphItemLine first = DrawLine(tool, new Point(100, 100), new Point(300, 100));
+                tool.PerformClick();
+                DrawToolManager.Permanent = true;
+                BoardHelper.Click(new Point(100, 200));
+                DrawToolManager.Tool.OnRightButtonDown(view, new Point(100, 200));
+
+                Assert.Equal(new[] { first }, view.Doc.RootItem.Children.OfType<GraphItemLine>());
+            }
+            finally
+            {
+                BoardHelper.CloseBoard();
+            }
+        }
+
         // E3: a duplicated library is written to the library file and gets a line toolbar;
         // deleting it takes both away.
         [Fact]
