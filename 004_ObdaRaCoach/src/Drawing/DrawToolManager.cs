@@ -163,6 +163,7 @@ namespace ObdaRa.Coach.Drawing
 
             //repaint first togo back to previous state
             view.Repaint(outerRgn);
+            outerRgn.Dispose();
 
             view.UpdateCanvas();
 
@@ -237,6 +238,7 @@ namespace ObdaRa.Coach.Drawing
 
 			//repaint first togo back to previous state
 			view.Repaint(outerRgn);
+			outerRgn.Dispose();
 
 			view.UpdateCanvas();
 
@@ -306,7 +308,7 @@ namespace ObdaRa.Coach.Drawing
 			int cy = Math.Abs(pt_2nd.Y - pt_1st.Y);
 			int _size = Math.Max(cx, cy);
 
-			if (pt_2nd.X > pt_1st.X && pt_2nd.Y < pt_1st.Y)
+			if (pt_2nd.X >= pt_1st.X && pt_2nd.Y < pt_1st.Y)
 			{
 				return new Rectangle(
 					pt_1st.X, 
@@ -324,7 +326,7 @@ namespace ObdaRa.Coach.Drawing
 					_size);
 			}
 			
-			if (pt_2nd.X < pt_1st.X && pt_2nd.Y > pt_1st.Y)
+			if (pt_2nd.X < pt_1st.X && pt_2nd.Y >= pt_1st.Y)
 			{
 				return new Rectangle(
 					pt_1st.X - _size, 

@@ -67,6 +67,14 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal(new[] { frame, circle }, view.Doc.RootItem.Children);
         }
 
+        // C13: a circle dragged straight up still fills the square over the drag.
+        [Fact]
+        public void CircleDraggedStraightUpFillsItsSquare()
+        {
+            GraphItem circle = BoardHelper.Draw(CmdId.IDTool_Circle, new Point(200, 180), new Point(200, 100));
+            Assert.Equal(World(new Rectangle(200, 100, 80, 80)), circle.BoundingRect);
+        }
+
         // C13 with zoom: at 200% a drag covers half as many world units.
         [Fact]
         public void RectangleDrawnZoomedInCoversTheWorldArea()
