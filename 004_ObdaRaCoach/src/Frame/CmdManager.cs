@@ -490,7 +490,20 @@ namespace ObdaRa.Coach.Frame
 					GraphItem oldSelection = view.GetSelection;
 					view.Select( null, false );
 
-					IDataObject iData = Clipboard.GetDataObject();
+					IDataObject iData = null;
+					try
+					{
+						iData = Clipboard.GetDataObject();
+					}
+					catch
+					{
+						return false;
+					}
+
+					if (iData == null)
+					{
+						return false;
+					}
 
 					if (iData.GetDataPresent(typeof(GraphItem)))
 					{

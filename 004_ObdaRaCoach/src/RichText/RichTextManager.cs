@@ -682,7 +682,15 @@ namespace ObdaRa.Coach.RichText
     {
       // Paste is enabled only when the clipboard offers plain text; other formats alone leave it
       // disabled.
-      update.Enabled = ((m_richTextCtrl != null) && Clipboard.GetDataObject().GetDataPresent(DataFormats.Text));
+      try
+      {
+        update.Enabled = ((m_richTextCtrl != null) && Clipboard.GetDataObject().GetDataPresent(DataFormats.Text));
+      }
+      catch
+      {
+        // Reading the clipboard can throw while another process holds it, or give no data.
+        update.Enabled = false;
+      }
     }
 
     /// ---------------------------------------------------------------------
