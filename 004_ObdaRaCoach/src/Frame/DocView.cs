@@ -47,6 +47,9 @@ namespace ObdaRa.Coach.Frame
         /// </summary>
         int lastDocIconIndex = -1;
 
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         protected DocView()
         {
             Init();			
@@ -109,12 +112,17 @@ namespace ObdaRa.Coach.Frame
 			}
 
 			if ( i == lastDocIconIndex ) return ;
+			// Only an icon set here before is disposed; until then the form may show the shared default icon.
+			System.Drawing.Icon oldIcon = lastDocIconIndex >= 0 ? this.Icon : null ;
 			lastDocIconIndex = i ;
 			
 			Bitmap bitmap= imageListDocType.Images[i] as Bitmap;
 			if ( !( bitmap is Bitmap ) ) return ;
-			this.Icon =  System.Drawing.Icon.FromHandle(
-				bitmap.GetHicon()) ;
+			IntPtr hIcon = bitmap.GetHicon() ;
+			using ( System.Drawing.Icon tmpIcon = System.Drawing.Icon.FromHandle( hIcon ) )
+				this.Icon = (System.Drawing.Icon)tmpIcon.Clone() ;
+			if ( !Utils.Helpers.IsMono ) DestroyIcon( hIcon ) ;
+			if ( oldIcon != null ) oldIcon.Dispose() ;
 		}
 
         /// <summary>
