@@ -76,6 +76,20 @@ namespace ObdaRa.Coach.Frame
 			set
 			{
 				m_font = value;
+				if (m_font != null)
+				{
+					m_testStyle = m_font.Style;				// get font style
+					int i = listBoxFont.Items.IndexOf(m_font.FontFamily.Name);
+					if (i >= 0)
+					{
+						listBoxFont.SelectedIndex = i;
+						listBoxFont_SelectedIndexChanged(listBoxFont, EventArgs.Empty);
+					}
+					int s = Array.IndexOf(FontSize, Convert.ToInt32(m_font.Size));
+					if (s >= 0)
+						listBoxSize.SelectedIndex = s;
+					textBoxSize.Text = m_font.Size.ToString();	// sets m_testSize
+				}
 			}
 		}
 
@@ -104,6 +118,10 @@ namespace ObdaRa.Coach.Frame
 			if( disposing && (components != null) )
 			{
 				components.Dispose();
+			}
+			if( disposing && (m_solidBrush != null) )
+			{
+				m_solidBrush.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -391,6 +409,7 @@ namespace ObdaRa.Coach.Frame
 			{
 				m_testSize = 8;
 			}
+			pictureBoxDemo.Invalidate();
 		}
 
 		// update the demo picture
@@ -398,13 +417,19 @@ namespace ObdaRa.Coach.Frame
 		{
 			// create the test font
 			Font testFont = new Font("Arial",8);
+			if (m_solidBrush == null)
+				m_solidBrush = new SolidBrush(Color.FromArgb(255,0,0,0));
 			try
 			{
-				testFont = new Font(m_testFont, m_testSize, m_testStyle);
-				m_solidBrush = new SolidBrush(Color.FromArgb(255,0,0,0));
 				m_sFormat.Alignment = StringAlignment.Center;
 				m_sFormat.LineAlignment = StringAlignment.Center;
+				Font font = new Font(m_testFont, m_testSize, m_testStyle);
+				testFont.Dispose();
+				testFont = font;
 
+			}
+			catch (ArgumentException)
+			{
 			}
 			finally
 			{	
@@ -414,6 +439,7 @@ namespace ObdaRa.Coach.Frame
 				Size s = pictureBoxDemo.Size;
 				g.DrawString(m_testString, testFont, m_solidBrush, 
 					new Point(s.Width/2, s.Height/2), m_sFormat);
+				testFont.Dispose();
 			}
 		}
 
@@ -424,9 +450,17 @@ namespace ObdaRa.Coach.Frame
 		/// <param name="e"></param>
 		private void buttonOK_Click(object sender, System.EventArgs e)
 		{
-			// buttonOK's DialogResult is OK, so the form closes after this handler; building the
-			// font here lets the caller read it from FontSetting.
-			m_font = new Font(m_testFont, m_testSize, m_testStyle);
+			// buttonOK's DialogResult is OK, so the form closes after this handler unless the font
+			// cannot be built; building the font here lets the caller read it from FontSetting.
+			try
+			{
+				m_font = new Font(m_testFont, m_testSize, m_testStyle);
+			}
+			catch (ArgumentException)
+			{
+				// size or style does not suit the family; the dialog stays open
+				this.DialogResult = DialogResult.None;
+			}
 		}
 	}
 }
