@@ -244,18 +244,18 @@ namespace ObdaRa.Coach.Frame
     
     private void pictureBoxPreview_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
     {
-      Rectangle r = e.ClipRectangle;
+      Rectangle r = pictureBoxPreview.ClientRectangle;
       // Shrinks the box by 5 pixels on each side so the outline sits inside the preview area.
       r.Inflate(-5,-5);
 
       Graphics g  =e.Graphics;
       // With the defaults, FromArgb(128, Transparent) keeps Transparent's white RGB, so the
       // preview is filled with half-transparent white.
-      Brush b =new SolidBrush(Color.FromArgb(m_transCol,m_fillColor));
-      g.FillRectangle(b,r);
+      using (Brush b =new SolidBrush(Color.FromArgb(m_transCol,m_fillColor)))
+        g.FillRectangle(b,r);
 
-      Pen p =new Pen(m_drawColor,m_width);
-      g.DrawRectangle(p,r);
+      using (Pen p =new Pen(m_drawColor,m_width))
+        g.DrawRectangle(p,r);
     }
     #endregion
 
@@ -293,9 +293,13 @@ namespace ObdaRa.Coach.Frame
     public int ObjWidth
     {
       get{ return m_width;}
-      // Only the field changes. The combo box keeps its selection, and a later change there
-      // overwrites this value.
-      set{m_width=value;}
+      // The combo box shows the value when it is listed, otherwise it shows no selection. A later
+      // change there overwrites this value.
+      set
+      {
+        comboBoxWidth.SelectedIndex=(value>=1 && value<=comboBoxWidth.Items.Count) ? value-1 : -1;
+        m_width=value;
+      }
     }
     #endregion
 
