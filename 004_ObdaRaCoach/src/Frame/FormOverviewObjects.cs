@@ -44,7 +44,7 @@ namespace ObdaRa.Coach.Frame
     private static  System.Windows.Forms.Form CreateTextViewForm(ArrayList textlines)
     {
       TextBox tb =new TextBox();
-      tb.Lines = textlines.ToArray() as string [];
+      tb.Lines = textlines.ToArray(typeof(string)) as string [];
       tb.Dock= DockStyle.Fill;
       Form f= new Form();
       f.Controls.Add(tb);
