@@ -431,7 +431,10 @@ namespace ObdaRa.Coach.Frame
                 {
                     // The new highlight is drawn immediately on a zoom-scaled Graphics instead of
                     // through invalidation.
-                    m_hoverItem.DrawHover( new DrawContext( GetGraphics )  );
+                    using ( Graphics g = GetGraphics )
+                    {
+                        m_hoverItem.DrawHover( new DrawContext( g )  );
+                    }
                 }
             }
         }
