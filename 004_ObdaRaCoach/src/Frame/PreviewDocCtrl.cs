@@ -40,6 +40,12 @@ namespace ObdaRa.Coach.Frame
 
 		protected override void Dispose(bool disposing) 
 		{
+			if (disposing && (m_pictureBox != null) && (m_pictureBox.Image != null))
+			{
+				Image ownedImg = m_pictureBox.Image;
+				m_pictureBox.Image = null;
+				ownedImg.Dispose();
+			}
 			if (disposing && (m_canvas != null))
 			{
 				m_canvas.Dispose();
@@ -76,11 +82,10 @@ namespace ObdaRa.Coach.Frame
 		{
 			m_canvas.SetDocument(doc);
 
-			if (m_autoZoom)
 			{
 				if (doc != null) 
 				{
-					// if auto zoom then get page size 
+					// get page size for auto zoom, now or when it is turned on later
 					m_pageSize = doc.PrintablePageSize;
 					// The fit is computed for the page plus the scroll margin, so the margin stays
 					// visible: a page 792 wide becomes 800, and a 400-pixel client area gives zoom
@@ -95,8 +100,9 @@ namespace ObdaRa.Coach.Frame
 					// 1.0 without applying the cap.
 					m_pageSize = Size.Empty;
 				} // if
-				CalcAutoZoom();
-			} // if AutoZoom
+				if (m_autoZoom)
+					CalcAutoZoom();
+			} // page size
 
 			if (doc != null)
 			{
