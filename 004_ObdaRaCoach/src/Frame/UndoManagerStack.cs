@@ -77,7 +77,7 @@ namespace ObdaRa.Coach.Frame
             // New action, flush "redo" stack since it doesn't apply anymore
             //
             if (CanRedo)
-                redoStack.Clear();
+                ClearStack(redoStack);
 
             // Snapshot of the view as it is now; a later undo restores exactly this state.
             Stream stream = UndoUtils.SerializeState(AppData.ViewAct);
