@@ -2271,6 +2271,8 @@ namespace ObdaRa.Coach.Graph
                                 }
                             }
                         }
+                        if (handleBrush != Brushes.Black)
+                            handleBrush.Dispose();
                         GraphItem item = this as GraphItem;
                         if (item != null && item.IsContentTooBigForBoundingRect())
                             item.DrawSizeGrip(g);
@@ -2297,13 +2299,13 @@ namespace ObdaRa.Coach.Graph
                             //draw the handles
                             if (h.Viewable)
                             {
-                                g.FillRectangle(new SolidBrush(Color.Blue), h.Rectangle);
+                                g.FillRectangle(Brushes.Blue, h.Rectangle);
                             }
                         }
                         //draw the transfromation center
-                        g.DrawArc(new Pen(Color.Black), m_rotPoint.X - 5f, m_rotPoint.Y - 5f, 10f, 10f, 0.0f, 360f);
-                        g.DrawArc(new Pen(Color.Black), m_rotPoint.X - 3f, m_rotPoint.Y - 3f, 6f, 6f, 0.0f, 360f);
-                        g.DrawArc(new Pen(Color.Black), m_rotPoint.X - 1f, m_rotPoint.Y - 1f, 2f, 2f, 0.0f, 360f);
+                        g.DrawArc(Pens.Black, m_rotPoint.X - 5f, m_rotPoint.Y - 5f, 10f, 10f, 0.0f, 360f);
+                        g.DrawArc(Pens.Black, m_rotPoint.X - 3f, m_rotPoint.Y - 3f, 6f, 6f, 0.0f, 360f);
+                        g.DrawArc(Pens.Black, m_rotPoint.X - 1f, m_rotPoint.Y - 1f, 2f, 2f, 0.0f, 360f);
 
                         if (IsRotated)
                         {
@@ -2870,12 +2872,12 @@ namespace ObdaRa.Coach.Graph
             Size moveBy = new Size(0, 0);
             if (brect.X < 0)
             {
-                moveBy = new Size(-brect.X, delta.Height);
+                moveBy = new Size(-brect.X, 0);
                 moveBackOnToDoc = true;
             }
             if (brect.Y < 0)
             {
-                moveBy = new Size(delta.Width + moveBy.Width, -brect.Y);
+                moveBy = new Size(moveBy.Width, -brect.Y);
                 moveBackOnToDoc = true;
             }
             if (moveBackOnToDoc)
@@ -4273,6 +4275,7 @@ namespace ObdaRa.Coach.Graph
                 float offsetY = (height - drawing.Height * factor) / 2f;
                 g.DrawImage(drawing, new RectangleF(offsetX, offsetY, drawing.Width * factor, drawing.Height * factor));                     
             }
+            drawing.Dispose();
             return icon;
         }
 

@@ -272,11 +272,13 @@ namespace ObdaRa.Coach.Graph
 			if (EditMode)
 				return;
 			base.DrawHandles (d);
-			Pen p = new Pen(Color.Gray);
-			p.DashStyle = DashStyle.Dot;
-			p.DashOffset = 2;
-			p.Width = 0;
-			d.Graphics.DrawRectangle(p, DrawMetrics.FromActiveView.World2Device(BoundingRect));
+			using (Pen p = new Pen(Color.Gray))
+			{
+				p.DashStyle = DashStyle.Dot;
+				p.DashOffset = 2;
+				p.Width = 0;
+				d.Graphics.DrawRectangle(p, DrawMetrics.FromActiveView.World2Device(BoundingRect));
+			}
 		}
 
 		public override RenderItem Render(RenderItem renderParent, RenderTarget renderTarget)

@@ -92,6 +92,16 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal(x - 10, frame.BoundingRect.X);
         }
 
+        // C2: a move down and to the left past the board's edge stops the item at the edge and
+        // moves it down by the step.
+        [Fact]
+        public void MovePastTheLeftEdgeMovesDownByTheStep()
+        {
+            Rectangle start = frame.BoundingRect;
+            frame.EditMoveBy(view, new Size(-start.X - 10, 30));
+            Assert.Equal(new Point(0, start.Y + 30), frame.BoundingRect.Location);
+        }
+
         // C3: copy and paste, duplicate, cut.
         [Fact]
         public void CopyPasteDuplicateAndCutChangeTheItems()
