@@ -593,9 +593,19 @@ namespace ObdaRa.Coach.Graph
 			}
 
 			if (IsFlipped(FlipStates.Horz))
-				distanceClippedOrg.X = imageSize.Width - clipRect.Width - distanceClippedOrg.X;
+			{
+				if (reversed)
+					distanceClippedOrg.Y = imageSize.Width - clipRect.Width - distanceClippedOrg.Y;
+				else
+					distanceClippedOrg.X = imageSize.Width - clipRect.Width - distanceClippedOrg.X;
+			}
 			if (IsFlipped(FlipStates.Vert))
-				distanceClippedOrg.Y = imageSize.Height - clipRect.Height - distanceClippedOrg.Y;
+			{
+				if (reversed)
+					distanceClippedOrg.X = imageSize.Height - clipRect.Height - distanceClippedOrg.X;
+				else
+					distanceClippedOrg.Y = imageSize.Height - clipRect.Height - distanceClippedOrg.Y;
+			}
 
 			RectangleF unclippedBounds = RectangleF.Empty;
 			if (!reversed)
