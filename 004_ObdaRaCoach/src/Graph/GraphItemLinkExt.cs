@@ -96,6 +96,7 @@ namespace ObdaRa.Coach.Graph
             set
             {
                 _url = value;
+                _sysIcon = null;
                 _sysIcon = GetSysIcon();
             }
         }
@@ -153,9 +154,11 @@ namespace ObdaRa.Coach.Graph
                 startInfo.FileName = URL;
                 startInfo.WindowStyle = ProcessWindowStyle.Normal;
                 startInfo.CreateNoWindow = false;
-                Process Inst = new Process();
-                Inst.StartInfo = startInfo;
-                Inst.Start();
+                using (Process Inst = new Process())
+                {
+                    Inst.StartInfo = startInfo;
+                    Inst.Start();
+                }
             }
             catch (Exception ex)
             {
@@ -172,7 +175,9 @@ namespace ObdaRa.Coach.Graph
         protected override void OnTranslateDocEnv(IDocEnv docEnv)
 		{
             URL = docEnv.TranslateFileName(URL);
-            Stream stm = docEnv.TranslateFileNameToStream(URL);
+            using (Stream stm = docEnv.TranslateFileNameToStream(URL))
+            {
+            }
             base.OnTranslateDocEnv(docEnv);
 		}
 
