@@ -235,7 +235,8 @@ namespace ObdaRa.Coach.Graph
 
 		public void DrawBorderRect(Graphics graphics)
 		{
-			graphics.DrawRectangle(new Pen(Color.LightGray), BorderRect);
+			using (Pen pen = new Pen(Color.LightGray))
+				graphics.DrawRectangle(pen, BorderRect);
 		}
 
 		protected override void OnDraw(DrawContext d)
@@ -335,7 +336,8 @@ namespace ObdaRa.Coach.Graph
 			Init();
 			DeserializeBounds(info);
 			m_richText = info.GetString("richtext");
-			m_plainText = info.GetString("abstract");
+			String abstractText = info.GetString("abstract");
+			m_plainText = (abstractText != null && abstractText.Length < 255) ? abstractText : null;
 		}
 
 		protected override void OnGetObjectData(SerializationInfo info, StreamingContext context)
@@ -345,7 +347,8 @@ namespace ObdaRa.Coach.Graph
 			info.AddValue("richtext", RichText);
 			String plainText = PlainText;
 			// Example: a 300-character text is saved as its first 252 characters plus "...", which
-			// is 255 characters. The deserializing constructor loads this value into m_plainText.
+			// is 255 characters. The deserializing constructor loads this value into m_plainText
+			// only when it is shorter than 255 characters.
 			if (plainText.Length > 255)
 				plainText = plainText.Substring(0, 252) + "...";
 			info.AddValue("abstract", plainText);

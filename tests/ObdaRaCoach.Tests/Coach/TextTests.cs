@@ -115,6 +115,24 @@ namespace ObdaRa.Coach.Tests.Coach
             }
         }
 
+        // F2: a text of more than 255 characters keeps all of them when the document is saved
+        // and opened again.
+        [Fact]
+        public void LongTextIsKeptWhenSavedAndOpened()
+        {
+            DocTree.Tree.Load();
+            DocNode node = BoardHelper.StoreDoc(DocTree.Tree.FolderContents, "F2 long text", DocNodeType.DocExercise, 0);
+            AppData.DocMgr.OpenDoc(node);
+            string plain = string.Join(" ", Enumerable.Repeat("Pass and move.", 20));
+            Assert.Empty(Dialogs.Answer(() => ((GraphItemRichText)BoardHelper.Draw(CmdId.IDTool_RichText, new Point(50, 50), new Point(350, 150))).PlainText = plain,
+                Write("x")));
+            Assert.Empty(Dialogs.Answer(() => BoardHelper.Invoke(CmdId.FileSave)));
+            Assert.Empty(Dialogs.Answer(() => BoardHelper.Invoke(CmdId.FileClose)));
+
+            GraphItemRichText text = AppData.DocMgr.OpenDoc(node).Doc.RootItem.Children.OfType<GraphItemRichText>().Single();
+            Assert.Equal(plain, text.PlainText.TrimEnd());
+        }
+
         /// <summary>
         /// Runs the user's edit in the text dialog a moment after it is up, then presses the named
         /// button; an error raised by the edit, or a message box where the dialog was awaited, is
