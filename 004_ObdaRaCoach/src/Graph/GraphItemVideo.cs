@@ -187,9 +187,9 @@ namespace ObdaRa.Coach.Graph
             m_rate = (info.GetInt32("rate")) / 100.0;
             m_repeat = (info.GetInt32("repeat") != 0);
 
-            m_tmPreview = info.GetInt32("tm_preview");
-            m_tmStart = info.GetInt32("tm_start");
-            m_tmStop = info.GetInt32("tm_stop");
+            m_tmPreview = info.GetInt64("tm_preview");
+            m_tmStart = info.GetInt64("tm_start");
+            m_tmStop = info.GetInt64("tm_stop");
         }
 
 	    protected override void OnGetObjectData(SerializationInfo info, StreamingContext context)
@@ -204,9 +204,9 @@ namespace ObdaRa.Coach.Graph
             }
             info.AddValue("filename", file);
             info.AddValue("deinterlace", m_deinterlace ? 1 : 0);
-            // Truncates to hundredths: 1.25 stores 125, while 0.333 stores 33 and reads back as
+            // Rounds to hundredths: 1.25 stores 125, while 0.333 stores 33 and reads back as
             // 0.33.
-            info.AddValue("rate", (int)(m_rate * 100.0));
+            info.AddValue("rate", (int)Math.Round(m_rate * 100.0));
             info.AddValue("repeat", m_repeat ? 1 : 0);
             info.AddValue("tm_preview", m_tmPreview);
             info.AddValue("tm_start", m_tmStart);
