@@ -250,11 +250,17 @@ namespace ObdaRa.Coach.Graph.KontextMenu.PageControls
 		{
 			// Setting stays blocked only while the handlers run.
 			AllowSet = false;
-			if (OnChange != null)
+			try
 			{
-				OnChange(this);
+				if (OnChange != null)
+				{
+					OnChange(this);
+				}
 			}
-			AllowSet = true;
+			finally
+			{
+				AllowSet = true;
+			}
 		}
 		#endregion
 

@@ -168,16 +168,22 @@ namespace ObdaRa.Coach.Graph.KontextMenu.PageControls
         MultiHandlerItem item = de.Value as MultiHandlerItem;
         item.AllowSet = false;
       }
-      //update all with existing values
-      foreach (Object key in m_data.Keys)
+      try
       {
-        CallWithoutNotify(key);
+        //update all with existing values
+        foreach (Object key in m_data.Keys)
+        {
+          CallWithoutNotify(key);
+        }
       }
-      //allow notifications
-      foreach (DictionaryEntry de in m_data)
+      finally
       {
-        MultiHandlerItem item = de.Value as MultiHandlerItem;
-        item.AllowSet = true;
+        //allow notifications
+        foreach (DictionaryEntry de in m_data)
+        {
+          MultiHandlerItem item = de.Value as MultiHandlerItem;
+          item.AllowSet = true;
+        }
       }
     }
   }
