@@ -293,6 +293,7 @@ namespace ObdaRa.Coach.Graph.Pages
 			else
 			{
 				MsgBox.ShowRes("Messages_Image_InvalidFormat");
+				e.Cancel = true;
 			}
 		}
 
