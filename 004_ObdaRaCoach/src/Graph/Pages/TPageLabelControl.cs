@@ -652,6 +652,7 @@ namespace ObdaRa.Coach.Graph.Pages
 			// Raised before the text box is touched, so the TextChanged handler skips this change;
 			// it is lowered again at the end.
 			lockNotify++;
+			hasInitialLabel = false;
 			if (data.IsMixed())
 			{
 				UIHelpers.SetModified(ctrl_textBoxName);
