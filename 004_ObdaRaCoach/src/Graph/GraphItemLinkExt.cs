@@ -112,6 +112,7 @@ namespace ObdaRa.Coach.Graph
                     Icon extractedIcon = ObdaRa.Coach.Controls.ExtractIcons.GetIcon(URL, false);
                     // Convert the icon into a 32x32 bitmap
                     _sysIcon = ObdaRa.Coach.Controls.ExtractIcons.GetIconOrError(extractedIcon).ToBitmap();
+                    if (extractedIcon != null) extractedIcon.Dispose();
                 }
                 catch
                 {

@@ -109,7 +109,10 @@ namespace ObdaRa.Coach.Graph.Pages {
 			this.ctrl_textBoxFilename.Text = value;
 			this.fileBrowserExtenderProvider1.FileDialog.FileName = value;
 			Icon i = ObdaRa.Coach.Controls.ExtractIcons.GetIcon(value, false, false);
+			Image oldImage = this.pictureboxFilename.Image;
 			this.pictureboxFilename.Image = (Image)ObdaRa.Coach.Controls.ExtractIcons.GetIconOrError(i).ToBitmap();
+			if (oldImage != null) oldImage.Dispose();
+			if (i != null) i.Dispose();
 		}
 
 		public override bool SetProperty(GraphItem item) {
