@@ -310,7 +310,7 @@ namespace ObdaRa.Coach.Graph.Pages {
                 int w = (int)dataHandler.Get(props.Width).GetValue();
                 // Height follows the stored ratio and is truncated: ratio 1.5 and width 300 give
                 // height 200.
-                int h = (int)(w / ar);
+                int h = (int)Math.Min((int)(w / ar), ctrl_textBoxHeight.Maximum);
                 dataHandler.SetValue(props.Height, h);
                 // The guard makes the height box's ValueChanged store the value and return without
                 // deriving a width back.
@@ -358,11 +358,11 @@ namespace ObdaRa.Coach.Graph.Pages {
                     int h = (int)dataHandler.Get(props.Height).GetValue();
                     // Width follows the stored ratio: ratio 1.5 and height 200 give width 300,
                     // truncated toward zero.
-                    int w = (int)(h * ar);
+                    int w = (int)Math.Min((int)(h * ar), ctrl_textBoxWidth.Maximum);
                     dataHandler.SetValue(props.Width, w);
                     BeginUpdateChange();
-                    // A derived width above 9999 makes this assignment throw, and the empty catch
-                    // swallows it.
+                    // The derived width is capped at the box maximum, so this assignment stays in
+                    // range.
                     ctrl_textBoxWidth.Value = w;
                     EndUpdateChange();
 
@@ -392,7 +392,7 @@ namespace ObdaRa.Coach.Graph.Pages {
             // width 400 gives height 300.
             float ar = (float)dataHandler.Get(props.AspectRatioOrginal).GetValue();
             int w = (int)dataHandler.Get(props.Width).GetValue();
-            int h = (int)(w / ar);
+            int h = (int)Math.Min((int)(w / ar), ctrl_textBoxHeight.Maximum);
             dataHandler.SetValue(props.Width, w);
             // The actual ratio is stored before the height box changes, so the height handler, if
             // keep-ratio is on, derives the width from the restored ratio.
