@@ -206,8 +206,13 @@ namespace ObdaRa.Coach.Line
 	    public void SelectItem(Line line)
 	    {
 		    ComboBoxLineItem item = null;
-            foreach (ComboBoxLineItem i in Items)
+            foreach (object o in Items)
             {
+                ComboBoxLineItem i = o as ComboBoxLineItem;
+                if (i == null)
+                {
+                    continue;
+                }
                 switch (Typ)
 			    {
 			    case BoxTyp.Style:
