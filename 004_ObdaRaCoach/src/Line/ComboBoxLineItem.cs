@@ -48,6 +48,7 @@ namespace ObdaRa.Coach.Line
                 // the background color is the SystemColor.Menu
                 Brush objBrushMenu = new SolidBrush(SystemColors.Menu);
                 e.Graphics.FillRectangle(objBrushMenu, e.Bounds);
+                objBrushMenu.Dispose();
                 Brush objBrushControl = new SolidBrush(SystemColors.Control);
 
                 // get the rect position of the drop down list
@@ -78,13 +79,16 @@ namespace ObdaRa.Coach.Line
                     Line objLine = Helpers.UpdatePointsForPreview(this.Line, e.Bounds);
                     objLine.ignoreViewContext = true;
                     objLine.OnDraw(e.Graphics);
+                    objBrushControl.Dispose();
                     return;
                 }
 
                 // the color of the pattern is the SystemColor.Window
+                objBrushControl.Dispose();
                 objBrushControl = new SolidBrush(SystemColors.Window);
                 // This fill covers the earlier menu-colored fill of the same rectangle.
                 e.Graphics.FillRectangle(objBrushControl, objRect);
+                objBrushControl.Dispose();
 
                 // check is the item selected?
                 Color colForeground;
@@ -92,6 +96,7 @@ namespace ObdaRa.Coach.Line
                 {
                     Brush objBrushWindow = new SolidBrush(SystemColors.Highlight);
                     e.Graphics.FillRectangle(objBrushWindow, objRect);
+                    objBrushWindow.Dispose();
                     // the color of the foreground is the SystemColor.HighlightText
                     colForeground = SystemColors.HighlightText;
                 }
