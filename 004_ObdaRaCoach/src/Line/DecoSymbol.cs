@@ -51,12 +51,14 @@ namespace ObdaRa.Coach.Line
             // view's metrics.
             d = DrawMetrics.FromActiveView.Device2World(d);
 
-            graphics.DrawRectangle(new Pen(Color.Blue, 0), (int)(ptPosition.X - (d.X / 2) + 0.5),
+            using (Pen pen = new Pen(Color.Blue, 0))
+                graphics.DrawRectangle(pen, (int)(ptPosition.X - (d.X / 2) + 0.5),
                                                            (int)(ptPosition.Y - (d.Y / 2) + 0.5),
                                                            d.X,
                                                            d.Y);
 
             graphics.Transform = matrixOriginal;
+            matrixOriginal.Dispose();
         }
 
         public Rectangle GetBoundingRect(Point ptPosition)
