@@ -108,6 +108,8 @@ namespace ObdaRa.Coach.Line
 			{
 				if(components != null)
 					components.Dispose();
+				if(m_grid != null)
+					m_grid.OnGridChanged -= new Grid.OnGridChangedHandler(m_grid_OnGridChanged);
 			}
 			base.Dispose( disposing );
 		}
