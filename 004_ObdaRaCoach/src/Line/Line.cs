@@ -345,7 +345,8 @@ namespace ObdaRa.Coach.Line
                         // The existing points are first spaced over the first part of the width
                         // (for 2 points over a width of 90, across 60 pixels), and the original
                         // last point is appended again afterwards as the new end.
-                        line.ArrangePointsRegular(new Rectangle(boundsorg.Left, 0, steplength*oldPoints, 10));
+                        if (oldPoints > 1)
+                            line.ArrangePointsRegular(new Rectangle(boundsorg.Left, 0, steplength*oldPoints, 10));
                         for (int i = 0; i < addPoints - 1; i++)
                         {
                             line.Coord.AddPoint(new Point(i*steplength + bordToAdd, y.Y));
@@ -354,7 +355,15 @@ namespace ObdaRa.Coach.Line
                     }
                     break;
             }
-            line.Type.Type = newType;
+            if (line.HasChildLines)
+            {
+                if (newType != type)
+                    line.Type = new LineType(newType);
+            }
+            else
+            {
+                line.Type.Type = newType;
+            }
         }
 
         /// <summary>
@@ -1141,7 +1150,6 @@ namespace ObdaRa.Coach.Line
             mtx.Scale(m_wide, m_hoch);
             mtx.Translate(-linestart.X, -linestart.Y);
             mtx.RotateAt(winkel, linestart);
-            mtx.RotateAt(-winkel, linestart);
             TransformPoints(mtx, 0, Coord.Count);
             mtx.Dispose();
         }
@@ -1177,7 +1185,6 @@ namespace ObdaRa.Coach.Line
             mtx.Scale(m_wide, m_hoch);
             mtx.Translate(-linestart.X, -linestart.Y);
             mtx.RotateAt(winkel, linestart);
-            mtx.RotateAt(-winkel, linestart);
             TransformPoints(mtx, 0, Coord.Count);
             mtx.Dispose();
         }
@@ -1246,7 +1253,8 @@ namespace ObdaRa.Coach.Line
 
                         // Example: a reference length of 50 and a new distance of 100 scale by 2;
                         // without distortion the cross direction doubles too.
-                        m_wide = newFactor/maxLength;
+                        if (maxLength != 0)
+                            m_wide = newFactor/maxLength;
                         if (distortion)
                             m_hoch = 1;
                         else
@@ -1970,11 +1978,12 @@ namespace ObdaRa.Coach.Line
 
                             if (!bClear)
                             {
-                                childLine.Coord.SetPoint(iPoint, value.GetPoint(iPoint));
+                                childLine.Coord.SetPoint(iLinePoint, value.GetPoint(iPoint));
                             }
                             else
                             {
-                                childLine.Coord.RemovePoint(iPoint);
+                                childLine.Coord.RemovePoint(iLinePoint);
+                                iLinePoint--;
                             }
                             iPoint++;
                         }

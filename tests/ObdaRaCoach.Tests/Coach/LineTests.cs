@@ -161,6 +161,27 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal(6, BoardHelper.AllControls(fixture.Main).OfType<LineToolStrip>().Single().Items.Count);
         }
 
+        // E3: with the whole line chosen in the line editor, the type button turns its part into
+        // a curve.
+        [Fact]
+        public void LineEditorTurnsTheWholeLineIntoACurve()
+        {
+            LnType type = LnType.Straight;
+            Assert.Empty(SymbolTests.InOptions(OptionPanel.Line, page =>
+            {
+                SymbolTests.Select(page, "All sports\\Basic lines\\Run");
+                SymbolTests.Press(page, "tbbEdit");
+            },
+            SymbolTests.Fill(form =>
+            {
+                TreeView tree = (TreeView)BoardHelper.Field(form, "treeView1");
+                tree.SelectedNode = tree.Nodes[0];
+                SymbolTests.Press(form, "buttonSwapType");
+                type = ((ObdaRa.Coach.Line.Line)tree.Nodes[0].Tag).GetFirstChildLine().Type.Type;
+            }, "buttonCancel")));
+            Assert.Equal(LnType.Curve, type);
+        }
+
         // K4: File > Choose sport switches the program to a sport: a line library of another sport
         // is switched off and its toolbar goes, one of the chosen sport is switched on.
         [Fact]
