@@ -86,7 +86,8 @@ namespace ObdaRa.Coach.Line
         /// </summary>
         public void SetPoints(Point point, int nCount)
 		{
-			listPoints.Capacity = nCount;
+			while(listPoints.Count < nCount)
+				listPoints.Add(point);
 			for(int iPoint=0; iPoint<nCount; iPoint++)
 			{
 				listPoints[iPoint] = point;
@@ -99,7 +100,8 @@ namespace ObdaRa.Coach.Line
 		}
 		public void SetPoints(Point point1, Point point2)
 		{
-			listPoints.Capacity = 2;
+			while(listPoints.Count < 2)
+				listPoints.Add(point1);
 			listPoints[0] = point1;
 			listPoints[1] = point2;
 
@@ -173,9 +175,9 @@ namespace ObdaRa.Coach.Line
 			else
 			{
 				listPoints.Insert(iPoint,point);
-				// Inserting at index 0 makes a new first point, so the partner follows only when
-				// the link is on the first point.
-				if(linkedCoord != null && iPoint == 0 && linkPointThisCoord == LnCoordLinkPoint.FirstPoint)
+				// Inserting at index 0 makes a new first point and inserting at the end makes a new
+				// last point, so the partner follows when the link is on that end.
+				if(linkedCoord != null && LinkedPoint == iPoint)
 				{	// maintain link
 					linkedCoord.listPoints[linkedCoord.LinkedPoint] = point;
 				}
