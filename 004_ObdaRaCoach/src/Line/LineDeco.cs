@@ -258,6 +258,7 @@ namespace ObdaRa.Coach.Line
                 pen.CustomStartCap = cap;
             else
                 pen.CustomEndCap = cap;
+            cap.Dispose();
         }
 
         /// <summary>
