@@ -71,9 +71,9 @@ namespace ObdaRa.Coach.Line
 
         protected override void OnDrawItem(System.Windows.Forms.DrawItemEventArgs e)
         {
-            e.Graphics.FillRectangle(new SolidBrush(SystemColors.Menu), e.Bounds);
+            e.Graphics.FillRectangle(SystemBrushes.Menu, e.Bounds);
 
-            Brush brush = new SolidBrush(SystemColors.Control);
+            Brush brush = SystemBrushes.Control;
 
             string strName = "";
             if (m_line == null)
@@ -88,7 +88,7 @@ namespace ObdaRa.Coach.Line
             if ((e.State & DrawItemState.HotLight) != 0 || (e.State & DrawItemState.Selected) != 0)
             {
                 Rectangle rBack = e.Bounds;
-                brush = new SolidBrush(SystemColors.Highlight);
+                brush = SystemBrushes.Highlight;
                 e.Graphics.FillRectangle(brush, rBack);
             }
 
@@ -108,6 +108,7 @@ namespace ObdaRa.Coach.Line
                 // selected state without hiding the box.
                 Brush shadowBrush = new SolidBrush(System.Drawing.Color.FromArgb(50, SystemColors.Highlight));
                 e.Graphics.FillRectangle(shadowBrush, r);
+                shadowBrush.Dispose();
             }
 
             // The name is centered in the left half, also inset by 2 pixels.
@@ -116,11 +117,11 @@ namespace ObdaRa.Coach.Line
             rNameBack.Inflate(-2, -2);
             if ((e.State & DrawItemState.HotLight) != 0 || (e.State & DrawItemState.Selected) != 0)
             {
-                brush = new SolidBrush(SystemColors.HighlightText);
+                brush = SystemBrushes.HighlightText;
             }
             else 
             {
-                brush = new SolidBrush(SystemColors.MenuText);
+                brush = SystemBrushes.MenuText;
             }
 
             System.Drawing.StringFormat format = new System.Drawing.StringFormat();
@@ -128,6 +129,7 @@ namespace ObdaRa.Coach.Line
             format.LineAlignment = System.Drawing.StringAlignment.Center;
 
             e.Graphics.DrawString(strName, this.Font, brush, rNameBack, format);
+            format.Dispose();
         }
     }
 }
