@@ -51,7 +51,16 @@ namespace ObdaRa.Coach.Line {
 		}
 		public void SetPreviewLineLib(LineLib lineLib) {
 			// Clears the existing items first, so a null library leaves an empty strip.
+			ToolStripItem[] oldItems = new ToolStripItem[this.Items.Count];
+			this.Items.CopyTo(oldItems, 0);
 			this.Items.Clear();
+			foreach (ToolStripItem oldItem in oldItems) {
+				Image oldImage = oldItem.Image;
+				oldItem.Dispose();
+				if (oldImage != null) {
+					oldImage.Dispose();
+				}
+			}
 			if (lineLib != null) {
 				AddLineLib(lineLib, true);
 			}
