@@ -177,6 +177,7 @@ namespace ObdaRa.Coach.Line
                                          bezierPath.PathPoints[i+2], bezierPath.PathPoints[i+3]);
       }
 
+      bezierPath.Dispose();
       return (int) Math.Round(length);
     }
 
@@ -268,7 +269,8 @@ namespace ObdaRa.Coach.Line
       // A curve through only two points is a straight segment.
       if(coord.Count == 2){return GetPointForTimeOnStraightLine(coord, t);}
 
-      GraphicsPath bezierPath = new GraphicsPath();
+      using (GraphicsPath bezierPath = new GraphicsPath())
+      {
       bezierPath.AddCurve(coord.PointArray);
 
       double length = GetLength(coord) * t;
@@ -280,7 +282,7 @@ namespace ObdaRa.Coach.Line
                                                    bezierPath.PathPoints[i + 2], bezierPath.PathPoints[i + 3]);
         if (currentLength + partLength  == length)
         {
-          return (PointF) coord[i + 1];
+          return bezierPath.PathPoints[i + 3];
         }
         if (currentLength + partLength > length)
         {
@@ -292,6 +294,7 @@ namespace ObdaRa.Coach.Line
         }
 
         currentLength += partLength;
+      }
       }
 
       return (PointF) coord.LastPoint;
