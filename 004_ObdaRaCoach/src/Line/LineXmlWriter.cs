@@ -30,11 +30,12 @@ namespace ObdaRa.Coach.Line
 
 		public void Write(string strFile)
 		{
+			XmlTextWriter txtWriter = null;
 			try
 			{
 				// A null encoding makes XmlTextWriter write UTF-8; any exception, such as one from
-				// an unwritable path, is caught below and discarded.
-				XmlTextWriter txtWriter = new XmlTextWriter(strFile, null);
+				// an unwritable path, is passed on to the caller after the writer is closed.
+				txtWriter = new XmlTextWriter(strFile, null);
 				XmlDocument xmlBaseDoc = new XmlDocument();
 				XmlNode eleCoachLine = xmlBaseDoc.CreateElement("coachline");
 
@@ -47,10 +48,17 @@ namespace ObdaRa.Coach.Line
 				
 				xmlBaseDoc.AppendChild(eleCoachLine);
 				xmlBaseDoc.WriteTo(txtWriter);
-				txtWriter.Close();
 			}
 			catch(Exception)
 			{
+				throw;
+			}
+			finally
+			{
+				if(txtWriter != null)
+				{
+					txtWriter.Close();
+				}
 			}
 		}
 
