@@ -180,8 +180,8 @@ namespace ObdaRa.Coach.Line
                 e.DrawBackground();
                 e.DrawFocusRectangle();
 
-                Brush objBrush = new SolidBrush(e.ForeColor);
-                e.Graphics.DrawString(obj.ToString(), e.Font, objBrush, e.Bounds);
+                using (Brush objBrush = new SolidBrush(e.ForeColor))
+                    e.Graphics.DrawString(obj.ToString(), e.Font, objBrush, e.Bounds);
                 return;
             }
     
