@@ -58,7 +58,8 @@ namespace ObdaRa.Coach.Line
 
         public virtual void Draw(DrawItemEventArgs e)
         {
-            e.Graphics.FillRectangle(new SolidBrush(SystemColors.Menu), e.Bounds);
+            using (Brush menuBrush = new SolidBrush(SystemColors.Menu))
+                e.Graphics.FillRectangle(menuBrush, e.Bounds);
 
             Brush brush = new SolidBrush(SystemColors.Control);
 
@@ -81,8 +82,10 @@ namespace ObdaRa.Coach.Line
 
             m_line.Coord = c;
 
+            brush.Dispose();
             brush = new SolidBrush(SystemColors.Window);
             e.Graphics.FillRectangle(brush, r);
+            brush.Dispose();
 
             Color colorText;
 
@@ -90,6 +93,7 @@ namespace ObdaRa.Coach.Line
             {
                 brush = new SolidBrush(SystemColors.Highlight);
                 e.Graphics.FillRectangle(brush, r);
+                brush.Dispose();
                 colorText = SystemColors.HighlightText;
             }
             else
