@@ -84,11 +84,17 @@ namespace ObdaRa.Shared.Controls
 
 			// Get dimensions of dropped-down window.
 			Size size = this.GetMRUDropDownSize();
-			// Overwrites any DropDownWidth/DropDownHeight set before the first opening with the
-			// stored size. When nothing is stored or it cannot be read, this is 0x0, which makes
-			// GetCurrentDropDownWidth/Height fall back to the preferred sizes.
-			this.dropDownWidth = size.Width;
-			this.dropDownHeight = size.Height;
+			// A stored size replaces any DropDownWidth/DropDownHeight set before the first opening.
+			// A part that is 0, because nothing is stored or it cannot be read, leaves the set
+			// value in place.
+			if (size.Width > 0)
+			{
+				this.dropDownWidth = size.Width;
+			}
+			if (size.Height > 0)
+			{
+				this.dropDownHeight = size.Height;
+			}
 
 			// Ask the owner to create the inner dialog.
 			this.ctrlDropDown = GetDropDownCtrl();
