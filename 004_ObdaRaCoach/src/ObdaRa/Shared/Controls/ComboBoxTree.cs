@@ -240,6 +240,8 @@ namespace ObdaRa.Shared.Controls
 			}
 			set
 			{
+				if (treeView != value)
+					initTreeEvents = false;
 				treeView = value;
 			}
 		}
@@ -369,7 +371,10 @@ namespace ObdaRa.Shared.Controls
 
 				g.DrawImage(treeView.ImageList.Images[imgIndex], rectImg);
 				if (clip != null)
+				{
 					g.Clip = clip;
+					clip.Dispose();
+				}
 			}
 
 			width += 2;
