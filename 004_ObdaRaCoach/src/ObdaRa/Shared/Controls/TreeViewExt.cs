@@ -120,12 +120,12 @@ namespace ObdaRa.Shared.Controls
 		/// </summary>
 		private class EnumerableNodes : IEnumerable
 		{
-			private IEnumerator enumChildren;
+			private TreeNodeCollection nodes;
 			private IEnumNodesCondition cond;
 
 			public EnumerableNodes(TreeNodeCollection nodes, IEnumNodesCondition cond)
 			{
-				this.enumChildren = nodes.GetEnumerator();
+				this.nodes = nodes;
 				this.cond = cond;
 			}
 
@@ -133,7 +133,7 @@ namespace ObdaRa.Shared.Controls
 
 			public IEnumerator GetEnumerator()
 			{
-				return new EnumeratorNodes(enumChildren, cond);
+				return new EnumeratorNodes(nodes.GetEnumerator(), cond);
 			}
 
 			#endregion
@@ -591,7 +591,7 @@ namespace ObdaRa.Shared.Controls
 		private bool autoCheckChildren = true;
 		private bool autoCheckParent;
 
-		[System.ComponentModel.DefaultValue(false)]
+		[System.ComponentModel.DefaultValue(true)]
 		public bool AutoCheckChildren
 		{
 			get
@@ -647,7 +647,8 @@ namespace ObdaRa.Shared.Controls
 				suspendCheck = true;
 				try
 				{
-					AutoCheckChildNodes(e.Node.Nodes, e.Node.Checked);
+					if (autoCheckChildren)
+						AutoCheckChildNodes(e.Node.Nodes, e.Node.Checked);
 					AutoCheckParentNodes(e.Node);
 				}
 				finally
@@ -915,6 +916,11 @@ namespace ObdaRa.Shared.Controls
 				if (CanDropNodeOn(dragNode, node) != DragDropEffects.None)
 				{
 					dropNode = node.FirstNode;
+					if (dropNode == null)
+					{
+						dropNode = node;
+						return DropTargetPos.Child;
+					}
 					return DropTargetPos.Before;
 				}
 
@@ -1207,7 +1213,7 @@ namespace ObdaRa.Shared.Controls
 		private TreeNode DropNodeOn(TreeNode dragNode, TreeNode dropNode, DropTargetPos pos, DragDropEffects effect)
 		{
 			TreeNode parentNode = GetDropParent(dropNode, pos);
-			if (!DropNodeVerify(dragNode, dropNode))
+			if (!DropNodeVerify(dragNode, parentNode))
 				return null;
 
 			DropRemoveDragNode(dragNode);
