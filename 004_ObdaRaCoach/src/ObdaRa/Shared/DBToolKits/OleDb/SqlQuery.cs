@@ -385,7 +385,10 @@ namespace ObdaRa.Shared.DBToolKits.OleDb
     /// </summary>
     public void ClearParams()
     {
-      m_parameters.Clear();
+      if (m_parameters != null)
+      {
+        m_parameters.Clear();
+      }
     }
 
     #endregion
@@ -558,8 +561,8 @@ namespace ObdaRa.Shared.DBToolKits.OleDb
         return;
       }
 
-      // Any exception from Commit is swallowed. The transaction reference is cleared either way,
-      // and the connection is closed only when Commit succeeds.
+      // An exception from Commit is passed on to the caller. The transaction reference is cleared
+      // and the connection is closed either way.
       try
       {
         m_transaction.Commit();
@@ -569,6 +572,8 @@ namespace ObdaRa.Shared.DBToolKits.OleDb
       catch (Exception)
       {
         m_transaction = null;
+        CloseConnection();
+        throw;
       }
     }
 
@@ -768,10 +773,11 @@ namespace ObdaRa.Shared.DBToolKits.OleDb
         // Fill the schema with SQL : provide now the maximal lenghth of the String. By default parameters are  nvarchar(size)
         // that is what we want, otherwize we should use DBtype's method with size options... 
         // See DbParameter.Size or DBCommand.Parameters[name].Size
-        if (m_schemaTable == null)
+        if (m_schemaTable != null)
         {
-          m_schemaTable = new DataTable();
+          m_schemaTable.Dispose();
         }
+        m_schemaTable = new DataTable();
         // Column metadata from the data source goes into m_schemaTable, separate from the data
         // table.
         adapter.FillSchema(m_schemaTable, SchemaType.Source);
