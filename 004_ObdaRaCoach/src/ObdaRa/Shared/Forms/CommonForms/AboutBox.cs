@@ -1146,8 +1146,8 @@ namespace ObdaRa.Shared.Forms.CommonForms
 
 		private void richTextBox_MouseUp(object sender, MouseEventArgs e)
 		{
-			RichTextBox richTextBox = this.richTextBoxTitle;
-			// A mouse-up that left no selection in the title box closes the window. Dragging to
+			RichTextBox richTextBox = (RichTextBox)sender;
+			// A mouse-up that left no selection in the clicked box closes the window. Dragging to
 			// select text keeps it open.
 			if (richTextBox.IsHandleCreated && richTextBox.SelectionLength == 0)
 				this.DelayClose();
