@@ -160,6 +160,7 @@ namespace ObdaRa.Shared.Tools
 
 		public void RegisterToolStripMenuItemEx(T id, ToolStripMenuItem item, Object data)
 		{
+			item.Click -= new EventHandler(ClickHandler);
 			item.Click += new EventHandler(ClickHandler);
 
 			// The item must already sit in its parent menu for this hook to be set; without an
@@ -195,6 +196,7 @@ namespace ObdaRa.Shared.Tools
 
 		public void RegisterToolStripButtonEx(T id, ToolStripButton button, Object data)
 		{
+			button.Click -= new EventHandler(ClickHandler);
 			button.Click +=new EventHandler( ClickHandler);
 			cmdActors[button] = new InvokeCmdData<T>(id, data);
 		}
@@ -206,6 +208,7 @@ namespace ObdaRa.Shared.Tools
 
 		public void RegisterControlEx(T id, Control control, Object data)
 		{
+			control.Click -= new EventHandler(ClickHandler);
 			control.Click += new EventHandler(ClickHandler);
 			cmdActors[control] = new InvokeCmdData<T>(id, data);
 		}
@@ -361,10 +364,10 @@ namespace ObdaRa.Shared.Tools
 		}
 
 		/// <summary>
-		/// The update handlers decide availability first. Only the newest handler is tried, because
-		/// every path through the loop body returns: a CmdHandlerEx that returns true ends the
-		/// call, then OnInvokeCommand gets a chance, and otherwise the handler is called as a
-		/// CmdHandler. Exceptions are reported through ErrorHandler and give false.
+		/// The update handlers decide availability first. Handlers are tried from the newest: a
+		/// CmdHandlerEx that returns true ends the call, then OnInvokeCommand gets a chance, a
+		/// declining CmdHandlerEx passes on to the next older handler, and otherwise the handler is
+		/// called as a CmdHandler. Exceptions are reported through ErrorHandler and give false.
 		/// </summary>
 		protected bool InvokeCommand(InvokeCmdData<T> cmdData)
 		{
@@ -389,6 +392,10 @@ namespace ObdaRa.Shared.Tools
                     {
                         return true;
                     }
+					if (handler is CmdHandlerEx<T>)
+					{
+						continue;
+					}
 
 					CmdHandler cmdHandler = (CmdHandler) handlers[i];
 					cmdHandler();
