@@ -588,8 +588,10 @@ namespace ObdaRa.Shared.Tools.Conversion
 
 		private void InitConv()
 		{
-			// The document is created only once; later calls keep it and its root and only reset
-			// nodeBase, so a repeated conversion appends to the same root.
+			// Each conversion starts a new document and list state, so a repeated conversion
+			// replaces the earlier output.
+			xmlDoc		= null;
+			curState	= XHtmlState.None;
 			if ( xmlDoc == null )
 			{
 				// Create new xml document
@@ -686,8 +688,13 @@ namespace ObdaRa.Shared.Tools.Conversion
 				// wherever it sits, is moved in order into one new div placed first.
 				XmlElement	element		= xmlDoc.CreateElement("div");
 				XmlNodeList	children	= nodeRoot.SelectNodes("span");
-				
+				ArrayList	spans		= new ArrayList();
 				foreach (XmlNode node in children)
+				{
+					spans.Add(node);
+				}
+				
+				foreach (XmlNode node in spans)
 				{
 					nodeRoot.RemoveChild(node);
 					element.AppendChild(node);
