@@ -142,20 +142,26 @@ namespace ObdaRa.Shared.Tools.ErrorHandling
             }
             catch (Exception ex2)
             {
-                // If reporting itself fails, the original and the new message are joined and shown
-                // through MessageBox and then MsgBox; any further exception is swallowed, so
-                // ReportError does not throw from here.
+                // If reporting itself fails, the exception is logged, and the original and the new
+                // message are joined and shown through MessageBox, or through MsgBox if that fails;
+                // any further exception is swallowed, so ReportError does not throw from here.
                 try
                 {
                     StringBuilder message = new StringBuilder(ex.Message);
                     message.AppendLine();
                     message.AppendLine();
                     message.Append(ex2.Message);
-                    MessageBox.Show(message.ToString(), MsgBox.Caption,
-                        MessageBoxButtons.OK,
-                        MessageBoxIcon.Error);
-                    MsgBox.Show(message.ToString(), MessageBoxIcon.Error);
                     Trace.Write(SupportRequest.GetExceptionMessageForLog(ex));
+                    try
+                    {
+                        MessageBox.Show(message.ToString(), MsgBox.Caption,
+                            MessageBoxButtons.OK,
+                            MessageBoxIcon.Error);
+                    }
+                    catch (Exception)
+                    {
+                        MsgBox.Show(message.ToString(), MessageBoxIcon.Error);
+                    }
                 }
                 catch (Exception)
                 {
