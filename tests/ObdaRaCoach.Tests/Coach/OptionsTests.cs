@@ -83,6 +83,24 @@ namespace ObdaRa.Coach.Tests.Coach
             }
         }
 
+        // K1: on a machine without the data folder yet, the options are still saved at exit.
+        [Fact]
+        public void OptionsAreSavedWhereTheDataFolderDoesNotExistYet()
+        {
+            FieldInfo dataPath = typeof(OptionsManager).GetField("m_appDataPath", BindingFlags.NonPublic | BindingFlags.Static);
+            dataPath.SetValue(null, Path.Combine(fixture.Root, "K1 new data"));
+            try
+            {
+                OptionsManager.Modified = true;
+                fixture.Call("SaveOptions");
+                Assert.True(File.Exists(OptionsFile));
+            }
+            finally
+            {
+                dataPath.SetValue(null, fixture.DataPath);
+            }
+        }
+
         // K2: a folder that must exist but does not is refused and the page stays changed.
         [Fact]
         public void MissingImageFolderIsRefused()

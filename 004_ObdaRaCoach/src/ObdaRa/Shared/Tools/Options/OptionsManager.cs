@@ -147,6 +147,7 @@ namespace ObdaRa.Shared.Tools.Options
 				if ( pathName.Length == 0 )
 					return false;
 
+				Directory.CreateDirectory( Path.GetDirectoryName( pathName ) );
 				m_options.WriteXml( pathName );
 				Modified = false;
 			}
