@@ -172,8 +172,9 @@ namespace ObdaRa.Shared.Tools.Utils
 
                     try
                     {
-                        mos = new ManagementObjectSearcher( "select * from " + key );
-                        foreach( ManagementObject mo in mos.Get() )
+                        using( mos = new ManagementObjectSearcher( "select * from " + key ) )
+                        using( ManagementObjectCollection moc = mos.Get() )
+                        foreach( ManagementObject mo in moc )
                         {
                             foreach( string val in sysinfoKeys[key] )
                             {
@@ -191,6 +192,7 @@ namespace ObdaRa.Shared.Tools.Utils
                                 { }
                             }
                             sb.AppendLine();
+                            mo.Dispose();
                         }
                     }
                     catch
@@ -705,7 +707,7 @@ namespace ObdaRa.Shared.Tools.Utils
             IMoniker[] moniker = new IMoniker[1];
             object obj = Activator.CreateInstance( Type.GetTypeFromCLSID( SystemDeviceEnum ) );
             ICreateDevEnum enumDev = obj as ICreateDevEnum;
-            IEnumMoniker enumMon;
+            IEnumMoniker enumMon = null;
             List<FilterInfo> alFilterInfo;
             Guid guid;
             int hr;
@@ -745,6 +747,12 @@ namespace ObdaRa.Shared.Tools.Utils
                 catch
                 {
                 }
+                finally
+                {
+                    if( enumMon != null )
+                        Marshal.ReleaseComObject( enumMon );
+                    enumMon = null;
+                }
 
                 if( alFilterInfo.Count > 0 )
                 {
@@ -755,6 +763,8 @@ namespace ObdaRa.Shared.Tools.Utils
                     str.AppendLine();
                 }
             }
+
+            Marshal.ReleaseComObject( obj );
         }
 
         public static readonly Guid SystemDeviceEnum = new Guid( 0x62BE5D10, 0x60EB, 0x11d0, 0xBD, 0x3B, 0x00, 0xA0, 0xC9, 0x11, 0xCE, 0x86 );
