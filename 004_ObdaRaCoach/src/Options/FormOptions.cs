@@ -222,6 +222,7 @@ namespace ObdaRa.Coach.Options
             // SaveOptions|UpdateSymToolbar and Line returning SaveOptions leads to one
             // CoachOpt.Save and a refresh of the symbol toolbars only.
             COptionPanel.SaveResult retval = COptionPanel.SaveResult.Nothing;
+            bool cancelled = false;
             foreach (OptionPanel pt in Enum.GetValues(typeof(OptionPanel)))
             {
                 COptionPanel panel = GetPanelFromHash(pt, false);
@@ -230,11 +231,12 @@ namespace ObdaRa.Coach.Options
                     if (panel.IsModified)
                     {
                         COptionPanel.SaveResult result = panel.Save();
-                        // A Cancel bit from any page returns false at once, and the flags merged
-                        // so far are not acted on.
+                        // A Cancel bit from any page stops the loop; the flags merged so far are
+                        // still acted on and false is returned.
                         if ((result & COptionPanel.SaveResult.Cancel) != 0)
                         {
-                            return false;
+                            cancelled = true;
+                            break;
                         }
                         // Clearing the flag after a successful save stops the page from being
                         // saved again on the next Apply.
@@ -271,7 +273,7 @@ namespace ObdaRa.Coach.Options
                     ReloadOptionPanel(OptionPanel.Line);
                 }
             }
-            return true;
+            return !cancelled;
         }
 
         #endregion Panels
@@ -453,6 +455,17 @@ namespace ObdaRa.Coach.Options
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                foreach (ClassTypeAndPanel ctap in panels.Values)
+                {
+                    COptionPanel cached = ctap.GetPanel(false);
+                    if (cached != null)
+                    {
+                        cached.Dispose();
+                    }
+                }
             }
             base.Dispose(disposing);
         }
@@ -677,7 +690,7 @@ namespace ObdaRa.Coach.Options
                     break;
                 }
             }
-            buttonApply.Enabled = false;
+            buttonApply.Enabled = HasChanged();
         }
 
         /// <summary>

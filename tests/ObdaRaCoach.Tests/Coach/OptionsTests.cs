@@ -151,6 +151,40 @@ namespace ObdaRa.Coach.Tests.Coach
             }
         }
 
+        // K2, K3: when a later page cancels Apply, the pages saved before it still reach the
+        // options file.
+        [Fact]
+        public void ApplyCancelledByALaterPageStillSavesTheEarlierPages()
+        {
+            string author = CoachOpt.Settings.Author;
+            bool saved = false;
+            SymbolTests.NewCollection("Drills", "Obstacles");
+            File.Delete(OptionsFile);
+            try
+            {
+                Assert.Empty(Dialogs.Answer(() => Invoke(CmdId.EditOptions), form =>
+                {
+                    Field<TextBox>(Page(form, "m_tbbDefaults"), "textBoxAuthor").Text = "K3 Coach";
+                    COptionPanel symbols = Page(form, "m_tbbSymbols");
+                    form.BeginInvoke(new Action(() =>
+                    {
+                        SymbolTests.Select(symbols, "All sports\\Drills");
+                        SymbolTests.Press(symbols, "tbbDelete");
+                        Field<Button>(form, "buttonApply").PerformClick();
+                        saved = File.Exists(OptionsFile) && File.ReadAllText(OptionsFile).Contains("K3 Coach");
+                        Field<Button>(form, "buttonCancel").PerformClick();
+                    }));
+                }, Dialogs.Close(DialogResult.Yes), Dialogs.Close(DialogResult.Cancel), Dialogs.Close(DialogResult.No)));
+
+                Assert.True(saved);
+            }
+            finally
+            {
+                CoachOpt.Settings.Author = author;
+                SymbolTests.DeleteCollection("Drills");
+            }
+        }
+
         // K4: choosing a sport stores it and switches off the symbol collections of other sports.
         [Fact]
         public void ChosenSportDeactivatesCollectionsOfOtherSports()
