@@ -461,7 +461,10 @@ namespace ObdaRa.Coach.Options
 
         private void OnUpdateFormPanelLineEdit_Resize(object sender, EventArgs e)
         {
+            Image oldImage = pictureBox1.Image;
             pictureBox1.Image = null;
+            if (oldImage != null)
+                oldImage.Dispose();
             UpdatePreview();
         }
 
