@@ -1295,7 +1295,7 @@ namespace ObdaRa.Coach.Options
 						// Locked so that setting the height does not run
 						// numericUpDownHeight_ValueChanged and recompute the width.
 						lockNotifyChange++;
-						numericUpDownHeight.Value = Math.Round(numericUpDownWidth.Value * origSize.Height / origSize.Width);
+						numericUpDownHeight.Value = Math.Min(numericUpDownHeight.Maximum, Math.Round(numericUpDownWidth.Value * origSize.Height / origSize.Width));
 						lockNotifyChange--;
 					}
 				}
@@ -1317,7 +1317,7 @@ namespace ObdaRa.Coach.Options
 					if (origSize.Height > 0)
 					{
 						lockNotifyChange++;
-						numericUpDownWidth.Value = Math.Round(numericUpDownHeight.Value * origSize.Width / origSize.Height);
+						numericUpDownWidth.Value = Math.Min(numericUpDownWidth.Maximum, Math.Round(numericUpDownHeight.Value * origSize.Width / origSize.Height));
 						lockNotifyChange--;
 					}
 				}
