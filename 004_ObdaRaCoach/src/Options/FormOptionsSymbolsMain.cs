@@ -448,6 +448,8 @@ namespace ObdaRa.Coach.Options
 				// This outer update block covers the whole add; the inner EnterUpdate/LeaveUpdate
 				// pair below nests inside it.
 				this.m_libTreeView.EnterUpdate();
+				bool updating = true;
+				try
 				{
 					ArrayList skippedSyms = new ArrayList();
 					Symbol symToSel = null;
@@ -496,6 +498,7 @@ namespace ObdaRa.Coach.Options
 						this.m_libTreeView.SelectSymbol(symLibNode, symToSel);
 
 					this.m_libTreeView.LeaveUpdate();
+					updating = false;
 
 					UpdatePreviewToolbar();
 
@@ -516,6 +519,11 @@ namespace ObdaRa.Coach.Options
 
 					}
 					SetModified();
+				}
+				finally
+				{
+					if(updating)
+						this.m_libTreeView.LeaveUpdate();
 				}
 			}
 			catch (Exception ex)
@@ -2173,11 +2181,11 @@ namespace ObdaRa.Coach.Options
 						ToolBarButton md = CreateMenuItemForPlugin(p);
 						if(i == 0)
 						{
-							// A separator is placed before the plugin button at the end of tbCmds.
+							// A separator is placed before the first plugin button at the end of tbCmds.
 							tbCmds.Buttons.Add(
 								new ToolBarButton() { Style = ToolBarButtonStyle.Separator });
-							tbCmds.Buttons.Add(md);
 						}
+						tbCmds.Buttons.Add(md);
 						i++;
 					}
 					catch { }
