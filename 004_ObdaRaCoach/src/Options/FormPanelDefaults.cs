@@ -448,11 +448,11 @@ namespace ObdaRa.Coach.Options
             try {
                 lockNotify++;
 
-                InitDocumentValues();
-                InitFrameValues();
-                InitLabelValues();
-                InitTextValues();
-                InitAnimationValues();
+                InitSafely(InitDocumentValues);
+                InitSafely(InitFrameValues);
+                InitSafely(InitLabelValues);
+                InitSafely(InitTextValues);
+                InitSafely(InitAnimationValues);
             }
             catch(Exception) {
             }
@@ -680,6 +680,15 @@ namespace ObdaRa.Coach.Options
         #endregion
 
         #region helper methods
+
+        private void InitSafely(Action init) {
+            try {
+                init();
+            }
+            catch (Exception ex) {
+                ErrorHandler.ReportError(ex);
+            }
+        }
 
         /// <summary>
         /// Both arguments must be non-null unless they are the same reference. Size is not compared
