@@ -29,13 +29,15 @@ namespace ObdaRa.Coach.Options
       try
       {
         // A failure to read the setting is ignored, so the box keeps its designer default. The
-        // CheckedChanged handler is attached inside InitializeComponent, so this assignment also
-        // calls SetModified whenever it changes the box.
+        // CheckedChanged handler is attached inside InitializeComponent, so it is detached while
+        // the stored value is copied into the box.
+        this.checkBoxRTDlgMode.CheckedChanged -= checkBoxRTDlgMode_CheckedChanged;
         this.checkBoxRTDlgMode.Checked = CoachOpt.Settings.RichTextDlgMode;
       }
       catch (Exception)
       {
       }
+      this.checkBoxRTDlgMode.CheckedChanged += checkBoxRTDlgMode_CheckedChanged;
     } // FormPanelGlobal()
 
 
