@@ -67,18 +67,24 @@ namespace ObdaRa.Coach.Options
 
         protected override void Dispose(bool disposing)
         {
-            // Removing the child controls first keeps base.Dispose from disposing the tab control,
-            // along with the plugin-owned Config.Control instances inside it, which the plugins
-            // still hold.
+            // The plugin-owned Config.Control instances are taken out of their tab pages before
+            // the tab control is disposed, since the plugins still hold them.
             this.Controls.Clear ();
             foreach (ICAPlugin plugin in plugins)
-                plugin.Config.Modified -= new EventHandler(plugin_Modified);
+                {
+                    plugin.Config.Modified -= new EventHandler(plugin_Modified);
+                    Control ctrl = plugin.Config.Control;
+                    if (disposing && ctrl != null && ctrl.Parent != null && ctrl.Parent.Parent == tabControlPlugins)
+                        ctrl.Parent.Controls.Remove (ctrl);
+                }
             plugins.Clear ();
 
             if( disposing )
                 {
                     if (components != null)
                         components.Dispose();
+                    tabControlPlugins.Dispose ();
+                    tabPageInfo.Dispose ();
                 }
 
             base.Dispose( disposing );
