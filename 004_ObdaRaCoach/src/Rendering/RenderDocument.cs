@@ -291,15 +291,20 @@ namespace ObdaRa.Coach.Rendering
 			// Helper files requested while the page is written go into exportZipFile through
 			// TempZipFileStream. The writer must therefore finish before Close, and exportZipFile
 			// is reset afterwards so IsExportZip and helper requests fall back to the file system.
-			Stream			writeStream = exportZipFile.Entries.OpenWriter( docFileName, true );
-
-			using ( StreamWriter writer = new StreamWriter( writeStream ) )
+			try
 			{
-				ExportToHTMLWriter( writer );
-			}
+				Stream			writeStream = exportZipFile.Entries.OpenWriter( docFileName, true );
 
-			exportZipFile.Close();
-			exportZipFile = null;
+				using ( StreamWriter writer = new StreamWriter( writeStream ) )
+				{
+					ExportToHTMLWriter( writer );
+				}
+			}
+			finally
+			{
+				exportZipFile.Close();
+				exportZipFile = null;
+			}
 		}
 
 
@@ -357,19 +362,24 @@ namespace ObdaRa.Coach.Rendering
 
 			docFileName = "Content.xml";
 
-			Stream	writeStream = exportZipFile.Entries.OpenWriter( "Content.xml", true );
-
-			using ( StreamWriter writer = new StreamWriter( writeStream ) )
+			try
 			{
-				XmlDocument	xcmlDoc = new XmlDocument();
+				Stream	writeStream = exportZipFile.Entries.OpenWriter( "Content.xml", true );
 
-				rootItem.ExportToXAP( xcmlDoc );
+				using ( StreamWriter writer = new StreamWriter( writeStream ) )
+				{
+					XmlDocument	xcmlDoc = new XmlDocument();
 
-				xcmlDoc.Save( writer );
+					rootItem.ExportToXAP( xcmlDoc );
+
+					xcmlDoc.Save( writer );
+				}
 			}
-
-			exportZipFile.Close();
-			exportZipFile = null;
+			finally
+			{
+				exportZipFile.Close();
+				exportZipFile = null;
+			}
 
 			createdFiles = 1;
 
@@ -493,7 +503,11 @@ namespace ObdaRa.Coach.Rendering
 				// the file C:\out\page<suffix>\Image1.png becomes "page<suffix>/Image1.png".
 				string		exportDirName = Path.GetDirectoryName( exportFileName );
 
-				exportDirName = exportDirName + exportFileName[ exportDirName.Length ];
+				if ( exportDirName.Length > 0
+					&& exportDirName[ exportDirName.Length - 1 ] != Path.DirectorySeparatorChar
+					&& exportDirName[ exportDirName.Length - 1 ] != Path.AltDirectorySeparatorChar
+					&& exportDirName[ exportDirName.Length - 1 ] != Path.VolumeSeparatorChar )
+					exportDirName = exportDirName + exportFileName[ exportDirName.Length ];
 
 				if ( fullFileName.StartsWith( exportDirName, StringComparison.OrdinalIgnoreCase ) )
 					refPath = fullFileName.Substring( exportDirName.Length );
