@@ -124,6 +124,7 @@ namespace ObdaRa.Coach.Rendering
 				matrix.Scale(scale.Width, scale.Height, MatrixOrder.Append);
 			}
 			g.Transform = matrix;
+			matrix.Dispose();
 
 			return g;
 		}
