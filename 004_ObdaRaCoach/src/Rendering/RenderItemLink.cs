@@ -55,7 +55,7 @@ namespace ObdaRa.Coach.Rendering
                 return null;
             if (node.Name == "img")
             {
-                string imgStyle = node.GetAttribute("style") + "; dispaly:block;";
+                string imgStyle = node.GetAttribute("style") + "; display:block;";
                 // The image's inline style moves to the anchor, which becomes the returned
                 // element.
                 node.RemoveAttribute("style");
