@@ -55,7 +55,7 @@ namespace ObdaRa.Coach.RichText
 		private const int  CFM_UNDERLINETYPE = 0x00800000;
 
 		private const int WM_SETREDRAW       = 0x000B;
-		private const int EM_SETEVENTMASK       = 0x0400 + 49;
+		private const int EM_SETEVENTMASK       = 0x0400 + 69;
 		private const int EM_SETCHARFORMAT		= (0x0400 + 68);
 		private const int EM_GETCHARFORMAT      = 0x0400 + 58;
 		private const int EM_GETPARAFORMAT      = 0x0400 + 61;
@@ -750,6 +750,7 @@ namespace ObdaRa.Coach.RichText
 			}
 
 	    	SendMessage( new HandleRef(this, this.Handle), WM_SETREDRAW, 1, 0 );
+			this.Invalidate();
 	    	SendMessage( new HandleRef(this, this.Handle), EM_SETEVENTMASK, 0, oldEventMask );
 		}
 		#endregion
