@@ -413,7 +413,8 @@ namespace ObdaRa.Coach.RichText
     /// <param name="ctrl">control to restore</param>
     private void RestoreRtfCtrlDlg(RichTextBoxEx ctrl)
     {
-      // Dock is not reset here; the control keeps DockStyle.Fill from InitRtfCtrlDlg.
+      // Dock goes back to DockStyle.None, undoing the DockStyle.Fill set by InitRtfCtrlDlg.
+      ctrl.Dock = DockStyle.None;
       ctrl.BorderStyle = BorderStyle.None;        // set border info to none to ready for reparenting
       ctrl.ZoomFactor = 1.0f;                     // always loaded raw text and paint engine zooms
       // Together with the scrollbar line, this restores the settings CreateRtfCtrl starts with,
@@ -1121,7 +1122,7 @@ namespace ObdaRa.Coach.RichText
       // set rich text control autosize .. retain without repaint
       if (m_richTextCtrl != null)
       {
-        m_richTextCtrl.ContextMenu = null;
+        m_richTextCtrl.ContextMenuStrip = null;
         // Removes the same handler ShowRichTextBoxEx added, so later selection changes on a cached
         // control no longer refresh the tools.
         if (m_ehRichTextSelChanged != null) m_richTextCtrl.SelectionChanged -= m_ehRichTextSelChanged;
