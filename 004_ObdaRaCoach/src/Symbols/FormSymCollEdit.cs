@@ -786,6 +786,16 @@ namespace ObdaRa.Coach.Symbols
 			this.textBoxName.Text = this.symLibColl.Name;
 			this.textBoxFileName.Text = this.symLibColl.FileName;
 			this.checkBoxIsImport.Checked = this.symLibColl.IsImport;
+
+			// Sorting is on while the known sports are added so they appear in alphabetical order.
+			// It is turned off before the empty Sport is inserted, so that entry stays first.
+			this.comboBoxSport.Sorted = true;
+			foreach (ObdaRa.Coach.Sports.Sport sport in ObdaRa.Coach.Sports.SportsManager.Instance.KnownSports)
+				this.comboBoxSport.Items.Add(sport);
+			this.comboBoxSport.Sorted = false;
+			this.comboBoxSport.Items.Insert(0, new ObdaRa.Coach.Sports.Sport());
+			this.comboBoxSport.SelectedItem = this.symLibColl.Sport;
+
 			// An Id of 0 marks a collection with no id yet; only such a collection gets proposals
 			// for empty fields and turns on automatic file-name proposal.
 			if (this.symLibColl.Id == 0)
@@ -796,15 +806,6 @@ namespace ObdaRa.Coach.Symbols
 					ProposeFileName();
 				this.autoProposeFileName = true;
 			}
-
-			// Sorting is on while the known sports are added so they appear in alphabetical order.
-			// It is turned off before the empty Sport is inserted, so that entry stays first.
-			this.comboBoxSport.Sorted = true;
-			foreach (ObdaRa.Coach.Sports.Sport sport in ObdaRa.Coach.Sports.SportsManager.Instance.KnownSports)
-				this.comboBoxSport.Items.Add(sport);
-			this.comboBoxSport.Sorted = false;
-			this.comboBoxSport.Items.Insert(0, new ObdaRa.Coach.Sports.Sport());
-			this.comboBoxSport.SelectedItem = this.symLibColl.Sport;
 
 			// Setting these under the lock keeps CheckedChangeProt from asking for a password that
 			// already exists.
@@ -1159,9 +1160,6 @@ namespace ObdaRa.Coach.Symbols
 				newSymLibColl.IsModified = true;
 			}
 
-			newSymLibColl.Name = this.textBoxName.Text.Trim();
-			newSymLibColl.Sport = this.comboBoxSport.SelectedItem as ObdaRa.Coach.Sports.Sport;
-
 			// A ticked box still needs a password in the copy, or OK stops here; an unticked scope
 			// has its password cleared.
 			if (this.checkBoxProtEdit.Checked)
@@ -1180,6 +1178,8 @@ namespace ObdaRa.Coach.Symbols
 			else
 				EditableProtection.ClearPassword(SymbolProtectionScope.Access);
 			
+			newSymLibColl.Name = this.textBoxName.Text.Trim();
+			newSymLibColl.Sport = this.comboBoxSport.SelectedItem as ObdaRa.Coach.Sports.Sport;
 			newSymLibColl.Protection = EditableProtection;
 
 			string fileName = this.textBoxFileName.Text.Trim();
@@ -1226,13 +1226,15 @@ namespace ObdaRa.Coach.Symbols
 						isRead = true;
 						this.reloadedSymLibColl = true;
 					}
-					catch
+					catch (System.Exception ex)
 					{
-						// Do nothing. newSymLibColl is not modified.
+						// The file exists but cannot be loaded; report it and stay in the dialog.
+						ObdaRa.Shared.Tools.MsgBox.Show(ex.Message);
+						return;
 					}
 				}
 
-				// Reached when the file does not exist or failed to load; then only the file name
+				// Reached when the file does not exist; then only the file name
 				// changes on the current result.
 				if (!isRead)
 					newSymLibColl.FileName = fileName;
