@@ -88,7 +88,7 @@ namespace ObdaRa.Coach.Symbols
             {
                 // Look for library translation.
                 XmlElement xmlEltSymLibTrans = (XmlElement)
-                    xmlTrans.SelectSingleNode(String.Format("/coachsym/symlib[@orgName='{0}']", m_name));
+                    xmlTrans.SelectSingleNode(String.Format("/coachsym/symlib[@orgName={0}]", XPathLiteral(m_name)));
                 if (xmlEltSymLibTrans != null)
                 {
                     m_nameTrans = xmlEltSymLibTrans.GetAttribute("name");
@@ -130,6 +130,13 @@ namespace ObdaRa.Coach.Symbols
             }
         }
 
+        private static string XPathLiteral(string s)
+        {
+            if (s.IndexOf('\'') < 0) return "'" + s + "'";
+            if (s.IndexOf('"') < 0) return "\"" + s + "\"";
+            return "concat('" + s.Replace("'", "',\"'\",'") + "')";
+        }
+
         /// <summary>
         /// Appends a symlib element with the untranslated name and all sizes, then lets each symbol
         /// write itself into it. It returns true if any symbol reported that the index must be
@@ -166,7 +173,8 @@ namespace ObdaRa.Coach.Symbols
         public SymbolLib Clone(bool deepCopy)
         {
             SymbolLib symLibCopy = new SymbolLib();
-            symLibCopy.m_name = this.Name;
+            symLibCopy.m_name = m_name;
+            symLibCopy.m_nameTrans = m_nameTrans;
             symLibCopy.m_active = m_active;
             symLibCopy.buttonWidth = buttonWidth;
             symLibCopy.buttonHeight = buttonHeight;

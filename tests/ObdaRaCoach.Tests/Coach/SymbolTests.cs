@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
+using C1.C1Zip;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Graph;
 using ObdaRa.Coach.Options;
@@ -226,6 +230,20 @@ namespace ObdaRa.Coach.Tests.Coach
             }
         }
 
+        // D6: a package whose library name holds an apostrophe is read with its translation, and a
+        // copy of the library still saves the untranslated name.
+        [Fact]
+        public void LibraryNameWithAnApostropheIsTranslated()
+        {
+            SymbolLib library = TranslatedPackage("Drills", "Coach's drills").SymLibs.Cast<SymbolLib>().Single();
+            Assert.Equal("Coach's drills (en)", library.Name);
+
+            XmlDocument index = new XmlDocument();
+            index.LoadXml("<coachsym />");
+            library.Clone(false).Save(index.DocumentElement, null);
+            Assert.Equal("Coach's drills", ((XmlElement)index.DocumentElement.FirstChild).GetAttribute("name"));
+        }
+
         #region Helpers (also used by LineTests and PluginTests)
 
         /// <summary>
@@ -365,6 +383,33 @@ namespace ObdaRa.Coach.Tests.Coach
             SymCollPool pool = new SymCollPool();
             pool.LoadDb();
             return pool.AllSymLibColl.Cast<SymbolLibCollection>().SingleOrDefault(c => c.Name == name);
+        }
+
+        /// <summary>
+        /// A package with one empty library and an English translation of both names, read back
+        /// while the program runs in English.
+        /// </summary>
+        SymbolLibCollection TranslatedPackage(string collection, string library)
+        {
+            string file = Path.Combine(fixture.Root, "translated-" + Guid.NewGuid().ToString("N") + ".zip");
+            C1ZipFile zip = new C1ZipFile();
+            zip.Create(file);
+            using (StreamWriter writer = new StreamWriter(zip.Entries.OpenWriter("index.xml", true)))
+                writer.Write("<coachsym><symcoll id=\"7\" code=\"Tr\" name=\"" + collection + "\" /><symlib name=\"" + library + "\" /></coachsym>");
+            using (StreamWriter writer = new StreamWriter(zip.Entries.OpenWriter("translation.en.xml", true)))
+                writer.Write("<coachsym><symcoll orgName=\"" + collection + "\" name=\"" + collection + " (en)\" /><symlib orgName=\"" + library + "\" name=\"" + library + " (en)\" /></coachsym>");
+            zip.Close();
+
+            CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
+            try
+            {
+                return SymbolLibCollection.CreateFromZip(file);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
+            }
         }
 
         /// <summary>A folder with a 12x12 picture for each name.</summary>
