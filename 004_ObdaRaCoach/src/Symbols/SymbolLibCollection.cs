@@ -193,9 +193,16 @@ namespace ObdaRa.Coach.Symbols
                         if (translationIndex != null)
                         {
                             // Look for sym collection translation.
-                            XmlElement xmlEltSymCollTrans = (XmlElement)
-                                translationIndex.SelectSingleNode(
-                                    String.Format("/coachsym/symcoll[@orgName='{0}']", this.nameSymColl));
+                            XmlElement xmlEltSymCollTrans = null;
+                            foreach (XmlElement xmlEltCandidate in translationIndex.SelectNodes("/coachsym/symcoll"))
+                            {
+                                if (xmlEltCandidate.HasAttribute("orgName")
+                                    && xmlEltCandidate.GetAttribute("orgName") == this.nameSymColl)
+                                {
+                                    xmlEltSymCollTrans = xmlEltCandidate;
+                                    break;
+                                }
+                            }
                             if (xmlEltSymCollTrans != null)
                             {
                                 this.nameSymCollTrans = xmlEltSymCollTrans.GetAttribute("name");

@@ -244,6 +244,13 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal("Coach's drills", ((XmlElement)index.DocumentElement.FirstChild).GetAttribute("name"));
         }
 
+        // D6: a package whose collection name holds an apostrophe is read with its translation.
+        [Fact]
+        public void CollectionNameWithAnApostropheIsTranslated()
+        {
+            Assert.Equal("Coach's set (en)", TranslatedPackage("Coach's set", "Drills").Name);
+        }
+
         #region Helpers (also used by LineTests and PluginTests)
 
         /// <summary>
