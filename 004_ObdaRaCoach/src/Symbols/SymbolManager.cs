@@ -260,6 +260,7 @@ namespace ObdaRa.Coach.Symbols
 
 			// A store batch is opened when the store first raises OpenStore and is kept until the
 			// final CloseBatch disposes it.
+			((SymbolStore) sender).OpenStore -= ehOpenStoreBatch;
 			SymbolStoreBatch store = ((SymbolStore) sender).Open(false);
 			batchStoreOpenList.Add(store);
 		}
