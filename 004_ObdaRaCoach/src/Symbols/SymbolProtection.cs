@@ -134,7 +134,7 @@ namespace ObdaRa.Coach.Symbols
 		public SymbolProtectionScope MatchPassword(string password)
 		{
 			string hash = HashPassword(password);
-			if (hash == this.pwdEdit) { return SymbolProtectionScope.Edit; }
+			if (hash == this.pwdEdit && (hash.Length != 0 || this.pwdAccess.Length == 0)) { return SymbolProtectionScope.Edit; }
 			if (hash == this.pwdAccess) { return SymbolProtectionScope.Access; }
 			return SymbolProtectionScope.None;
 		}
