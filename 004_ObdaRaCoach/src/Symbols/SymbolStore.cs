@@ -235,7 +235,7 @@ namespace ObdaRa.Coach.Symbols
 		}
 		public override int GetHashCode()
 		{
-			return this.indexFile.GetHashCode();
+			return this.indexFile.ToLower().GetHashCode();
 		}
 
 		/// <summary>

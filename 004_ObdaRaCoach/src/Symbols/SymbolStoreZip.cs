@@ -52,7 +52,7 @@ namespace ObdaRa.Coach.Symbols {
         /// </summary>
         /// <returns>the hash code.</returns>
         public override int GetHashCode() {
-            return zipFileName.GetHashCode();
+            return zipFileName.ToLower().GetHashCode();
         }
 
         /// <summary>
