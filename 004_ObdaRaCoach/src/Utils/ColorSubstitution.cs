@@ -408,6 +408,8 @@ namespace ObdaRa.Coach.Utils {
 							float graySat = grayColor.GetSaturation();
 							float grayBri = grayColor.GetBrightness();
 							float deltaHue = Math.Abs(grayHue - critHue);
+							if (deltaHue > 180f)
+								deltaHue = 360f - deltaHue;
 							float deltaSat = Math.Abs(graySat - critSat);
 							float deltaBri = Math.Abs(grayBri - critBri);
 							// GetHue is in degrees from 0 to 360 while saturation and brightness
