@@ -25,8 +25,8 @@ namespace ObdaRa.Coach.Utils
 		{
 			foreach (TreeNode t in nodes)
 			{
-				// Hashtable.Add throws ArgumentException when two nodes share the same full path.
-				m_expandedLibs.Add(t.FullPath, t.IsExpanded);
+				// When two nodes share the same full path, the later node's state is kept.
+				m_expandedLibs[t.FullPath] = t.IsExpanded;
 				SaveExpandedTreeviewStates(t.Nodes);
 			}
 		}
