@@ -847,6 +847,7 @@ namespace ObdaRa.Coach.Utils
             }
 
             Directory.Delete(directory, true);
+            success = true;
 
             return success;
         }
@@ -872,11 +873,18 @@ namespace ObdaRa.Coach.Utils
                 hEMF2 = CopyEnhMetaFile(hEMF, new IntPtr(0));
                 if (!hEMF2.Equals(new IntPtr(0)))
                 {
-                    if (OpenClipboard(hWnd) && EmptyClipboard())
+                    if (OpenClipboard(hWnd))
                     {
-                        IntPtr hRes = SetClipboardData(14 /*CF_ENHMETAFILE*/, hEMF2);
-                        success = hRes.Equals(hEMF2);
+                        if (EmptyClipboard())
+                        {
+                            IntPtr hRes = SetClipboardData(14 /*CF_ENHMETAFILE*/, hEMF2);
+                            success = hRes.Equals(hEMF2);
+                        }
                         CloseClipboard();
+                    }
+                    if (!success)
+                    {
+                        DeleteEnhMetaFile(hEMF2);
                     }
                 }
                 // Frees the handle taken from mf whether or not the clipboard step worked.
