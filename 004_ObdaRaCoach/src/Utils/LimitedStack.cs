@@ -93,13 +93,13 @@ namespace ObdaRa.Coach.Utils
             
             if (newPosition < maxSize)
             {
-                if (newPosition >= 0 && newPosition < list.Count)
+                if (newPosition >= 0 && list.Count >= maxSize)
                 {
                     list[newPosition] = o;
                 }
                 else
                 {
-                    list.Add(o);
+                    list.Insert(newPosition, o);
                 }
 
                 position = newPosition;

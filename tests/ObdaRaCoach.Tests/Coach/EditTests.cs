@@ -81,6 +81,23 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal(moved, view.Doc.RootItem.Children[0].BoundingRect);
         }
 
+        // C5: past the 40 kept undo steps, an undo followed by a new step still keeps 40 steps.
+        [Fact]
+        public void NewStepAfterUndoOnAFullUndoListKeepsTheOldestStep()
+        {
+            BoardHelper.Click(new Point(60, 50));
+            AppData.UndoManagerAct.Clear();
+            int x = frame.BoundingRect.X;
+            for (int i = 0; i < 45; i++)
+                BoardHelper.Key(Keys.Right);
+            AppData.CmdMgr.InvokeCommand(CmdId.EditUndo);
+            AppData.CmdMgr.InvokeCommand(CmdId.EditSelectAll);
+            BoardHelper.Key(Keys.Right);
+            for (int i = 0; i < 40; i++)
+                AppData.CmdMgr.InvokeCommand(CmdId.EditUndo);
+            Assert.Equal(x + 5, view.Doc.RootItem.Children[0].BoundingRect.X);
+        }
+
         // C2: Shift+Left, as the message loop hands it to the program's message filter, moves the
         // selected item by ten.
         [Fact]
