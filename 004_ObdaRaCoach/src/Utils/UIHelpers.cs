@@ -177,7 +177,7 @@ namespace ObdaRa.Coach.Utils
                 lastFoundNode = childFound;
                 nodes = childFound.Nodes;
             }
-            return null;
+            return (acceptPrefix ? lastFoundNode : null);
         }
 
         public static void SetChecked(CheckBox control, bool check)
@@ -303,7 +303,7 @@ namespace ObdaRa.Coach.Utils
 
 		public static void SetModified(NumericUpDown control)
 		{
-			control.Value = 0;
+			control.Value = Math.Max(control.Minimum, Math.Min(control.Maximum, 0m));
 			SetModifiedBackgroundColor(control);
 		}
 
