@@ -59,6 +59,7 @@ namespace ObdaRa.Shared.License.Authorization.Frontend.Common
 				{
 					BitmapImage tmpBmp = new BitmapImage();
 					tmpBmp.BeginInit();
+					tmpBmp.CacheOption = BitmapCacheOption.OnLoad;
 					tmpBmp.StreamSource = stream;
 					tmpBmp.EndInit();
 
