@@ -313,7 +313,7 @@ namespace ObdaRa.Shared.License.Authorization.Frontend.ViewModels
     {
       if (method != AuthMethod.None)
       {
-        AuthProviderViewModel viewModel = providers.First(p => p.IsMethodProvider(method));
+        AuthProviderViewModel viewModel = providers.FirstOrDefault(p => p.IsMethodProvider(method));
         if (viewModel != null && viewModel.IsAvailable)
         {
           SelectProvider(viewModel);
