@@ -195,7 +195,10 @@ namespace ObdaRa.Shared.License.Authorization.Frontend.ViewModels
         private void DetachVisualStatesRoot(FrameworkElement element)
         {
             if (visualStatesRoot == element)
+            {
+                visualStatesRoot.Loaded -= LoadedVisualStatesRoot;
                 visualStatesRoot = null;
+            }
         }
 
         private void LoadedVisualStatesRoot(object sender, RoutedEventArgs e)
