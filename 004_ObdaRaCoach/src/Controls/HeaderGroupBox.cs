@@ -49,8 +49,8 @@ namespace ObdaRa.Coach.Controls
 
             // The rule sits at half the font height, which is integer division, so a 13-pixel font
             // places it 6 pixels down.
-            Point pt1 = new Point(ClientRectangle.Left, ClientRectangle.Top + (int)(Font.Height / 2));
-            Point pt2 = new Point(ClientRectangle.Right, ClientRectangle.Top + (int)(Font.Height / 2));
+            Point pt1 = new Point(ClientRectangle.Left, ClientRectangle.Top + Font.Height / 2);
+            Point pt2 = new Point(ClientRectangle.Right, ClientRectangle.Top + Font.Height / 2);
             if (RightToLeft != RightToLeft.Yes)
             {
                 pt1.X += (int)sz.Width;

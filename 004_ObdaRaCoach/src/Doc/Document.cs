@@ -422,7 +422,7 @@ namespace ObdaRa.Coach.Doc
 			{
 				// True if any part reports changes; page settings count only once they have been
 				// created.
-				return (bool) ((m_pageSettings != null && m_pageSettings.Modified) ||
+				return ((m_pageSettings != null && m_pageSettings.Modified) ||
 							(m_animation != null && m_animation.Modified) ||
 							 m_itemRoot.IsDirty());
 			}

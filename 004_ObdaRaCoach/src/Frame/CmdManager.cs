@@ -510,7 +510,7 @@ namespace ObdaRa.Coach.Frame
 						GraphItem gi = iData.GetData(typeof(GraphItem)) as GraphItem;
 						if (gi != null)
 						{
-							IDocItem di = gi as IDocItem;
+							IDocItem di = gi;
 							if (di != null)
 							{
 								// Duplicates and plain pastes pass different scopes to

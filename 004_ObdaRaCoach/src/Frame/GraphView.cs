@@ -835,7 +835,7 @@ namespace ObdaRa.Coach.Frame
 
             foreach ( GraphItemSelectionNet snet in snets )
             {
-                items.RemoveObject( ( GraphItem )snet );
+                items.RemoveObject( snet );
             }
         }
 
@@ -852,7 +852,7 @@ namespace ObdaRa.Coach.Frame
             if ( item == null )
                 return;
 
-            GraphItemSelectionNet sn = ( GraphItemSelectionNet )item;
+            GraphItemSelectionNet sn = item;
             // The items lying inside the net's bounds are gathered before the net disappears; the
             // net itself is excluded from that list.
             List<GraphItem> itemsOutside = ObjectsInside( sn.BoundingRect );

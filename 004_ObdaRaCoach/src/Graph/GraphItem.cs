@@ -3322,9 +3322,9 @@ namespace ObdaRa.Coach.Graph
             switch (m_viewMode)
             {
                 case EHandleViewMode.viewHandle:
-                    return ((ItemHandle)m_handles[Handle]).CurrentCursor;
+                    return m_handles[Handle].CurrentCursor;
                 case EHandleViewMode.viewRotateHandle:
-                    return ((RotateHandle)m_rHandles[Handle]).CurrentCursor;
+                    return m_rHandles[Handle].CurrentCursor;
                 case EHandleViewMode.viewClipHandle:
                 default:
                     return Cursors.Default;

@@ -151,7 +151,7 @@ namespace ObdaRa.Coach.Line
                         }
                         finally
                         {
-                            if (path != null) ((IDisposable)path).Dispose();
+                            if (path != null) path.Dispose();
                         }
                     }
                     break;
@@ -171,7 +171,7 @@ namespace ObdaRa.Coach.Line
                         }
                         finally
                         {
-                            if (rectanglePath != null) ((IDisposable)rectanglePath).Dispose();
+                            if (rectanglePath != null) rectanglePath.Dispose();
                         }
                     }
                     break;
@@ -207,7 +207,7 @@ namespace ObdaRa.Coach.Line
                         }
                         finally
                         {
-                            if (barPath != null) ((IDisposable)barPath).Dispose();
+                            if (barPath != null) barPath.Dispose();
                         }
                     }
                     break;

@@ -266,7 +266,7 @@ namespace ObdaRa.Coach.Line
                     {
   		                // The defaults are filled once, keyed by property, on the first lookup
   		                // that misses; every instance reads the same shared table afterwards.
-  		                LinePropValueAssoc propAssoc = (LinePropValueAssoc)s_arValuesDef[j];
+  		                LinePropValueAssoc propAssoc = s_arValuesDef[j];
   		                s_tblValueDef[propAssoc.props] = new PropsValue(propAssoc.value, propAssoc.unit, propAssoc.nAddLineWidth);
   		            }
                 }

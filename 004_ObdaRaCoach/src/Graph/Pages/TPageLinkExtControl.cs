@@ -110,7 +110,7 @@ namespace ObdaRa.Coach.Graph.Pages {
 			this.fileBrowserExtenderProvider1.FileDialog.FileName = value;
 			Icon i = ObdaRa.Coach.Controls.ExtractIcons.GetIcon(value, false, false);
 			Image oldImage = this.pictureboxFilename.Image;
-			this.pictureboxFilename.Image = (Image)ObdaRa.Coach.Controls.ExtractIcons.GetIconOrError(i).ToBitmap();
+			this.pictureboxFilename.Image = ObdaRa.Coach.Controls.ExtractIcons.GetIconOrError(i).ToBitmap();
 			if (oldImage != null) oldImage.Dispose();
 			if (i != null) i.Dispose();
 		}
@@ -146,7 +146,7 @@ namespace ObdaRa.Coach.Graph.Pages {
 				ObdaRa.Coach.Utils.UIHelpers.SetModified(this.ctrl_textBoxFilename);
 				ObdaRa.Coach.Utils.UIHelpers.SetModified(this.ctrl_buttonFilenameBrowse);
 				this.fileBrowserExtenderProvider1.FileDialog.FileName = "";
-				this.pictureboxFilename.Image = (Image)ObdaRa.Coach.Controls.ExtractIcons.GetIconOrError(null).ToBitmap();
+				this.pictureboxFilename.Image = ObdaRa.Coach.Controls.ExtractIcons.GetIconOrError(null).ToBitmap();
 			}else{
 				UpdateUI(data.GetValue() as string);
 			}

@@ -977,7 +977,7 @@ namespace ObdaRa.Shared.Tools.Conversion
 			}
 			else
 			{
-				currentNode.AppendChild( (XmlNode) xmlText );
+				currentNode.AppendChild( xmlText );
 			}
 			
 		}
