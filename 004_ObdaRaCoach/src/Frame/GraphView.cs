@@ -852,18 +852,17 @@ namespace ObdaRa.Coach.Frame
             if ( item == null )
                 return;
 
-            GraphItemSelectionNet sn = item;
             // The items lying inside the net's bounds are gathered before the net disappears; the
             // net itself is excluded from that list.
-            List<GraphItem> itemsOutside = ObjectsInside( sn.BoundingRect );
-            if ( itemsOutside.Contains( sn ) )
-                itemsOutside.Remove( sn );
+            List<GraphItem> itemsOutside = ObjectsInside( item.BoundingRect );
+            if ( itemsOutside.Contains( item ) )
+                itemsOutside.Remove( item );
 
             
 
             // Removing the net also clears the selection field, so the caller must set a new
             // selection afterwards if one is wanted.
-            this.Doc.RootItem.RemoveObject( sn );
+            this.Doc.RootItem.RemoveObject( item );
             m_selectItem = null;
 
             foreach ( GraphItem g in itemsOutside )

@@ -2273,9 +2273,8 @@ namespace ObdaRa.Coach.Graph
                         }
                         if (handleBrush != Brushes.Black)
                             handleBrush.Dispose();
-                        GraphItem item = this as GraphItem;
-                        if (item != null && item.IsContentTooBigForBoundingRect())
-                            item.DrawSizeGrip(g);
+                        if (IsContentTooBigForBoundingRect())
+                            DrawSizeGrip(g);
                     }
                     break;
                 case EHandleViewMode.viewRotateHandle:
