@@ -126,8 +126,7 @@ namespace ObdaRa.Coach.Doc
                 // it; otherwise a new filtered list is built.
                 return this;
             }
-            CategoryList newCategoryList = new CategoryList(this, docEnv);
-            return newCategoryList;
+            return new CategoryList(this, docEnv);
         }
         #endregion Methods
     }

@@ -95,8 +95,7 @@ namespace ObdaRa.Coach.Doc
         public XmlNode ReadCategories()
         {
             XmlDocument doc = new XmlDocument();
-            XmlElement root = doc.CreateElement("categories");
-            return root;
+            return doc.CreateElement("categories");
         }
 
         public ICollection ReadDocCategories(int idDoc)

@@ -1048,8 +1048,7 @@ namespace ObdaRa.Coach.Doc
 
             // First of the picked documents; its name and folder are the ones stored as most
             // recently used.
-            DocNode doc = (DocNode)m_choice[0];
-            return doc;
+            return (DocNode)m_choice[0];
         }
 
         public IEnumerable GetDocs()

@@ -180,8 +180,7 @@ namespace ObdaRa.Coach.Doc {
 		protected virtual ArrayList CreateListViewItemsForReferences(DocNode doc) {
 			// By default no reference rows exist; overrides return ListViewItems, which are
 			// inserted right after their document's row.
-			ArrayList result = new ArrayList();
-			return result;
+			return new ArrayList();
 		}
 
 		/// <summary/>

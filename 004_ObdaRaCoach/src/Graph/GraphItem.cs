@@ -1682,8 +1682,7 @@ namespace ObdaRa.Coach.Graph
             {
                 if (CanRotate)
                 {
-                    PointF point = new PointF(m_rect.X + m_factorRotLocRel.X * m_rect.Width, m_rect.Y + m_factorRotLocRel.Y * m_rect.Height);
-                    return point;
+                    return new PointF(m_rect.X + m_factorRotLocRel.X * m_rect.Width, m_rect.Y + m_factorRotLocRel.Y * m_rect.Height);
                 }
         		return new PointF(1, 1);
             }
@@ -3528,8 +3527,7 @@ namespace ObdaRa.Coach.Graph
 			        right  = Math.Max(points[i].X, right);
 			        bottom = Math.Max(points[i].Y, bottom);
 		        }
-		        Rectangle rotatedBounds = new Rectangle((int)left, (int)top, (int)(right-left),(int)(bottom-top));
-		        return rotatedBounds;
+		        return new Rectangle((int)left, (int)top, (int)(right-left),(int)(bottom-top));
 	        }
         }
 
@@ -4214,8 +4212,7 @@ namespace ObdaRa.Coach.Graph
             {
                 formatter.Serialize(memoryStream, this);
                 memoryStream.Seek(0, SeekOrigin.Begin);
-                object clone = formatter.Deserialize(memoryStream);
-                return clone;
+                return formatter.Deserialize(memoryStream);
             }
         }
 

@@ -49,8 +49,7 @@ namespace ObdaRa.Coach.Graph
         {
             get
             {	// no rotation for lines
-                Rectangle rcBounds = BoundingRect;
-                return rcBounds;
+                return BoundingRect;
             }
         }
 
@@ -68,8 +67,7 @@ namespace ObdaRa.Coach.Graph
         {
             get
             {	// no rotation for lines
-                RectangleF rcBoundsF = BoundingRect;
-                return rcBoundsF;
+                return BoundingRect;
             }
         }
 

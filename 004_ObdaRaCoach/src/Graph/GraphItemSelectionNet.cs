@@ -207,8 +207,7 @@ namespace ObdaRa.Coach.Graph
                     tmpList.Add(gi.ItemPanels);
                 }
 
-                List<Type> schnittMenge = Helpers.SchnittMengeOfList<Type>(tmpList);
-                return schnittMenge;
+                return Helpers.SchnittMengeOfList<Type>(tmpList);
             }
         }
 

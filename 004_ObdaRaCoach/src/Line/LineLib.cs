@@ -319,8 +319,7 @@ namespace ObdaRa.Coach.Line
 
             // Returns a deep copy of the built element; the copy belongs to xmlDoc but is not
             // attached anywhere, so the caller appends it where needed.
-            XmlNode xClon = xLib.CloneNode(true);
-            return xClon;
+            return xLib.CloneNode(true);
         }
 
         public void SetLine(int index, Line line)

@@ -25,8 +25,7 @@ namespace ObdaRa.Shared.License.Authorization.Frontend.Common
             }
 
             var startIndex = text.Length - len;
-            var newText = text.Substring(startIndex);
-            return newText;
+            return text.Substring(startIndex);
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

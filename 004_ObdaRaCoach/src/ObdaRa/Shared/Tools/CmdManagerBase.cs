@@ -336,8 +336,7 @@ namespace ObdaRa.Shared.Tools
 			{
 				try
 				{
-					T retCmd = (T) Enum.Parse(typeof(T), t.ToString());
-					return retCmd;
+					return (T) Enum.Parse(typeof(T), t.ToString());
 				}
 				catch
 				{

@@ -88,8 +88,7 @@ namespace ObdaRa.Shared.Utils
                 // Rewind so Image.FromStream starts at the first copied byte.
                 ms.Seek(0, SeekOrigin.Begin);
 
-                Image image = Image.FromStream(ms);
-                return image;
+                return Image.FromStream(ms);
             }
             catch
             {

@@ -63,8 +63,7 @@ namespace ObdaRa.Shared.Tools.Collections
 
 			public bool MoveNext()
 			{
-				bool moved = enumerator.MoveNext();
-				return moved;
+				return enumerator.MoveNext();
 			}
 			#endregion
 		}
