@@ -1536,28 +1536,28 @@ namespace ObdaRa.Coach.Line
             }
             if (!HasChildLines)
             {
-                XmlAttribute xyze = xmlBaseDoc.CreateAttribute("type");
-                xyze.Value = Type.Type.ToString();
-                xmlLine.Attributes.Append(xyze);
-                xyze = xmlBaseDoc.CreateAttribute("style");
-                xyze.Value = Style.Style.ToString();
-                xmlLine.Attributes.Append(xyze);
-                XmlNode my = xmlBaseDoc.CreateElement("deco");
-                XmlAttribute muh = xmlBaseDoc.CreateAttribute("position");
-                XmlAttribute muh2 = xmlBaseDoc.CreateAttribute("style");
-                muh.Value = StartDeco.DecoPos.ToString();
-                muh2.Value = StartDeco.Deco.ToString();
-                my.Attributes.Append(muh);
-                my.Attributes.Append(muh2);
-                xmlLine.AppendChild(my);
-                XmlNode mäc = xmlBaseDoc.CreateElement("deco");
-                muh = xmlBaseDoc.CreateAttribute("position");
-                muh2 = xmlBaseDoc.CreateAttribute("style");
-                muh.Value = EndDeco.DecoPos.ToString();
-                muh2.Value = EndDeco.Deco.ToString();
-                mäc.Attributes.Append(muh);
-                mäc.Attributes.Append(muh2);
-                xmlLine.AppendChild(mäc);
+                XmlAttribute lineAttr = xmlBaseDoc.CreateAttribute("type");
+                lineAttr.Value = Type.Type.ToString();
+                xmlLine.Attributes.Append(lineAttr);
+                lineAttr = xmlBaseDoc.CreateAttribute("style");
+                lineAttr.Value = Style.Style.ToString();
+                xmlLine.Attributes.Append(lineAttr);
+                XmlNode startDecoNode = xmlBaseDoc.CreateElement("deco");
+                XmlAttribute positionAttr = xmlBaseDoc.CreateAttribute("position");
+                XmlAttribute styleAttr = xmlBaseDoc.CreateAttribute("style");
+                positionAttr.Value = StartDeco.DecoPos.ToString();
+                styleAttr.Value = StartDeco.Deco.ToString();
+                startDecoNode.Attributes.Append(positionAttr);
+                startDecoNode.Attributes.Append(styleAttr);
+                xmlLine.AppendChild(startDecoNode);
+                XmlNode endDecoNode = xmlBaseDoc.CreateElement("deco");
+                positionAttr = xmlBaseDoc.CreateAttribute("position");
+                styleAttr = xmlBaseDoc.CreateAttribute("style");
+                positionAttr.Value = EndDeco.DecoPos.ToString();
+                styleAttr.Value = EndDeco.Deco.ToString();
+                endDecoNode.Attributes.Append(positionAttr);
+                endDecoNode.Attributes.Append(styleAttr);
+                xmlLine.AppendChild(endDecoNode);
 
                 LineCoord poly = Coord;
                 XmlNode coords = xmlBaseDoc.CreateElement("coords");
