@@ -310,11 +310,11 @@ namespace ObdaRa.Coach.Rendering
 
 		private void ExportToHTMLWriter( StreamWriter writer )
 		{
-			XmlDocument	xcmlDoc = new XmlDocument();
+			XmlDocument	xmlDoc = new XmlDocument();
 
-			rootItem.ExportToHTML( xcmlDoc );
+			rootItem.ExportToHTML( xmlDoc );
 
-			xcmlDoc.Save( writer );
+			xmlDoc.Save( writer );
 		}
 
 		#endregion
@@ -368,11 +368,11 @@ namespace ObdaRa.Coach.Rendering
 
 				using ( StreamWriter writer = new StreamWriter( writeStream ) )
 				{
-					XmlDocument	xcmlDoc = new XmlDocument();
+					XmlDocument	xmlDoc = new XmlDocument();
 
-					rootItem.ExportToXAP( xcmlDoc );
+					rootItem.ExportToXAP( xmlDoc );
 
-					xcmlDoc.Save( writer );
+					xmlDoc.Save( writer );
 				}
 			}
 			finally
