@@ -313,9 +313,9 @@ namespace ObdaRa.Coach.Line
     private static double GetCubicBezierCurveValue(float v0, float v1, float v2, float v3, double t)
     {
       // B(t) = (1-t)³*P0 + 3*(1-t)²*t*P1 + 3*(1-t)*t²*P2 + t³*P3
-      double gId = 1 - t;
+      double oneMinusT = 1 - t;
       // At t = 0.5 the four weights are 1/8, 3/8, 3/8 and 1/8.
-      return gId*gId*gId*v0 + 3*gId*gId*t*v1 + 3*gId*t*t*v2 + t*t*t*v3;
+      return oneMinusT*oneMinusT*oneMinusT*v0 + 3*oneMinusT*oneMinusT*t*v1 + 3*oneMinusT*t*t*v2 + t*t*t*v3;
     }
 
 
