@@ -2514,11 +2514,11 @@ namespace ObdaRa.Coach.Animation
 					// 3 subtracks → step 20; subtrack 1 spans 20–40, subtrack 2 spans 40–61.
 					if (subTracks > 1)
 					{
-						int martin = item.GetSubTrack();
+						int subTrack = item.GetSubTrack();
 						int subStep = (bottom - top) / subTracks;
 
-						top += martin * subStep;
-						if (martin >= subTracks - 1)
+						top += subTrack * subStep;
+						if (subTrack >= subTracks - 1)
 							break;
 						else
 							bottom = top + subStep;
@@ -2572,15 +2572,15 @@ namespace ObdaRa.Coach.Animation
 			// Falls Subtracks vorhanden sind, neue Position bestimmen
 			if (subTracks > 1)
 			{
-				int martin = item.GetSubTrack();
+				int subTrack = item.GetSubTrack();
 				int subStep = (trackBottom - trackTop) / subTracks;
 
 				// Top of the item's subtrack band; the height is set just below.
-				rectItem = new Rectangle(rectItem.Left, trackTop + martin * subStep, 
-					rectItem.Width, rectItem.Bottom - (trackTop + martin * subStep));
+				rectItem = new Rectangle(rectItem.Left, trackTop + subTrack * subStep, 
+					rectItem.Width, rectItem.Bottom - (trackTop + subTrack * subStep));
 
 				// unterste Kante auf den letzten Pixel setzen
-				if (martin >= subTracks - 1)
+				if (subTrack >= subTracks - 1)
 					rectItem.Size = new Size(rectItem.Width,
 						trackBottom - rectItem.Top);
 				else // ansonsten soviel Platz lassen, einen subtrack groß
