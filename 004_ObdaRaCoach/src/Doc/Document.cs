@@ -554,7 +554,7 @@ namespace ObdaRa.Coach.Doc
 		//---------------------------------------------------------------------
 		public bool ShowProperties()
 		{
-			bool changeProtection = false;
+			bool readOnly = false;
 			DocNode node = m_node;
 			if (node == null)
 			{
@@ -567,10 +567,10 @@ namespace ObdaRa.Coach.Doc
 			{
 				// only the owner can change protection
 				if (! m_node.CanSave())
-					changeProtection = true;
+					readOnly = true;
 			}
 
-			using (FormDocProp formDocProp = new FormDocProp(node, changeProtection))
+			using (FormDocProp formDocProp = new FormDocProp(node, readOnly))
 			{
 				// Returns false on cancel and true on OK; no further step is taken here.
 				if (formDocProp.ShowDialog() != DialogResult.OK)
