@@ -39,8 +39,7 @@ namespace ObdaRa.Coach.Line
 				XmlDocument xmlBaseDoc = new XmlDocument();
 				XmlNode eleCoachLine = xmlBaseDoc.CreateElement("coachline");
 
-				// Each entry is cast to Line, so an entry of another type throws and ends Write
-				// through the catch.
+				// Each entry is cast to Line, so an entry of another type throws and ends Write.
 				foreach(Line l in Lines)
 				{
 					eleCoachLine.AppendChild(GetLineXml(l, xmlBaseDoc));
@@ -48,10 +47,6 @@ namespace ObdaRa.Coach.Line
 				
 				xmlBaseDoc.AppendChild(eleCoachLine);
 				xmlBaseDoc.WriteTo(txtWriter);
-			}
-			catch(Exception)
-			{
-				throw;
 			}
 			finally
 			{
