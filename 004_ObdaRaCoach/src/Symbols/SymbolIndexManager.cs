@@ -195,7 +195,7 @@ namespace ObdaRa.Coach.Symbols
 		/// Builds an XPath 1.0 string literal, which has no escape syntax. Example: O'Neil is
 		/// wrapped in double quotes instead of single ones.
 		/// </summary>
-		private static string XPathLiteral(string value)
+		internal static string XPathLiteral(string value)
 		{
 			if (value.IndexOf('\'') < 0)
 				return "'" + value + "'";

@@ -88,7 +88,7 @@ namespace ObdaRa.Coach.Symbols
             {
                 // Look for library translation.
                 XmlElement xmlEltSymLibTrans = (XmlElement)
-                    xmlTrans.SelectSingleNode(String.Format("/coachsym/symlib[@orgName={0}]", XPathLiteral(m_name)));
+                    xmlTrans.SelectSingleNode(String.Format("/coachsym/symlib[@orgName={0}]", SymbolIndexManager.XPathLiteral(m_name)));
                 if (xmlEltSymLibTrans != null)
                 {
                     m_nameTrans = xmlEltSymLibTrans.GetAttribute("name");
@@ -128,13 +128,6 @@ namespace ObdaRa.Coach.Symbols
                 Symbol symbol = new Symbol(xmlEltSymbol, xmlTrans, this, store);
                 m_symbols.Add(symbol);
             }
-        }
-
-        private static string XPathLiteral(string s)
-        {
-            if (s.IndexOf('\'') < 0) return "'" + s + "'";
-            if (s.IndexOf('"') < 0) return "\"" + s + "\"";
-            return "concat('" + s.Replace("'", "',\"'\",'") + "')";
         }
 
         /// <summary>
