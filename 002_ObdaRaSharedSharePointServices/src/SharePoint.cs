@@ -2093,10 +2093,11 @@ namespace ObdaRa.Shared.SharePointServices
     public static System.Xml.XmlNode ListsUpdateListItems(string ListName, Batch updates, out bool noError)
     {
       System.Xml.XmlNode result = ListsUpdateListItems(ListName, updates.GetXML());
-      // Does a plain substring search over the reply's inner markup. It is true when any element
-      // carries exactly this text, for example one successful row among several, and false when
-      // none does. The same code written with different spacing or letter case would not match.
-      noError = result.InnerXml.Contains("<ErrorCode>0x00000000</ErrorCode>");
+      // True when at least one row carries the success code and no row carries another code, so
+      // one failed row among successful ones counts as an error. The success code is matched as
+      // plain text; the same code written with different spacing or letter case would not match.
+      noError = result.InnerXml.Contains("<ErrorCode>0x00000000</ErrorCode>")
+        && result.SelectNodes(".//*[local-name()='ErrorCode'][. != '0x00000000']").Count == 0;
       return result;
     }
 

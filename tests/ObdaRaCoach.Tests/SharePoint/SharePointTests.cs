@@ -124,6 +124,20 @@ namespace ObdaRa.Coach.Tests.SharePointServices
         }
 
         [Fact]
+        public void S3_BatchWithOneFailingMethodReportsAnError()
+        {
+            Batch batch = new Batch();
+            batch.AddMethod("Update", new Dictionary<string, string> { { "ID", "1" } });
+            batch.AddMethod("Delete", new Dictionary<string, string> { { "ID", "99" } });
+            bool noError;
+
+            XmlNode result = SharePoint.ListsUpdateListItems("Training Plans", batch, out noError);
+
+            Assert.False(noError);
+            Assert.Equal(new[] { "0x00000000", "0x81020016" }, Values(result, "//sp:ErrorCode"));
+        }
+
+        [Fact]
         public void S3_BatchXmlIsTheCamlTheListServiceTakes()
         {
             Batch batch = new Batch();
