@@ -150,8 +150,7 @@ namespace ObdaRa.Shared.SharePointServices
     }
     /// <summary>
     /// Only takes effect on calls that build a NetworkCredential. That happens through
-    /// LoginCredential when the current-user flag is off, or directly in the few user methods that
-    /// build one themselves.
+    /// LoginCredential when the current-user flag is off.
     /// </summary>
     public static string WebServicePassword
     {
@@ -2178,9 +2177,7 @@ namespace ObdaRa.Shared.SharePointServices
     {
       // Invoke _vti_bin/UserGroup.asmx web service
       UsersAndGroups.UserGroup aService = new UsersAndGroups.UserGroup();
-      // SharePoint.UserName is qualified because the UserName parameter hides the static field of
-      // the same name; the class prefix reaches the stored setting.
-      aService.Credentials = new System.Net.NetworkCredential(SharePoint.UserName, SharePoint.Password, SharePoint.Domain);
+      aService.Credentials = LoginCredential;
       aService.Url = SharePointHost + "_vti_bin/UserGroup.asmx";
 
       aService.AddUserToGroup(GroupName, UserName, UserLoginName, UserEmail, UserNotes);
@@ -2194,9 +2191,7 @@ namespace ObdaRa.Shared.SharePointServices
     {
       // Invoke _vti_bin/UserGroup.asmx web service
       UsersAndGroups.UserGroup aService = new UsersAndGroups.UserGroup();
-      // Qualified for the same reason as in UserGroupAddUserToGroup: the UserName parameter hides
-      // the field.
-      aService.Credentials = new System.Net.NetworkCredential(SharePoint.UserName, SharePoint.Password, SharePoint.Domain);
+      aService.Credentials = LoginCredential;
       aService.Url = SharePointHost + "_vti_bin/UserGroup.asmx";
 
       aService.AddUserToRole(RoleName, UserName, UserLoginName, UserEmail, UserNotes);
@@ -2683,9 +2678,7 @@ namespace ObdaRa.Shared.SharePointServices
     {
       // Invoke _vti_bin/UserGroup.asmx web service
       UsersAndGroups.UserGroup aService = new UsersAndGroups.UserGroup();
-      // Qualified because the UserName parameter hides the static field, as in
-      // UserGroupAddUserToGroup.
-      aService.Credentials = new System.Net.NetworkCredential(SharePoint.UserName, SharePoint.Password, SharePoint.Domain);
+      aService.Credentials = LoginCredential;
       aService.Url = SharePointHost + "_vti_bin/UserGroup.asmx";
 
       aService.UpdateUserInfo(UserLoginName, UserName, UserEmail, UserNotes);
