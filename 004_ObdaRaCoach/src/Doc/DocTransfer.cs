@@ -90,8 +90,8 @@ namespace ObdaRa.Coach.Doc
 				if (obj is DocNode)
 				{
 					doc = obj as DocNode;
+					AddDoc(doc);
 				} // if
-				AddDoc(doc);
 			} // for each
 		} // AddDocNodes
 
