@@ -80,10 +80,12 @@ namespace ObdaRa.Coach.Animation.Player.Content
 		}
 		/// <summary>
 		/// Undoes every action: a fresh empty TransformGroup drops the move and scale transforms,
-		/// and opacity and visibility return to their XML values.
+		/// and opacity and visibility return to their XML values. An item without an image has
+		/// nothing to undo.
 		/// </summary>
 		public void ResetElement()
 		{
+			if (element == null) return;
 			element.RenderTransform = new TransformGroup();
 			element.Opacity = alpha / 255.0;
 			element.Visibility = this.visible ? Visibility.Visible : Visibility.Collapsed;
@@ -354,12 +356,12 @@ namespace ObdaRa.Coach.Animation.Player.Content
         }
         string refid = string.Empty;
         /// <summary>
-        /// The check shared by all actions: it is true only when item is the one named by refid,
-        /// and the subclasses change nothing otherwise.
+        /// The check shared by all actions: it is true only when item is the one named by refid
+        /// and has an image, and the subclasses change nothing otherwise.
         /// </summary>
         public virtual bool Execute(AnimationItem item)
         {
-            if (item == null) return false;
+            if (item == null || item.Element == null) return false;
             return (item.ID == refid);
             
         }
