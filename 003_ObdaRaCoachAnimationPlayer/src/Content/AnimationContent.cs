@@ -259,13 +259,12 @@ namespace ObdaRa.Coach.Animation.Player.Content
 		{
 		}
 		/// <summary>
-		/// Before the first Play there is no timer, so Stop returns without resetting the items or
-		/// the counter.
+		/// Resets the items and the counter also before the first Play, when there is no timer to
+		/// stop yet, so frames stepped with NextFrame are undone as well.
 		/// </summary>
 		public void Stop()
 		{
-			if (timer == null) return;
-			timer.Stop();
+			if (timer != null) timer.Stop();
 			foreach (AnimationItem item in this.items)
 			{
 				item.ResetElement();
