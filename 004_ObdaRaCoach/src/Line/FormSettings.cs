@@ -326,9 +326,12 @@ namespace ObdaRa.Coach.Line
                 this.checkBoxSnapYAxis.Enabled = false;
             }
             // Assigning the text raises TextChanged, which parses the text and writes it back as
-            // GridX or GridY.
-            this.textBoxXAxis.Text = e.GridSize.Width.ToString();
-            this.textBoxYAxis.Text = e.GridSize.Height.ToString();
+            // GridX or GridY. The box being typed in keeps its text, so clearing it does not put the
+            // fallback size into it mid-edit.
+            if (!this.textBoxXAxis.Focused)
+                this.textBoxXAxis.Text = e.GridSize.Width.ToString();
+            if (!this.textBoxYAxis.Focused)
+                this.textBoxYAxis.Text = e.GridSize.Height.ToString();
         }
 
         /// <summary>
