@@ -49,7 +49,7 @@ namespace ObdaRa.Coach.Rendering
             a.SetAttribute("target", "_blank");
 
             // An img can sit directly inside the anchor, while other elements get the anchor
-            // nested inside them, around their first child.
+            // nested inside them, around their img child.
             XmlElement node = base.ExportToHTML(writer);
             if (node == null)
                 return null;
@@ -65,8 +65,8 @@ namespace ObdaRa.Coach.Rendering
             }
             else
             {
-                // tables and absolute divs don't work within anchor tag, so instead we move the first child of the tag into the a tag and put the a tag inside the tag
-                XmlElement child = node.RemoveChild(node.FirstChild) as XmlElement;
+                // tables and absolute divs don't work within anchor tag, so instead we move the img child of the tag (categories precede it) into the a tag and put the a tag inside the tag
+                XmlElement child = node.RemoveChild(node["img"]) as XmlElement;
                 a.AppendChild(child);
                 node.AppendChild(a);
             }

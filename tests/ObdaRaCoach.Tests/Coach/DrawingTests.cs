@@ -3,6 +3,8 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml;
+using ObdaRa.Coach.Doc;
 using ObdaRa.Coach.Drawing;
 using ObdaRa.Coach.Frame;
 using ObdaRa.Coach.Graph;
@@ -155,6 +157,32 @@ namespace ObdaRa.Coach.Tests.Coach
             Assert.Equal(file, link.URL);
             Assert.True(link.ShowLabel);
             Assert.Contains("plan.png", link.Label.Text);
+        }
+
+        // C15 with J3: a link carrying a web category is exported as a div that starts with the
+        // category; the anchor still goes around the link's picture. The category tree is loaded
+        // in memory, as the store gives it, with fixed web > docPart > drill, and read again after.
+        [Fact]
+        public void LinkWithACategoryIsExportedWithItsPictureInTheAnchor()
+        {
+            XmlDocument categories = new XmlDocument();
+            categories.LoadXml("<categories><category id_cat='9001' code_cat='web' fixed='true'><category id_cat='9002' code_cat='docPart' fixed='true'>"
+                + "<category id_cat='9003' code_cat='drill' fixed='true'/></category></category></categories>");
+            CategoryTree.DbTree.Load();
+            CategoryTree.DbTree.Root.LoadTree(categories.DocumentElement);
+            try
+            {
+                PlaceFile(CmdId.IDTool_Link, Picture("plan.png", Color.Green), new Point(300, 300)).CategoryList = new CategoryList { 9003 };
+                string page = Path.Combine(fixture.Root, "linked.htm");
+                Assert.Empty(Dialogs.Answer(() => AppData.CmdMgr.InvokeCommand(CmdId.FileExportHTML),
+                    BoardHelper.ChooseFile(page),
+                    Dialogs.Close(DialogResult.No)));
+                Assert.Matches(@"<a [^>]*>\s*<img", File.ReadAllText(page));
+            }
+            finally
+            {
+                CategoryTree.DbTree.Reload();
+            }
         }
 
         // C15: a double click on a link hands its file to the program that opens it, through
